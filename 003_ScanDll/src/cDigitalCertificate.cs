@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Runtime.InteropServices;
+using Checksum;
 
 namespace ScanDll
 {
