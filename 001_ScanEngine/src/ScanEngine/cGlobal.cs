@@ -25,7 +25,7 @@ namespace ScanEngine
     /// assembly attributes and calls oUtils for the AppData paths. A failure in any of them
     /// surfaces on first access as TypeInitializationException, not at the failing line.
     /// </summary>
-    public static class cGlobal
+    public static partial class cGlobal
     {
         /// <summary>
         /// This name feeds the registry paths that are rebuilt on every call. It also feeds fields
@@ -694,7 +694,7 @@ namespace ScanEngine
                 }
             }
 
-            private static string m_Key;
+            private static string m_Key = string.Empty;
             public static string Key
             {
                 set

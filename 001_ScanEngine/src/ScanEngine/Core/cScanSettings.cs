@@ -294,8 +294,9 @@ namespace ScanEngine.Core
 
             string sPath = Path.Combine(oUtils.getAppDataApplicationPath(), @"Database\AppSettings.db");
 
-            // SQLiteConnection.CreateFile makes an empty database file. The tables are added by
-            // the checks below.
+            // SQLiteConnection.CreateFile makes an empty database file in the database folder,
+            // which is made first. The tables are added by the checks below.
+            Directory.CreateDirectory(Path.Combine(oUtils.getAppDataApplicationPath(), "Database"));
             if (File.Exists(sPath) == false)
                 SQLiteConnection.CreateFile(sPath);
 
@@ -595,9 +596,9 @@ namespace ScanEngine.Core
                 oLastScanLogDetails.ObjectScanned = 0;
                 oLastScanLogDetails.TimeElapsed = string.Empty;
 
-                string sDBLogPath = "[Tbl_ScanLogDetails]";
-                // With no path, the query reads the whole table and the first row returned is
-                // used. With a path, only the row whose lowercased LogPath matches is read.
+                string sDBLogPath = "(SELECT * FROM [Tbl_ScanLogDetails] ORDER BY ID DESC)";
+                // With no path, the newest row is used. With a path, only the row whose
+                // lowercased LogPath matches is read.
                 if (!String.IsNullOrEmpty(sLogPath))
                 {
                     sDBLogPath = "(SELECT * FROM [Tbl_ScanLogDetails] WHERE LOWER(LogPath)='" + EscapeSql(sLogPath.ToLower()) + "')";

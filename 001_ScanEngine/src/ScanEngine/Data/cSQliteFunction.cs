@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using System.IO;
@@ -667,11 +668,10 @@ namespace ScanEngine.Data
             try
             {
                 // If the sqlite database exists on disk ...
-                string databaseFile = this.dbconn.ConnectionString.ToLower();
-                if (databaseFile.IndexOf("data source") != -1)
+                string databaseFile = this.dbconn.ConnectionString;
+                if (databaseFile.ToLower().IndexOf("data source") != -1)
                 {
-                    databaseFile = databaseFile.Substring(databaseFile.IndexOf("source") + "source=".Length);
-                    databaseFile = databaseFile.Substring(0, databaseFile.IndexOf("\""));
+                    databaseFile = Convert.ToString(new DbConnectionStringBuilder { ConnectionString = databaseFile }["data source"]);
 
                     if (File.Exists(databaseFile) == false)
                     {
@@ -688,9 +688,7 @@ namespace ScanEngine.Data
 
                     sqlCommand.CommandText =
                        "SELECT * FROM sqlite_master WHERE type ='table' AND name = @name";
-                    // The name is lowercased before the exact match against sqlite_master, so only
-                    // tables stored under a lowercase name are found.
-                    sqlCommand.Parameters.AddWithValue("@name", tableName.ToLower());
+                    sqlCommand.Parameters.AddWithValue("@name", tableName);
 
                     SQLiteDataReader sqlReader = sqlCommand.ExecuteReader();
 

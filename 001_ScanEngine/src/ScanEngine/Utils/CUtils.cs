@@ -24,8 +24,6 @@ using System.Windows.Forms;
 using System.ServiceProcess;
 using System.Xml;
 using System.Xml.Xsl;
-using AppManager.Shared;
-using scanEnginePro;
 
 namespace ScanEngine.Utils
 {

@@ -1,5 +1,5 @@
-using JOoSTcUQYrhd3hbI7F.iehh7boeaNq3xAaFC6;
-using lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e;
+using JOoSTcUQYrhd3hbI7F;
+using lCDAsW5mfE1qB1o2W5;
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
