@@ -52,6 +52,7 @@ namespace Tests
         {
             string sIni = Path.Combine(Path.GetDirectoryName(typeof(cGlobal).Assembly.Location), "AM");
             cLanguageSettings oEnglish = new cLanguageSettings("English", "English", "English", sIni, "en", 0, cEnums.LanguageIdentifier.Lang_English, null, "EN");
+            cGlobal.oScanSettings.CurrentLangSettings = oEnglish;
 
             Assert.True(new cResourceManager(oEnglish).LoadStringsFromIni());
             Assert.Equal("Never", cResourceManager.LoadString("RS_CAPT_NEVER"));

@@ -43,7 +43,7 @@ namespace Tests
             string sSetup = Path.GetTempFileName();
             File.WriteAllBytes(sSetup, File.ReadAllBytes(PeFile));
             File.AppendAllText(sSetup, "TestSetupMarker");
-            cGlobal.lsSetupStrings.Add("TestSetupMarker");
+            cGlobal.lsSetupStrings = new System.Collections.Generic.List<string> { "TestSetupMarker" };
             try
             {
                 cScanFile oSetup = new cScanFile { FileName = sSetup };

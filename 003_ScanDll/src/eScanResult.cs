@@ -13,5 +13,12 @@ public enum eScanResult
 	Protected,
 	SafeDigitallySigned,
 	SignatureSuccess,
-	InValidFile
+	InValidFile,
+	/// <summary>
+	/// The names the scan engine reads these results under.
+	/// </summary>
+	eUnknown = None,
+	eScanSuccess = SignatureSuccess,
+	INFECTED_AND_CC = SignatureSuccess,
+	eSearchInDb = SafeDigitallySigned
 }

@@ -10,5 +10,10 @@ public enum eSignatureType
 	/// </summary>
 	None,
 	Signature,
-	Md5
+	Md5,
+	/// <summary>
+	/// The names the scan engine reads these types under.
+	/// </summary>
+	FileSignature = Signature,
+	CHECKSUM = Md5
 }

@@ -50,7 +50,8 @@ static uint16_t *to16(const char *s, size_t n, size_t *len)
     return w;
 }
 
-static char *from16(const uint16_t *w, size_t n)   /* n == (size_t)-1: up to the NUL */
+/* UTF-16 as UTF-8 (the other stand-ins use it too); n == (size_t)-1: up to the NUL. */
+char *from16(const uint16_t *w, size_t n)
 {
     if (!w) return NULL;
     if (n == (size_t)-1) for (n = 0; w[n]; n++);

@@ -45,3 +45,23 @@ intptr_t CreateFile(const char *name, uint32_t access, uint32_t share, void *sec
     void *result = mono_runtime_invoke(open_method, NULL, args, &exception);
     return exception || !result ? INVALID_HANDLE_VALUE : *(intptr_t *)mono_object_unbox(result);
 }
+
+/* Linux has no 8.3 names: the short form of a path is the path itself. Returns the length
+   copied, or the size needed when the buffer is too small. */
+uint32_t GetShortPathNameW(const uint16_t *long_path, uint16_t *short_path, uint32_t size)
+{
+    uint32_t length = 0;
+    while (long_path && long_path[length])
+        length++;
+    if (!short_path || size <= length)
+        return length + 1;
+    for (uint32_t i = 0; i <= length; i++)
+        short_path[i] = long_path[i];
+    return length;
+}
+
+/* No file is under Windows File Protection here. */
+int SfcIsFileProtected(void *rpc_handle, const uint16_t *file_name)
+{
+    return 0;
+}

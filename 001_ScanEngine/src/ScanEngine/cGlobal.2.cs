@@ -44,6 +44,28 @@ namespace ScanEngine
         internal static string LANG_COMMON_TRIAL = "COMMON_TRIAL";
 
         /// <summary>
+        /// Where the licence helper keeps its data: the key named after the product code under
+        /// Software in both hives, and the user key value under the product's common key.
+        /// </summary>
+        internal static string REG_MACHINE_HEAD = "Software";
+        internal static string REG_MACHINE_ATRRIB = @"Software\";
+        internal static string REG_MACHINE_HEAD_ALL_USERS = @"hkey_local_machine\";
+        internal static string REG_CURRENTUSER_HEAD = "Software";
+        internal static string REG_CURRENTUSER_ATRRIB = @"Software\";
+        internal static string REG_COMMON_APPDATA_ATRRIB = string.Empty;
+        internal static string RegKey = ScanEngine.Core.APIController.PRODUCT_CODE;
+        internal static string RegKeyName = MALWARE_REMOVAL_USERKEY;
+        internal static string APP_NAME = DATABASE_DIR_APP_NAME;
+
+        /// <summary>
+        /// The scan skips cookie files whose name holds these parts: the index of the cookie
+        /// folder, and the program's own path.
+        /// </summary>
+        internal static string IE_VISTA_COOKIE_PATH = "index.dat";
+        internal static string IE_WINXP_COOKIE_PATH = "index.dat";
+        internal static string sAppPath = Application.StartupPath.ToLower();
+
+        /// <summary>
         /// The folder the programs run from.
         /// </summary>
         internal static string GetApplicationPath()

@@ -78,7 +78,7 @@ namespace ScanEngine
         /// <summary>
         /// Stores database folder path 
         /// </summary>
-        internal static string DATABASE_PATH = string.Empty;
+        internal static string DATABASE_PATH = System.IO.Path.Combine(oUtils.getAppDataApplicationPath(), "Database");
 
         /// <summary>
         /// Name of the quarantine folder
@@ -101,9 +101,10 @@ namespace ScanEngine
         internal static string UPDATE_FOLDERNAME = "Update";
 
         /// <summary>
-        /// file extension of compressed files, like rank file
+        /// pattern of the compressed file names the scan opens: zip and rar archives, and the
+        /// program's own .cmd archives
         /// </summary>
-        internal static string COMPRESSED_FILE_EXT = ".cmd";
+        internal static string COMPRESSED_FILE_EXT = @"\.(zip|rar|cmd)$";
 
         /// <summary>
         /// stores user app data path + Quarantine folder

@@ -184,8 +184,7 @@ namespace ScanEngine.Core
 
         /// <summary>
         /// The names are the signature table names and the bin file names (lower-cased), and are
-        /// stored in quarantine records, so each value needs its own name: MD5 is a separate
-        /// member from Md5, not an alias.
+        /// stored in quarantine records, so each value has one name.
         /// </summary>
         public enum eDbType
         {
@@ -199,7 +198,6 @@ namespace ScanEngine.Core
             FilePathFIX,
             YARARuleSet,
             Checksum64,
-            MD5,
             Spyware,
             AddonSafelist
         }

@@ -421,12 +421,13 @@ namespace ScanEngine.Data
             return uiTotalRecords;
         }
 
-        public uint getScalar(string Command)
+        public uint getScalar(string Command, params object[] aValues)
         {
             uint u = 0;
             try
             {
                 this.comm = new SQLiteCommand(Command, this.dbconn);
+                foreach (object oValue in aValues) this.comm.Parameters.AddWithValue(null, oValue);
                 if (this.dbconn.State == ConnectionState.Open)
                 {
                     this.dbconn.Close();
@@ -897,12 +898,13 @@ namespace ScanEngine.Data
         /// <summary>
         /// Runs the given SQL as is. An empty string returns 0 without touching the connection.
         /// </summary>
-        public uint deleteData(string sQuery)
+        public uint deleteData(string sQuery, params object[] aValues)
         {
             if (sQuery != "")
             {
                 this.comm = this.dbconn.CreateCommand();
                 this.comm.CommandText = sQuery;
+                foreach (object oValue in aValues) this.comm.Parameters.AddWithValue(null, oValue);
 
                 if (this.dbconn.State != ConnectionState.Closed)
                 {

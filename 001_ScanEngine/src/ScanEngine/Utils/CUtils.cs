@@ -1105,6 +1105,14 @@ namespace ScanEngine.Utils
         }
 
         /// <summary>
+        /// Compares two signature values; texts are compared without regard to case.
+        /// </summary>
+        public bool CompareGenericValueType<T>(T oValue, T oOther)
+        {
+            return (oValue is string) ? string.Equals(oValue as string, oOther as string, StringComparison.OrdinalIgnoreCase) : EqualityComparer<T>.Default.Equals(oValue, oOther);
+        }
+
+        /// <summary>
         /// Builds an alternation from a comma list. For example, "exe,.dll" becomes ".*exe|\.dll".
         /// Only a leading dot is escaped; other regex characters pass through as written. An empty
         /// input becomes ".*", which matches every path.

@@ -12,7 +12,7 @@ namespace ScanEngine.Utils
     /// Registry access through advapi32 with an explicit 32-bit or 64-bit view. Also has reflection
     /// helpers that wrap raw handles in RegistryKey objects.
     /// </summary>
-    public class RegistryOperation
+    public partial class RegistryOperation
     {
         /// <summary>
         /// Held position openSubKey in the registry

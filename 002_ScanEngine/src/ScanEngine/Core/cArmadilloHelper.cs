@@ -274,7 +274,7 @@ namespace ScanEngine.Core
                     // The registry path is sent lower-cased with the machine-wide head removed, so
                     // the library receives a path relative to that head. Both values must use the
                     // same casing for Replace to match.
-                    oActivationData.str_AppRegistryPath = ScanEngine.Core.cGlobal.VersionIndependentRegKey.ToLower().Replace(ScanEngine.Core.cGlobal.REG_MACHINE_HEAD_ALL_USERS, "");
+                    oActivationData.str_AppRegistryPath = cGlobal.VersionIndependentRegKey.ToLower().Replace(cGlobal.REG_MACHINE_HEAD_ALL_USERS, "");
                     oActivationData.str_UserActivationCode = string.Empty;
                     oActivationData.str_UserEmailAddress = string.Empty;
                     oActivationData.str_AppDataFolder = this.oUtils.getCommonAppDataApplicationPath();
@@ -621,7 +621,7 @@ namespace ScanEngine.Core
 			{
 				// The value stored in the common-app-data registry takes precedence. The native
 				// key is queried only when that value is empty and the app is registered.
-				lpUserKey = Convert.ToString(cGlobal.GetCommonAppDataRegistryValue(ScanEngine.Core.cGlobal.RegKeyName));
+				lpUserKey = Convert.ToString(cGlobal.GetCommonAppDataRegistryValue(cGlobal.RegKeyName));
 				if (string.IsNullOrEmpty(lpUserKey) && this.IsRegistered())
 				{
 					IntPtr rgUserName = ST_GetUserKey2();
@@ -702,7 +702,7 @@ namespace ScanEngine.Core
 			RegistryKey key;
 			try
 			{
-                string appDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ScanEngine.Core.cGlobal.APP_NAME);
+                string appDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), cGlobal.APP_NAME);
                 if (Directory.Exists(appDataPath))
                 {
                     Directory.Delete(appDataPath, true);
@@ -719,10 +719,10 @@ namespace ScanEngine.Core
                 // The attribute path is opened read-only only to test that the key exists. The
                 // deletion then runs from the writable parent head key, because DeleteSubKeyTree
                 // removes a child of the key it is called on.
-                key = Registry.LocalMachine.OpenSubKey(string.Format("{0}{1}", ScanEngine.Core.cGlobal.REG_MACHINE_ATRRIB, ScanEngine.Core.cGlobal.RegKey.ToLower()));
+                key = Registry.LocalMachine.OpenSubKey(string.Format("{0}{1}", cGlobal.REG_MACHINE_ATRRIB, cGlobal.RegKey.ToLower()));
                 if (key != null)
                 {
-                    RegistryKey rkSKEY = Registry.LocalMachine.OpenSubKey(ScanEngine.Core.cGlobal.REG_MACHINE_HEAD, true);
+                    RegistryKey rkSKEY = Registry.LocalMachine.OpenSubKey(cGlobal.REG_MACHINE_HEAD, true);
                     rkSKEY.DeleteSubKeyTree(cGlobal.RegKey.ToLower());
                     rkSKEY.Close();
                     key.Close();
@@ -737,11 +737,11 @@ namespace ScanEngine.Core
             try
             {
 
-                key = Registry.CurrentUser.OpenSubKey(string.Format("{0}{1}", ScanEngine.Core.cGlobal.REG_CURRENTUSER_ATRRIB, ScanEngine.Core.cGlobal.RegKey.ToLower()));
+                key = Registry.CurrentUser.OpenSubKey(string.Format("{0}{1}", cGlobal.REG_CURRENTUSER_ATRRIB, cGlobal.RegKey.ToLower()));
                 if (key != null)
                 {
-                    RegistryKey rkSKEY = Registry.CurrentUser.OpenSubKey(ScanEngine.Core.cGlobal.REG_CURRENTUSER_HEAD, true);
-                    rkSKEY.DeleteSubKeyTree(ScanEngine.Core.cGlobal.RegKey.ToLower());
+                    RegistryKey rkSKEY = Registry.CurrentUser.OpenSubKey(cGlobal.REG_CURRENTUSER_HEAD, true);
+                    rkSKEY.DeleteSubKeyTree(cGlobal.RegKey.ToLower());
                     rkSKEY.Close();
                     key.Close();
                 }
@@ -754,10 +754,10 @@ namespace ScanEngine.Core
 			{
 				// DeleteValue throws when the value is absent. That exception is caught and
 				// logged, which leaves this step a no-op.
-				key = Registry.LocalMachine.OpenSubKey(string.Format("{0}{1}{2}{3}", ScanEngine.Core.cGlobal.REG_MACHINE_ATRRIB, ScanEngine.Core.cGlobal.REG_COMMON_APPDATA_ATRRIB, cGlobal.GetCompanyName(), ScanEngine.Core.cGlobal.DATABASE_DIR_APP_NAME), true);
+				key = Registry.LocalMachine.OpenSubKey(string.Format("{0}{1}{2}{3}", cGlobal.REG_MACHINE_ATRRIB, cGlobal.REG_COMMON_APPDATA_ATRRIB, cGlobal.GetCompanyName(), cGlobal.DATABASE_DIR_APP_NAME), true);
 				if (key != null)
 				{
-                    key.DeleteValue(ScanEngine.Core.cGlobal.RegKeyName);
+                    key.DeleteValue(cGlobal.RegKeyName);
                     key.Close();
 				}
 			}

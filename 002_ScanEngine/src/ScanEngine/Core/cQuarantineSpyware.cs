@@ -413,7 +413,7 @@ namespace ScanEngine.Core
                     this.GetExistingQuarantineSpywareIds();
                     // This prepares oDsUpdate.Tables[0]. New quarantine rows are added to it in
                     // memory and written only by UpdateViaDataSet at the end.
-                    this.oDbf.FillBlankDataSet(cGlobal.QUARANTINE_TBL);
+                    this.oDbf.FillBlankDataSet("Select * from " + cGlobal.QUARANTINE_TBL + " where 1=0");
                     foreach (KeyValuePair<T, List<cFoundItems>> oPair in oDictInfectedItems)
                     {
                         // Pausing blocks this thread and polls every 200 ms. Abort is checked only

@@ -15,15 +15,8 @@ using System.Windows.Forms;
 using libyaraNET;
 using Microsoft.Win32;
 using ScanEngine.Constants;
-using ScanEngine.Database;
-using ScanEngine.Detection;
-using ScanEngine.FileUtility;
-using ScanEngine.QuarantineNRestore;
 using ScanEngine.RegistryUtils;
 using ScanEngine.Updator;
-using sUtils = ScanEngine.ScannerUtils;
-using Util = ScanEngine.FileUtility.Utility;
-using SCConstants = ScanDll.Constants;
 
 namespace ScanEngine.Core
 {
@@ -919,7 +912,7 @@ namespace ScanEngine.Core
 #pragma warning disable CS0168
             try
             {
-                string sUserCookiePath = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+                string sUserCookiePath = cWin32APIs.GetShFolderPath(CSIDL.CSIDL_COOKIES);
 
                 string curDirectory = cGlobal.sAppPath;
 

@@ -16,6 +16,7 @@ using System.Text.RegularExpressions;
 
 using System.Runtime.ExceptionServices;
 
+using Crc64New = Checksum.Crc64;
 namespace ScanEngine.Core
 {
     public partial class cScanEngine

@@ -13,6 +13,7 @@ using System.Threading;
 
 #pragma warning disable IDE0290
 
+using Crc64New = Checksum.Crc64;
 namespace ScanEngine.Core
 {
     /// <summary>
@@ -345,7 +346,7 @@ namespace ScanEngine.Core
                         {
                             oFoundItems_VB_C.Value_2 = oScanFile.Md5Signature.ToString();
                             oFoundItems_VB_C.Value_3 = oScanFile.Signature.ToString();
-                            oFoundItems_VB_C.FoundType = oScanFile.SignatureType == ScanDll.eSignatureType.CHECKSUM ? cEnums.eDbType.Checksum64 : cEnums.eDbType.MD5;
+                            oFoundItems_VB_C.FoundType = oScanFile.SignatureType == ScanDll.eSignatureType.CHECKSUM ? cEnums.eDbType.Checksum64 : cEnums.eDbType.Md5;
                             oKeyItem_VB_C = oScanFile.SignatureType == ScanDll.eSignatureType.CHECKSUM ? oScanFile.Md5Signature : oScanFile.Signature;
                         }
                         else

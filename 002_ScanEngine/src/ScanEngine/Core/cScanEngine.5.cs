@@ -130,6 +130,7 @@ namespace ScanEngine.Core {
       /// </summary>
       WOW64_32Key = 512, // 0x00000200
       WOW64_64Key = 256, // 0x00000100
+      Key64 = WOW64_64Key,
       WOW64_Res = 768, // 0x00000300
       /// <summary>
       /// Read and Execute share the same value, 0x20019, so they are aliases.

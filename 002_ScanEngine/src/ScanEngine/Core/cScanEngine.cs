@@ -1,4 +1,3 @@
-using ScanEngine.Utility;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using ScanDll;
-using ScanEngine.ArchiveReader;
 using ScanEngine.RegistryUtils;
 using ScanEngine.Utils;
 using System;
@@ -12,6 +11,7 @@ using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
 
+using Crc64New = Checksum.Crc64;
 namespace ScanEngine.Core
 {
     public partial class cScanEngine

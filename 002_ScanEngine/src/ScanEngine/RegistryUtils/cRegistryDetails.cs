@@ -3,7 +3,6 @@ using System.Linq;
 
 using ScanEngine.Utils;
 using ScanEngine.Core;
-using ScanEngine.Core.Classes;
 
 namespace ScanEngine.RegistryUtils
 {

@@ -13,6 +13,8 @@ using IWshRuntimeLibrary;
 using System.Text.RegularExpressions;
 using System.Security;
 using File = System.IO.File;
+using ScanEngine.Core;
+using ScanEngine.Utils;
 
 namespace ScanEngine.StartupManager
 {

@@ -883,10 +883,7 @@ namespace ScanEngine.Updator
 
                 for (int i = 0; i < bArray.Length; i += 8)
                 {
-                    // Convert.ToUInt64 throws OverflowException on a negative Int64. That
-                    // exception ends the loop, and the collection is returned with only the values
-                    // read so far.
-                    ulong value = Convert.ToUInt64(BitConverter.ToInt64(bArray, i));
+                    ulong value = BitConverter.ToUInt64(bArray, i);
                     value = (ulong)Convert.ChangeType(value, typeof(ulong));
                     lstCRC.Add((T)Convert.ChangeType(value, typeof(T)));
                 }

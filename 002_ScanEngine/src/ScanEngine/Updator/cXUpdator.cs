@@ -15,7 +15,7 @@ using System.Windows.Forms;
 namespace ScanEngine.Updator
 {
 
-    public class cXUpdator
+    public partial class cUpdator
     {
 
         //Delegates
@@ -95,7 +95,7 @@ namespace ScanEngine.Updator
 
         public cProgressArgs oUpdateProgressClass;
         
-        public cXUpdator()
+        public cUpdator()
         {
             sPwd = string.Empty;
             LsUpdates = new List<cUpdateDetails>();

@@ -1,0 +1,29 @@
+namespace ScanEngine.Core
+{
+    /// <summary>
+    /// Progress of a scan, an extraction, an update or a quarantine step, as the engine hands it
+    /// to its progress events.
+    /// </summary>
+    public class cProgressArgs
+    {
+        public int Progress { get; set; }
+        public int MaxCount { get; set; }
+        public string ScanItem { get; set; }
+        public cEnums.eScanArea ScanArea { get; set; }
+        public bool PrintOnNewLine { get; set; }
+        public string CustomMessage { get; set; }
+        public string CurrentPath { get; set; }
+        public double Percentage { get; set; }
+        public System.DateTime StartTime { get; set; }
+
+        /// <summary>
+        /// Update progress: the item being downloaded, its size and state, and the place of that
+        /// item among all of them.
+        /// </summary>
+        public int ItemProgress { get; set; }
+        public int TotalSize { get; set; }
+        public cEnums.eItemStatus ItemStatus { get; set; }
+        public int TotalItemProgress { get; set; }
+        public int TotalItemCount { get; set; }
+    }
+}
