@@ -107,9 +107,10 @@ namespace ScanEngine
         internal static string COMPRESSED_FILE_EXT = @"\.(zip|rar|cmd)$";
 
         /// <summary>
-        /// stores user app data path + Quarantine folder
+        /// the engine's log file, in the user's log folder (the quarantine folder has a path of
+        /// its own)
         /// </summary>
-        internal static string FILE_PATH = System.IO.Path.Combine(oUtils.getAppDataApplicationPath(), QUARANTINE_FOLDERNAME);
+        internal static string FILE_PATH = System.IO.Path.Combine(oUtils.getUserAppDataLogPath(), "Log.txt");
 
         internal static string YARA_LOG_FILE_PATH = System.IO.Path.Combine(oUtils.getAppDataApplicationPath(), "ASPYaraScan.txt");
         internal static string YARA_INI_PATH = System.IO.Path.Combine(oUtils.getAppDataApplicationPath(), "ASPYaraScan.ini");

@@ -1921,9 +1921,8 @@ namespace ScanEngine.Core
             {
                 //First Load All Registry Items
                 DataSet ds;
-                // Registry items are listed from the master text only, without opening any
-                // archive.
-                ds = ds = this.oDbf.SelectData("Select distinct " + cGlobal.MASTER_COL_NAME + "," + cGlobal.QSM_COL_NAME + "," + cGlobal.MASTER_COL_TYPE + "," + cGlobal.MASTER_COL_ID + " from " + cGlobal.MASTER_TBL + "," + cGlobal.QUARANTINE_SPYWAREMASTER_TBL + "," + cGlobal.QUARANTINE_TBL + " where " + cGlobal.MASTER_TBL + "." + cGlobal.MASTER_COL_ID + " = " + cGlobal.QUARANTINE_TBL + "." + cGlobal.QRTBL_COL_ID + " and " + cGlobal.MASTER_TBL + "." + cGlobal.MASTER_COL_TYPE + "='" + this.oUtils.EncryptString(cEnums.eDbType.Registry.ToString()) + "' and " + cGlobal.QUARANTINE_SPYWAREMASTER_TBL + "." + cGlobal.QSM_COL_ID + " = " + cGlobal.QUARANTINE_TBL + "." + cGlobal.QRTBL_COL_QID + " Order By " + cGlobal.MASTER_COL_ID);
+                // Every quarantined item is listed with the path it came from and its threat.
+                ds = this.oDbf.SelectData("Select * from " + cGlobal.QUARANTINE_TBL + " Order By " + cGlobal.MASTER_COL_ID);
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
                     cFoundItems oItems = new cFoundItems();
@@ -1933,33 +1932,6 @@ namespace ScanEngine.Core
                     _Liststr.Add(oItems);
                 }
                 ds.Dispose();
-                //Then Load All File System Items
-                DataSet ds1 = this.oDbf.SelectData("Select " + cGlobal.MASTER_COL_TYPE + "," + cGlobal.QSM_COL_NAME + "," + cGlobal.QRTBL_COL_RSTPATH + "," + cGlobal.MASTER_COL_ID + " from " + cGlobal.MASTER_TBL + "," + cGlobal.QUARANTINE_SPYWAREMASTER_TBL + "," + cGlobal.QUARANTINE_TBL + " where " + cGlobal.MASTER_TBL + "." + cGlobal.MASTER_COL_ID + " = " + cGlobal.QUARANTINE_TBL + "." + cGlobal.QRTBL_COL_ID + " and " + cGlobal.MASTER_TBL + "." + cGlobal.MASTER_COL_TYPE + "!='" + this.oUtils.EncryptString(cEnums.eDbType.Registry.ToString()) + "' and " + cGlobal.QUARANTINE_SPYWAREMASTER_TBL + "." + cGlobal.QSM_COL_ID + " = " + cGlobal.QUARANTINE_TBL + "." + cGlobal.QRTBL_COL_QID + " Order By " + cGlobal.MASTER_COL_ID);
-                for (int i = 0; i < ds1.Tables[0].Rows.Count; i++)
-                {
-                    //Decrypt First
-                    string Spyname = this.oUtils.EncryptString(ds1.Tables[0].Rows[i][cGlobal.QSM_COL_NAME].ToString());
-                    string backupZipName = this.oUtils.EncryptString(ds1.Tables[0].Rows[i][cGlobal.QRTBL_COL_RSTPATH].ToString());
-                    string sTempPath = this.oUtils.GetTempExtPathWithRandID(true);
-                    string backupZipPath = System.IO.Path.Combine(sTempPath, backupZipName);
-                    // For file items, each backup is extracted to a fresh temp folder so that its
-                    // content can be shown. Tags are stripped, and the temp folder is deleted for
-                    // every row.
-                    this.oXceedZip.ExtractArchiveFiles(Spyname, sTempPath, backupZipName, backupZipName, string.Empty, false, false);
-                    if (System.IO.File.Exists(backupZipPath))
-                    {
-                        string InternalValue = this.oUtils.ReadFromFile(backupZipPath);
-                        InternalValue = System.Text.RegularExpressions.Regex.Replace(InternalValue, @"<[^>]*>", string.Empty);
-                        InternalValue = InternalValue.TrimEnd();
-                        cFoundItems oItems = new cFoundItems();
-                        oItems.FoundType = (cEnums.eDbType)System.Enum.Parse(typeof(cEnums.eDbType), this.oUtils.EncryptString(ds1.Tables[0].Rows[i][cGlobal.MASTER_COL_TYPE].ToString()));
-                        oItems.DisplayValue = InternalValue;
-                        oItems.SpywareName = this.oUtils.EncryptString(ds1.Tables[0].Rows[i][cGlobal.QSM_COL_NAME].ToString());
-                        _Liststr.Add(oItems);
-                    }
-                    System.IO.Directory.Delete(sTempPath, true);
-                }
-                ds1.Dispose();
             }
             catch (Exception ex)
             {
@@ -2141,10 +2113,9 @@ namespace ScanEngine.Core
                 string QSPath = this.oUtils.EncryptString(drQItems["QSFPath"].ToString());
                 string FQPath = this.oUtils.EncryptString(drQItems["FQPath"].ToString());
                 cEnums.eDbType _FoundType = (cEnums.eDbType)System.Enum.Parse(typeof(cEnums.eDbType), this.oUtils.EncryptString(drQItems["FType"].ToString()));
-                // FQPath is split at its last backslash. For example, "C:\A\x.exe" gives the
-                // folder "C:\A" and the name "x.exe".
-                string sRestoreFolder = FQPath.Substring(0, FQPath.LastIndexOf('\\'));
-                string sRestoreFileName = FQPath.Substring(FQPath.LastIndexOf('\\') + 1);
+                // For example, "C:\A\x.exe" gives the folder "C:\A" and the name "x.exe".
+                string sRestoreFolder = Path.GetDirectoryName(FQPath);
+                string sRestoreFileName = Path.GetFileName(FQPath);
                 //3. Extract the zip file for the given spyware
                 if (!cWin32APIs.IsMinDiskAvalaible(Path.GetPathRoot(FQPath)))
                 {
