@@ -170,6 +170,7 @@ namespace ScanEngine.Core
 
                     if (AllowStoreLogInFile && !string.IsNullOrEmpty(CustomLogFilePath))
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(CustomLogFilePath)));
                         File.AppendAllText(CustomLogFilePath, string.Format("{0}\t{1}\t{2}{3}", sName, oFoundItems.FoundType, oFoundItems.Value_1, Environment.NewLine));
                     }
                 }

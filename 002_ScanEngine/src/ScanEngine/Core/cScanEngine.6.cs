@@ -618,6 +618,52 @@ namespace ScanEngine.Core
         #region Command line
 
         /// <summary>
+        /// Runs a command line: every option is parsed, and one the parser does not take ends the
+        /// run with the engine's message. Then the chosen scan runs (writing the logs the options
+        /// ask for, and cleaning when quarantine or delete was chosen), or else the chosen other
+        /// option (update, quarantine list/restore/delete, ignore-list add/show/remove).
+        /// </summary>
+        public bool RunCommandLine(string[] args)
+        {
+            List<string> lsArgs = args.ToList();
+            cGlobal.CURRENT_PARAM_LIST = lsArgs;
+
+            foreach (string sArg in lsArgs)
+            {
+                if (!InitializeParam(sArg, lsArgs))
+                {
+                    Console.Error.WriteLine(string.Format(cResourceManager.LoadString("strInvalidParam"), sArg));
+                    return false;
+                }
+            }
+
+            if (m_ScanType == cEnums.eScanType.None)
+            {
+                InitializeOtherOptions();
+                return true;
+            }
+
+            StartScan();
+
+            if (m_StoreLogInFileXML && dFinalResultList != null)
+            {
+                oSerializer.SerializeToXML(dFinalResultList, m_LogFilePathXML);
+            }
+
+            if (m_StoreLogInFileJSON && dFinalResultList != null)
+            {
+                File.WriteAllText(m_JSONLogFilePath, new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(dFinalResultList));
+            }
+
+            if ((m_Quarantine || m_Delete) && dFinalResultList != null)
+            {
+                RemoveSpywares();
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// True when the option is given in its long or its short form, alone or followed by a
         /// value.
         /// </summary>
