@@ -654,8 +654,9 @@ namespace ScanEngine.Updator
                 // The SELECT only pulls the rows whose DataType is among the incoming keys, so the
                 // dataset holds just the rows this commit can touch. For keys {3, 7} the filter
                 // reads "DataType IN(3,7)". The count check above keeps the list from ever being
-                // empty.
-                oSQliteFunctionComplete.FillBlankDataSet(string.Format("Select * from {0} where DataType IN{1}", oDbType, "(" + string.Join(",", oCollection.Keys.Select(x => x.ToString()).ToArray()) + ")"));
+                // empty. The rowid comes last: the signature tables have no key of their own, and
+                // the command builder needs one to write a changed row back.
+                oSQliteFunctionComplete.FillBlankDataSet(string.Format("Select *, rowid from {0} where DataType IN{1}", oDbType, "(" + string.Join(",", oCollection.Keys.Select(x => x.ToString()).ToArray()) + ")"));
                 Dictionary<int, List<ulong>> safeDic = new Dictionary<int, List<ulong>>(oSQliteFunctionComplete.oDsUpdate.Tables[0].Rows.Count);
 
                 for (int iDataRow = 0; iDataRow < oSQliteFunctionComplete.oDsUpdate.Tables[0].Rows.Count; iDataRow++)
@@ -762,7 +763,7 @@ namespace ScanEngine.Updator
 
                 // This is the same positional merge as the CRC commit, but the values are joined
                 // with commas into one TEXT column instead of packed into 8-byte blobs.
-                oSQliteFunctionComplete.FillBlankDataSet(string.Format("Select * from {0} where DataType IN{1}", oDbType, "(" + string.Join(",", oCollection.Keys.Select(x => x.ToString()).ToArray()) + ")"));
+                oSQliteFunctionComplete.FillBlankDataSet(string.Format("Select *, rowid from {0} where DataType IN{1}", oDbType, "(" + string.Join(",", oCollection.Keys.Select(x => x.ToString()).ToArray()) + ")"));
                 Dictionary<int, List<string>> safeDic = new Dictionary<int, List<string>>(oSQliteFunctionComplete.oDsUpdate.Tables[0].Rows.Count);
                 string sValue;
 

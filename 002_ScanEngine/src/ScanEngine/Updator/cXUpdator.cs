@@ -574,7 +574,7 @@ namespace ScanEngine.Updator
                     }
                     else
                     {
-                        string saveDir = oUpdateDetails.LocalDownloadPath.Substring(0, oUpdateDetails.LocalDownloadPath.LastIndexOf("\\"));
+                        string saveDir = Path.GetDirectoryName(oUpdateDetails.LocalDownloadPath);
                         string extractFilename = Path.GetFileNameWithoutExtension(oUpdateDetails.UpdateName) + ".db";
 
                         if (File.Exists(Path.Combine(saveDir, extractFilename)))
@@ -636,8 +636,8 @@ namespace ScanEngine.Updator
                             oSqlTempDa.deleteData("DELETE FROM " + oDs.Tables[0].Rows[0][0].ToString() + " WHERE " + oDs.Tables[0].Rows[0][1].ToString() + " = 'spyware.db'");
                         }
 
-                        if (Directory.Exists(saveDir))
-                            Directory.Delete(saveDir, true);
+                        if (File.Exists(Path.Combine(saveDir, extractFilename)))
+                            File.Delete(Path.Combine(saveDir, extractFilename));
                         oDs.Dispose();
                         CompleteDbUpdated = true;
                     }
@@ -746,7 +746,7 @@ namespace ScanEngine.Updator
             try
             {
                 string ComplteDbFilePath = oCompleteDbDetails.LocalDownloadPath;
-                string ComplteDbExtractPath = oUtils.GetDatabasePath();
+                string ComplteDbExtractPath = cGlobal.DATABASE_PATH;
 
                 if (File.Exists(ComplteDbFilePath))
                 {
@@ -802,50 +802,11 @@ namespace ScanEngine.Updator
             {
                 if (hsDeleteItems.Count > 0 || hsAddItems.Count > 0)
                 {
-                    ICollection<T> akHashSet = null;
-
-                    if (cGlobal.LOAD_CONFIGURATION.Equals(cEnums.eLoadConfiguration.BEST_APPLICATION_PERFORMANCE))
-                        akHashSet = new HashSet<T>();
-                    else
-                        akHashSet = new List<T>();
-
-                    if (this.oSerializer.DeserializeData<T>(ref akHashSet, oDbType, false))
-                    {
-                        if (hsDeleteItems.Count > 0)
-                        {
-                            if (cGlobal.LOAD_CONFIGURATION.Equals(cEnums.eLoadConfiguration.BEST_APPLICATION_PERFORMANCE))
-                                ((HashSet<T>)akHashSet).ExceptWith(hsDeleteItems);
-                            else
-                            {
-                                List<T> akList = akHashSet as List<T>;
-                                akList.Sort();
-                                foreach (T obj in hsDeleteItems as List<T>)
-                                {
-                                    int index = akList.BinarySearch(obj);
-                                    if (index > -1) { akList.RemoveAt(index); }
-                                }
-                            }
-                        }
-
-                        if (hsAddItems.Count > 0)
-                        {
-                            if (cGlobal.LOAD_CONFIGURATION.Equals(cEnums.eLoadConfiguration.BEST_APPLICATION_PERFORMANCE))
-                                ((HashSet<T>)akHashSet).UnionWith(hsAddItems);
-                            else
-                            {
-                                ((List<T>)akHashSet).AddRange(hsAddItems);
-                                akHashSet = this.RemoveDuplicates((List<T>)akHashSet);
-                            }
-                        }
-
-                        this.oSerializer.SerializeData<T>(ref akHashSet, oDbType); //Serialize all the items
-                        akHashSet.Clear();
-                        akHashSet = null;
-                        GC.Collect(2, GCCollectionMode.Forced);
-
-                        ReturnStatus = true;
-                    }
-                    
+                    // The scan caches each set as cMalwareInfo<T> entries (value and spyware id),
+                    // which these lists of bare values cannot give; the definitions database
+                    // already holds the added and lacks the removed signatures, so the cache is
+                    // made again from it.
+                    ReturnStatus = this.oSerializer.SerializeDataFromDB<T>(oDbType);
                 }
                 else
                     ReturnStatus = true;
@@ -1003,10 +964,6 @@ namespace ScanEngine.Updator
                 if (Hs_FilePaths_DeletionList != null)      { Hs_FilePaths_DeletionList.Clear(); }
                 if (Hs_Md5_DeletionList != null)            { Hs_Md5_DeletionList.Clear(); }
 
-                this.Hs_Cookies_AdditionList = this.Hs_Registry_AdditionList = null;
-                this.Hs_FileSign_AdditionList = this.Hs_Folder_AdditionList = this.Hs_Md5_AdditionList = this.Hs_FilePath_AdditionList = null;
-                this.Hs_Cookies_DeletionList = this.Hs_Registry_DeletionList = null;
-                this.Hs_FileSign_DeletionList = this.Hs_Md5_DeletionList = this.Hs_FilePaths_DeletionList = this.Hs_Folder_DeletionList = null;
                 GC.Collect();
                 #endregion
             }
