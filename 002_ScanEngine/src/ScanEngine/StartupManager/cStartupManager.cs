@@ -152,7 +152,7 @@ namespace ScanEngine.StartupManager
                                 }
 
                                 sItemName = value;
-                                sItemValue = key.GetValue(value).ToString().ToLower();
+                                sItemValue = key.GetValue(value).ToString();
                             }
                         }
 
@@ -775,7 +775,7 @@ namespace ScanEngine.StartupManager
                                     // when several triggers match. ShowScheduleTasks relies on
                                     // action 0 being an ExecAction, so this filter must stay in
                                     // step with that cast.
-                                    if (trig.TriggerType.ToString() == "DAILY" || trig.TriggerType.ToString() == "LOGON")
+                                    if (trig.TriggerType == TaskTriggerType.Daily || trig.TriggerType == TaskTriggerType.Logon)
                                     {
                                         if (tas.Definition.Actions.Count > 0 && tas.Definition.Actions[0].ActionType == TaskActionType.Execute)
                                         {
@@ -1075,7 +1075,7 @@ namespace ScanEngine.StartupManager
                         {
                             string strPathName = Path.GetDirectoryName(strFile);
                             string strlnkFileName = Path.GetFileName(strFile);
-                            string sTargetPath = Path.Combine(strPathName, strlnkFileName).ToLower();
+                            string sTargetPath = Path.Combine(strPathName, strlnkFileName);
 
                             AddItem(cSMGlobal.eCurrentStatus.Enabled, strlnkFileName, sTargetPath, cSMGlobal.eScheduleLocation.Path, strPathName, false, 0, string.Empty);
                             bRes = true;
@@ -1104,7 +1104,7 @@ namespace ScanEngine.StartupManager
                         {
                             string strPathName = Path.GetDirectoryName(strFile);
                             string strlnkFileName = Path.GetFileName(strFile);
-                            string sTargetPath = Path.Combine(strPathName, strlnkFileName).ToLower();
+                            string sTargetPath = Path.Combine(strPathName, strlnkFileName);
 
                             AddItem(cSMGlobal.eCurrentStatus.Enabled, strlnkFileName, sTargetPath, cSMGlobal.eScheduleLocation.Path, strPathName, false, 0, string.Empty);
                             bRes = true;
@@ -1149,7 +1149,7 @@ namespace ScanEngine.StartupManager
                         {
                             string strPathName = Path.GetDirectoryName(strFile);
                             string strlnkFileName = Path.GetFileName(strFile);
-                            string sTargetPath = Path.Combine(strPathName, strlnkFileName).ToLower();
+                            string sTargetPath = Path.Combine(strPathName, strlnkFileName);
 
                             // A backup file that duplicates an enabled entry or whose file is
                             // missing is deleted from the backup folder.
@@ -1181,7 +1181,7 @@ namespace ScanEngine.StartupManager
                         {
                             string strPathName = Path.GetDirectoryName(strFile);
                             string strlnkFileName = Path.GetFileName(strFile);
-                            string sTargetPath = Path.Combine(strPathName, strlnkFileName).ToLower();
+                            string sTargetPath = Path.Combine(strPathName, strlnkFileName);
 
 
                             if (!AddItem(cSMGlobal.eCurrentStatus.Disabled, strlnkFileName, sTargetPath, cSMGlobal.eScheduleLocation.Path, strPathName, false, 0, sRestoredPath))
@@ -1511,7 +1511,7 @@ namespace ScanEngine.StartupManager
             {
                 pProgram.Status = eStatus;
                 pProgram.Item = ItemName;
-                pProgram.Command = Command.ToLower();
+                pProgram.Command = Command;
                 pProgram.ScheduleLocation = ScheduleLocation;
                 pProgram.SchedulePath = SchedulePath;
                 pProgram.Wow6432Node = Wow6432Node;
@@ -1540,7 +1540,7 @@ namespace ScanEngine.StartupManager
                             if (Object.Equals(pFind, pProgram))
                                 return false;
                         }
-                        pProgram.Command = Command.ToLower();
+                        pProgram.Command = Command;
                     }
                     else
                     {
@@ -1556,10 +1556,11 @@ namespace ScanEngine.StartupManager
 
                 if (!string.IsNullOrEmpty(pProgram.Command))
                 {
-                    // Takes everything up to the last "exe" as the file path and drops any leading
-                    // "#defaultpath#\" prefixes. Example: "c:\app\run.exe -q" gives group 2 =
-                    // "c:\app\run.exe". Commands without "exe" keep the whole string.
-                    string regexPattern = @"^(#defaultpath#\\)*(.*exe)";
+                    // Takes everything up to the last "exe" as the file path and drops a leading
+                    // quote and any leading "#defaultpath#\" prefixes. Example: "c:\app\run.exe -q",
+                    // and the same with the path quoted, give group 2 = "c:\app\run.exe". Commands
+                    // without "exe" keep the whole string.
+                    string regexPattern = @"^""?(#defaultpath#\\)*(.*exe)";
                     var match = Regex.Match(pProgram.Command, regexPattern, RegexOptions.IgnoreCase);
 
                     if (match != null && !string.IsNullOrEmpty(match.Value) && match.Groups.Count > 0)
@@ -1583,8 +1584,8 @@ namespace ScanEngine.StartupManager
                         if (Wow64DisableWow64FsRedirection(ref handle))
                         {
                             // Removing "SysWOW64" from the path is done before the second
-                            // existence check. The Replace is case-sensitive, and it runs after
-                            // Command was lowercased, so a lowercased path is left unchanged.
+                            // existence check. The Replace is case-sensitive, so only that exact
+                            // spelling is removed.
                             strFilePath = strFilePath.Replace(@"SysWOW64", "");
                             if (File.Exists(strFilePath))
                             {
