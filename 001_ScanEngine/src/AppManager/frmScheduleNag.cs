@@ -54,9 +54,9 @@ namespace AppManager
                 }
                 else
                 {
-                    // Abbreviations are compared lower-cased, so the code's casing does not
-                    // matter.
-                    cGlobal.oScanSettings.CurrentLangSettings = cGlobal.oScanSettings.LanguageDetails.Where(x => x.NameAbbv.ToLower() == cGlobal.oScanSettings.LanguageCode.ToLower()).First();
+                    // Abbreviations are compared lower-cased, and the code's region ("en-US")
+                    // counts only where the abbreviation names one ("zh-tw").
+                    cGlobal.oScanSettings.CurrentLangSettings = cGlobal.oScanSettings.LanguageDetails.Where(x => (cGlobal.oScanSettings.LanguageCode.ToLower() + "-").StartsWith(x.NameAbbv.ToLower() + "-")).First();
                 }
                 
 
@@ -80,7 +80,7 @@ namespace AppManager
 
         public void LoadLanguageDetails()
         {
-            cGlobal.oScanSettings.LanguageDetails.Add(new cLanguageSettings("English", "English", "افتراضي", "Toast_English", "en", 0, cEnums.LanguageIdentifier.Lang_English, null, "EN"));
+            cGlobal.oScanSettings.LanguageDetails.Add(new cLanguageSettings("English", "English", "افتراضي", "AM", "en", 0, cEnums.LanguageIdentifier.Lang_English, null, "EN"));
             cGlobal.oScanSettings.LanguageDetails.Add(new cLanguageSettings("Dansk", "Dansk", "Danish (Standard)", "Toast_Danish_(Standard)", "da", 11, cEnums.LanguageIdentifier.Lang_Danish, null, "Dansk"));
             cGlobal.oScanSettings.LanguageDetails.Add(new cLanguageSettings("Nederlands", "Nederlands", "Dutch (Standaard)", "Toast_Dutch_(Standaard)", "nl", 11, cEnums.LanguageIdentifier.Lang_Dutch__Standard_, null, "Nederlands"));
             cGlobal.oScanSettings.LanguageDetails.Add(new cLanguageSettings("français", "français", "français (NM)", "Toast_français_(NM)", "fr", 10, cEnums.LanguageIdentifier.Lang_French__Standard_, null, "Français"));
@@ -186,7 +186,7 @@ namespace AppManager
                 {
 
                     // The path is quoted so that a space in ASP_PATH keeps it one argument.
-                    string sFilePath = "\""+cGlobal.ASP_PATH + @"AppManagerUpdate.exe" + "\"";
+                    string sFilePath = "\""+System.IO.Path.Combine(System.IO.Path.GetDirectoryName(cGlobal.ASP_PATH), @"AppManagerUpdate.exe") + "\"";
                     string sArgs = string.Join(" ", this.sParams);
                     oUtils.ExecuteProcess(sFilePath, sArgs, true, false, false);
                     // close the current instance
@@ -247,7 +247,7 @@ namespace AppManager
         {
             try
             {
-                string sFilePath = "\""+cGlobal.ASP_PATH + @"AppManagerUpdate.exe" + "\"";
+                string sFilePath = "\""+System.IO.Path.Combine(System.IO.Path.GetDirectoryName(cGlobal.ASP_PATH), @"AppManagerUpdate.exe") + "\"";
                 string sArgs = string.Join(" ", this.sParams);
                 // If another instance is running, the selection is ignored and the update program
                 // is started with the same arguments.
@@ -271,9 +271,9 @@ namespace AppManager
                     else
                     {
                         cKeyValuePair oKey = ((cKeyValuePair)this.cboSchedule.SelectedItem);
-                        // The item's key goes to ApplySchedule as an integer together with the
-                        // original arguments.
-                        oTaskScheduler.ApplySchedule(Convert.ToInt32(oKey.Key), sArgs);
+                        // The item's key goes to ApplySchedule together with the original
+                        // arguments; the keys are negative, so their size is the delay in minutes.
+                        oTaskScheduler.ApplySchedule(Math.Abs(Convert.ToInt32(oKey.Key)), sArgs);
                         cGlobal.ALLOW_APPLICATION_TO_CLOSE = true;
                     }
                     
