@@ -180,6 +180,31 @@ namespace ScanEngine.Core
         }
 
         /// <summary>
+        /// What the log upload and the optional clean know of the item while the program runs;
+        /// not serialised.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public cEnums.eThreatType ThreatType { get; set; }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public cEnums.DetectionType oDetectionType { get; set; }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public cEnums.fileStatus FileStatus { get; set; }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public cEnums.ServerResponseStatus ServerResponseStatus { get; set; }
+
+        /// <summary>
+        /// The found file's path, which Value_1 holds.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string sPath
+        {
+            get { return m_Value_1; }
+        }
+
+        /// <summary>
         /// Defaults are threat level 3 and category 2. Value_4 and Value_5 stay null.
         /// </summary>
         public cFoundItems()

@@ -480,6 +480,24 @@ namespace ScanEngine.Core
             }
         }
 
+        /// <summary>
+        /// Quarantines the optional items of the results (threat type Other) the way
+        /// RemoveSpywares quarantines all of them.
+        /// </summary>
+        public void RemoveOptionalSpywares()
+        {
+            Dictionary<string, List<cFoundItems>> dOptional = (dFinalResultList ?? new Dictionary<string, List<cFoundItems>>())
+                .Where(p => p.Value.Any(o => o.ThreatType == cEnums.eThreatType.Other))
+                .ToDictionary(p => p.Key, p => p.Value.Where(o => o.ThreatType == cEnums.eThreatType.Other).ToList());
+
+            if (m_Quarantine && dOptional.Count > 0)
+            {
+                oQuarantineSpyware.QuarantineLocation = Path.Combine(oUtils.getAppDataApplicationPath(), QuarantineFolderName);
+                m_CurrentAction = cEnums.eCurrentAction.Quarantine_In_Progress;
+                oQuarantineSpyware.QuarantineItem(ref dOptional, dOptional.Values.Sum(l => l.Count), true);
+            }
+        }
+
         private void oLoadDatabase_oShowresultProgress(cFoundItems oFoundItems)
         {
             if (oShowScanResultProgressEvent != null)
