@@ -1,9 +1,4 @@
 using ASP.Nags;
-using AdvancedSystemProtector;
-using AdvancedSystemProtector.Nags;
-using AdvancedSystemProtector.Settings;
-using ASP.DatabaseHandlers;
-using ASP.Tools;
 using ASP.UserControls;
 using HomeClientExports;
 using Microsoft.Win32.TaskScheduler;

@@ -13,6 +13,7 @@ using HomeClientExports;
 using ScanDll;
 
 using ScanEngine;
+using cGlobal = ScanEngine.cGlobal;
 using ScanEngine.Core;
 using ScanEngine.Utils;
 using ScanEngine.RegistryUtils;
@@ -22,7 +23,6 @@ using Xceed.Zip;
 using Xceed.FileSystem;
 using ASP.Nags;
 using ASP.Forms;
-using ScanEngine.DatabaseUtils;
 
 namespace ASP
 {

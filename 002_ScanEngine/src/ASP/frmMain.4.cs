@@ -19,9 +19,7 @@ using Microsoft.Win32;
 using Microsoft.Win32.TaskScheduler;
 using ScanEngine;
 using ScanEngine.Core;
-using ScanEngine.Core.Database;
 using ScanEngine.Utils;
-using SpywareProtector.Core;
 using Task = Microsoft.Win32.TaskScheduler.Task;
 
 #endregion

@@ -202,7 +202,7 @@ namespace ASP
                         notifyMainApp.Visible = true;
                     }
                     notifyMainApp.Text = cGlobal.GetProductNameFromDesc();
-                    ScanEngine.Core.cWin32APIs.ShowToFront(this.Handle);
+                    ScanEngine.cWin32APIs.ShowToFront(this.Handle);
                 }
                 oTimerPowerBundleSilentCheck.Enabled = false;
                 Application.DoEvents();
@@ -788,7 +788,7 @@ namespace ASP
             {
                 SizeInMb = cGlobal.MIN_DISK_REQUIREMENT;
             }
-            if (!ScanEngine.Core.cWin32APIs.IsMinDiskAvalaible(Directory.GetDirectoryRoot(oUtils.getAppDataApplicationPath()), SizeInMb))
+            if (!ScanEngine.cWin32APIs.IsMinDiskAvalaible(Directory.GetDirectoryRoot(oUtils.getAppDataApplicationPath()), SizeInMb))
             {
                 if (bCloseApp)
                 {

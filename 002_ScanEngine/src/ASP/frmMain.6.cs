@@ -3,12 +3,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Management;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using AppCore;
 using ScanEngine;
-using ScanEngine.Classes;
 using ScanEngine.Core;
-using ScanEngine.Helper;
-using ScanEngine.Interop;
 using Xceed.Zip;
 using static ScanEngine.Core.cEnums;
 using static ScanEngine.cGlobal;
@@ -61,7 +57,7 @@ namespace ASP
 			oFinishUI.BringToFront();
 		}
 
-		private void ShowFinishCleanScreen()
+		private void ShowFinshCleanedScreen()
 		{
 			oFinishCleanUI.refreshDetails();
 			oFinishCleanUI.Visible = true;

@@ -11,7 +11,6 @@ using System.Security.Permissions;
 using static HomeClientExports.HomeClient;
 using System.Linq;
 using Microsoft.Win32;
-using ASP.CustomControls;
 using Xceed.FileSystem;
 using Xceed.Compression;
 
@@ -164,7 +163,7 @@ namespace ASP
             // Inject the java script programatically
             HtmlElement head = webMainWindow.Document.GetElementsByTagName("head")[0];
             HtmlElement script = webMainWindow.Document.CreateElement("script");
-            ((IfacesEnumsStructsClasses.IHTMLScriptElement)(webMainWindow.Document.GetElementById("JSDisableSelection")).DomElement).text = ASP.Properties.Resources.DisableSelection;
+            webMainWindow.Document.GetElementById("JSDisableSelection").InnerText = ASP.Properties.Resources.DisableSelection;
         }
 
         /// <summary>

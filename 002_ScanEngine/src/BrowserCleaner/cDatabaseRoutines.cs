@@ -651,6 +651,11 @@ namespace BrowserCleaner
         // Derived classes should not be able to override this method. 
         private void Dispose(bool bDisposing)
         {
+            // From the finalizer the SQLite objects may be finalized already, and closing one
+            // then throws on the finalizer thread; they release themselves.
+            if (!bDisposing)
+                return;
+
             if (m_oSQLitecommand != null)
             {
                 m_oSQLitecommand.Dispose();

@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using ComTypes = System.Runtime.InteropServices.ComTypes;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using SimpleMalwareProtector;
 
 namespace BrowserCleaner
 {
@@ -517,8 +516,6 @@ namespace BrowserCleaner
             bool bReturn = false;
             try
             {
-                // If this key is absent, regKey is null and the Close call below throws. The
-                // exception is caught and logged, and the method returns false.
                 RegistryKey regKey = Registry.CurrentUser.OpenSubKey(string.Format(@"Software\Microsoft\Windows\CurrentVersion\Extstempext"), false);
                 if (regKey != null)
                 {
@@ -563,7 +560,7 @@ namespace BrowserCleaner
                         }
                     }
                 }
-                regKey.Close();
+                regKey?.Close();
                 regKey = null;
 
                 bReturn = true;
@@ -639,7 +636,7 @@ namespace BrowserCleaner
                         }
                     }
                 }
-                regKey.Close();
+                regKey?.Close();
                 regKey = null;
 
                 bReturn = true;
@@ -1623,7 +1620,7 @@ namespace BrowserCleaner
                     }
                 }
 
-                regKey.Close();
+                regKey?.Close();
                 regKey = null;
 
                 switch (oType)
@@ -1695,7 +1692,7 @@ namespace BrowserCleaner
                         }
                     }
                 }
-                regKey.Close();
+                regKey?.Close();
                 regKey = null;
 
 
@@ -1771,7 +1768,7 @@ namespace BrowserCleaner
                     }
                 }
 
-                regKey.Close();
+                regKey?.Close();
                 regKey = null;
 
                 bReturn = true;

@@ -5,6 +5,7 @@ using System.Collections;
 using Microsoft.Win32;
 using System.Xml;
 using System.ServiceProcess;
+using ScanEngine.Utils;
 namespace BrowserCleaner
 {
     public partial class cOpera : IDisposable

@@ -132,7 +132,7 @@ namespace BrowserCleaner
                                         // disabled; such rows lose their checkbox further down.
                                         // The flag is set before the status check, so it holds
                                         // even when the loop breaks on that same entry.
-                                        if (addon.AppDisabled == "APP_DISABLED_VALUE")
+                                        if (addon.AppDisabled == "1")
                                         {
                                             blnDisabledByBrowser = true;
                                         }
@@ -280,7 +280,7 @@ namespace BrowserCleaner
                             }
                         }
 
-                        strNodeCount = String.Format(cResourceManager.LoadString("txtItemsSelected"), iCount, e.Node.Nodes.Count);
+                        strNodeCount = String.Format(ScanEngine.Core.cResourceManager.LoadString("txtItemsSelected"), iCount, e.Node.Nodes.Count);
                         sizeOfCount = e.Graphics.MeasureString(strNodeCount, fontToBeUsed);
                         iWidth += Convert.ToInt32(sizeOfCount.Width);
                         enumAddonType eType = (enumAddonType)Convert.ToInt32(e.Node.Name);

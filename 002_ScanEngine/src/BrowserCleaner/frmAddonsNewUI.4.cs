@@ -10,7 +10,6 @@ using System.Management;
 using Xceed.Zip;
 using Xceed.FileSystem;
 using System.Data.SQLite;
-using BrowserCleanerSupport;
 namespace BrowserCleaner
 {
     public partial class frmAddonsNewUI : Form

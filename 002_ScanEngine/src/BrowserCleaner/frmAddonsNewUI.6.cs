@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using ASLogger;
+using ASP;
 using Microsoft.Win32;
 using System.IO;
 namespace BrowserCleaner
@@ -394,17 +394,17 @@ namespace BrowserCleaner
             {
                 string isBrowserRunning = string.Empty;
 
-                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.GetString("BrowserWorker")))
+                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.LoadString("BrowserWorker")))
                 {
                     isBrowserRunning = isBrowserRunning + "Browser Worker" + Environment.NewLine;
                 }
 
-                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.GetString("BrowserBroker")))
+                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.LoadString("BrowserBroker")))
                 {
                     isBrowserRunning = isBrowserRunning + "Browser Broker" + Environment.NewLine;
                 }
 
-                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.GetString("MicrosoftEdge")))
+                if (cBrowserCleanerGlobal.IsProcessRunning(ScanEngine.Core.cResourceManager.LoadString("MicrosoftEdge")))
                 {
                     isBrowserRunning = isBrowserRunning + "Microsoft Edge" + Environment.NewLine;
                 }

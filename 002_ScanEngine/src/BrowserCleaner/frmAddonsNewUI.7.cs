@@ -246,7 +246,7 @@ namespace BrowserCleaner
 
                     if (oBrowsers.IconInternetExplorer != null)
                     {
-                        imgList.Images.Add("logo", oBrowsers.IconInternetExplorer);
+                        imgList.Images.Add("1", oBrowsers.IconInternetExplorer);
                     }
 
                     // A browser with no entries gets one informational node instead. If the
@@ -310,7 +310,7 @@ namespace BrowserCleaner
 
                     if (oBrowsers.IconFirefox != null)
                     {
-                        imgList.Images.Add("firefox", oBrowsers.IconFirefox);
+                        imgList.Images.Add("2", oBrowsers.IconFirefox);
                     }
 
                     if (ffRootNode.Nodes.Count == 0)
@@ -369,7 +369,7 @@ namespace BrowserCleaner
 
                     if (oBrowsers.IconChrome != null)
                     {
-                        imgList.Images.Add("chrome", oBrowsers.IconChrome);
+                        imgList.Images.Add("3", oBrowsers.IconChrome);
                     }
 
                     if (googleChromeRootNode.Nodes.Count == 0)
@@ -428,7 +428,7 @@ namespace BrowserCleaner
 
                     if (oBrowsers.IconOpera != null)
                     {
-                        imgList.Images.Add("opera", oBrowsers.IconOpera);
+                        imgList.Images.Add("4", oBrowsers.IconOpera);
                     }
 
                     if (operaRootNode.Nodes.Count == 0)
@@ -487,7 +487,7 @@ namespace BrowserCleaner
 
                     if (oBrowsers.IconSafari != null)
                     {
-                        imgList.Images.Add("safari", oBrowsers.IconSafari);
+                        imgList.Images.Add("5", oBrowsers.IconSafari);
                     }
 
                     if (safariRootNode.Nodes.Count == 0)
@@ -576,8 +576,8 @@ namespace BrowserCleaner
                 #region["Apply Resources"]
                 // The generic browser and arrow images go in after the per-browser icons. Both are
                 // loaded from the product's image resource folder.
-                imgList.Images.Add("browser", GetBMPFromResource(cGlobal.GetProductImageResourcesPath(), "icon-16-browser-general.png"));
-                imgList.Images.Add("arrow", GetBMPFromResource(cGlobal.GetProductImageResourcesPath(), "imgArrow.png"));
+                imgList.Images.Add("browser", GetBMPFromResource(cGlobal.GetApplicationPath(), "icon-16-browser-general.png"));
+                imgList.Images.Add("arrow", GetBMPFromResource(cGlobal.GetApplicationPath(), "imgArrow.png"));
                 #endregion
 
                 #region[Homepage and SearchEngines]
@@ -656,7 +656,7 @@ namespace BrowserCleaner
             {
                 // Errors here are only logged, so the form stays open with whatever was built
                 // before the failure.
-                cBrowserCleanerGlobal.oLogger.WriteLog(this, "backgroundWorker1_RunWorkerCompleted", ex.Message);
+                cBrowserCleanerGlobal.oLogger.WriteLog(Name, "backgroundWorker1_RunWorkerCompleted", ex.Message);
             }
             finally
             {
@@ -704,7 +704,7 @@ namespace BrowserCleaner
             }
             catch (Exception ex)
             {
-                cBrowserCleanerGlobal.oLogger.WriteLog(this, "LoadWhiteListDatabase", ex.Message);
+                cBrowserCleanerGlobal.oLogger.WriteLog(Name, "LoadWhiteListDatabase", ex.Message);
             }
             finally
             {
@@ -755,7 +755,7 @@ namespace BrowserCleaner
             }
             catch (Exception ex)
             {
-                cBrowserCleanerGlobal.oLogger.WriteLog(this, "LoadSafeListDatabase", ex.Message);
+                cBrowserCleanerGlobal.oLogger.WriteLog(Name, "LoadSafeListDatabase", ex.Message);
 
             }
             finally
@@ -805,7 +805,7 @@ namespace BrowserCleaner
             }
             catch (Exception ex)
             {
-                cBrowserCleanerGlobal.oLogger.WriteLog(this, "LoadSafeListForLikeDatabase", ex.Message);
+                cBrowserCleanerGlobal.oLogger.WriteLog(Name, "LoadSafeListForLikeDatabase", ex.Message);
 
             }
             finally

@@ -164,7 +164,7 @@ namespace BrowserCleaner
                                     // path passed to ScanFile. FindIndex returns only the first
                                     // match, so a second add-on with the same path in the same
                                     // list is never marked.
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.sFileName);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -178,7 +178,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailFF>> oAddonItem in oBrowsers.FFAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.sFileName);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -192,7 +192,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailGoogleChrome>> oAddonItem in oBrowsers.GoogleChromeAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.sFileName);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -206,7 +206,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailOpera>> oAddonItem in oBrowsers.OperaAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.sFileName);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -220,7 +220,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailSafari>> oAddonItem in oBrowsers.SafariAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.sFileName);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -286,7 +286,7 @@ namespace BrowserCleaner
                 {
                     if (oData.OpenDatabase() == true)
                     {
-                        if (oData.IsTableExists(cGlobal.TABLE_NAME_DISABLEITEMSLIST) == true)
+                        if (oData.IsTableExists("DisableList") == true)
                         {
                             // The LEFT OUTER JOIN keeps every DisableList row. orgFound is 1 when
                             // a Top50List row has the same type and name, otherwise 0. For
@@ -405,11 +405,9 @@ namespace BrowserCleaner
                                         oAddonTemp.Infected = eScanStatus.Clean;
                                     }
 
-                                    // Firefox reports its state through Active rather than
-                                    // AddonEnabled. Convert.ToBoolean throws on a value it cannot
-                                    // convert, which the catch only logs, and that ends the whole
-                                    // loop for the remaining Firefox entries.
-                                    AddItemToList(tParentNode, oAddonTemp.Name, oAddonTemp.Type, Convert.ToBoolean(oAddonTemp.Active));
+                                    // Firefox reports its state through Active ("1" or "0")
+                                    // rather than AddonEnabled.
+                                    AddItemToList(tParentNode, oAddonTemp.Name, oAddonTemp.Type, oAddonTemp.Active == "1");
                                 }
                             }
 

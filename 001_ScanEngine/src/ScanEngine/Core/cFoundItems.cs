@@ -196,6 +196,12 @@ namespace ScanEngine.Core
         public cEnums.ServerResponseStatus ServerResponseStatus { get; set; }
 
         /// <summary>
+        /// 1 when an older scan log holds the item, 0 for the newest log's own.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public int AlreadyExistsInPreviousLog { get; set; }
+
+        /// <summary>
         /// The found file's path, which Value_1 holds.
         /// </summary>
         [System.Xml.Serialization.XmlIgnore]

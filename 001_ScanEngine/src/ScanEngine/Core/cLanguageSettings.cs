@@ -18,6 +18,26 @@ namespace ScanEngine.Core
         /// </summary>
         public string IniName { get; private set; }
 
+        /// <summary>
+        /// Font size in pixels for text that has to fit a fixed space in this language: the size
+        /// given at construction, or 12, the screens' normal size, when that is 0.
+        /// </summary>
+        public int ReduceFontSize { get; private set; }
+
+        /// <summary>
+        /// Captions the update wizard puts before its status text and before its step count, in
+        /// the language loaded.
+        /// </summary>
+        public string StringScanStatus
+        {
+            get { return cResourceManager.LoadString("STRING_SCAN_STATUS"); }
+        }
+
+        public string StringTotalProgress
+        {
+            get { return cResourceManager.LoadString("STRING_TOTAL_PROGRESS"); }
+        }
+
         public cLanguageSettings(string sDisplayName, string sNativeName, string sNameEn, string sIniName, string sNameAbbv, int nFontSizeOffset, cEnums.LanguageIdentifier eLangIdentifier, Image oFlag, string sHTMLImageName)
         {
             DisplayName = sDisplayName;
@@ -26,6 +46,7 @@ namespace ScanEngine.Core
             NameAbbv = sNameAbbv;
             LangIdentifier = eLangIdentifier;
             HTMLImageName = sHTMLImageName;
+            ReduceFontSize = nFontSizeOffset == 0 ? 12 : nFontSizeOffset;
         }
     }
 }

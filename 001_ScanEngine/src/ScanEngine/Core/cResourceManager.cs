@@ -16,6 +16,44 @@ namespace ScanEngine.Core
         private cIniFile oIniReader;
         private static Dictionary<string, string> UniqueStrings = new Dictionary<string, string>();
 
+        /// <summary>
+        /// Placeholder in the language strings that the screens replace with the product name,
+        /// e.g. "Close the window, keep [PRODUCT_NAME] running".
+        /// </summary>
+        public const string STRING_PRODUCT_NAME = "[PRODUCT_NAME]";
+
+        private static System.Drawing.Image m_SelectedArrow;
+        private static System.Drawing.Image m_NormalArrow;
+
+        /// <summary>
+        /// Arrow beside an update-wizard step that is running or done. The library holds no
+        /// images, so it is drawn on first use (16 x 16, the wizard's highlight colour).
+        /// </summary>
+        public static System.Drawing.Image SelectedArrow
+        {
+            get { return m_SelectedArrow ?? (m_SelectedArrow = DrawArrow(System.Drawing.Color.FromArgb(254, 204, 38))); }
+        }
+
+        /// <summary>
+        /// Arrow beside an update-wizard step that has not started, in the wizard's normal colour.
+        /// </summary>
+        public static System.Drawing.Image NormalArrow
+        {
+            get { return m_NormalArrow ?? (m_NormalArrow = DrawArrow(System.Drawing.Color.FromArgb(255, 239, 187))); }
+        }
+
+        private static System.Drawing.Image DrawArrow(System.Drawing.Color oColor)
+        {
+            System.Drawing.Bitmap oArrow = new System.Drawing.Bitmap(16, 16);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(oArrow))
+            using (System.Drawing.SolidBrush oBrush = new System.Drawing.SolidBrush(oColor))
+            {
+                g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                g.FillPolygon(oBrush, new[] { new System.Drawing.Point(4, 2), new System.Drawing.Point(13, 8), new System.Drawing.Point(4, 14) });
+            }
+            return oArrow;
+        }
+
         public cResourceManager()
         {
             oUtils = new CUtils();

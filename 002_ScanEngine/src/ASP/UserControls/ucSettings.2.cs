@@ -11,7 +11,6 @@ using Microsoft.Win32.TaskScheduler;
 using System.ServiceProcess;
 using System.Drawing;
 using System.ComponentModel;
-using ScanEngine.Core.Dialogs;
 using System.Security.Permissions;
 using System.Security.Principal;
 using System.Security.Cryptography;
@@ -25,6 +24,47 @@ namespace ASP.UserControls
 {
     public partial class ucSettings : UserControl
     {
+        /// <summary>
+        /// Set by frmMain when a scan is to follow the update in progress.
+        /// </summary>
+        public bool StartScanAfterUpdate;
+        private bool bShowUpToDateMsg;
+        private bool ShowUpateMSG;
+        private string sUpdateProgressTitle;
+        private eWizardState currentWizardState;
+
+        /// <summary>
+        /// frmMain's names for the update wizard's "update now" button and the scan page's start
+        /// button.
+        /// </summary>
+        internal cMultiResButton btnUpdate => cBtnDownloadUpdateNow;
+        internal cMultiResButton btnScan => cbtnStartCustomScan;
+
+        /// <summary>
+        /// Shows the update page. ClickUpdateSettingsTab calls it with null arguments.
+        /// </summary>
+        void cTabUpdateSettings_Click(object sender, EventArgs e)
+        {
+            cTabUpdateSettings.Checked = true;
+            cTabMainSettings.ShowTab("UpdateSettings");
+        }
+
+        /// <summary>
+        /// Puts the saved internet (proxy) settings in force for the program's web requests that
+        /// do not load them themselves, as the updater does.
+        /// </summary>
+        void ApplyInternetSettings()
+        {
+            try
+            {
+                System.Net.WebRequest.DefaultWebProxy = cGlobal.oScanSettings.LoadProxySettings();
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("Exception in {0}. Exception Message :{1}", this, ex.Message));
+            }
+        }
+
         private void rdNoTask_CheckedChanged(object sender, EventArgs e)
         {
             // Choosing "no task" disables the schedule controls and clears every weekday. After
@@ -48,8 +88,7 @@ namespace ASP.UserControls
                 cboProgramControl.Items.Add(cResourceManager.LoadString(SimpleAV_Strings.GENERAL_WINDOW_CLOSE_OPTION_1).Replace(cResourceManager.STRING_PRODUCT_NAME, cGlobal.GetProductNameFromDesc()));   //Only close window, App should still run in system tray
                 cboProgramControl.Items.Add(cResourceManager.LoadString(SimpleAV_Strings.GENERAL_WINDOW_CLOSE_OPTION_2).Replace(cResourceManager.STRING_PRODUCT_NAME, cGlobal.GetProductNameFromDesc()));//Close window and exit application
 
-                // The exit option is always selected here, not the saved ExitOnClose value.
-                cboProgramControl.SelectedIndex = 1;
+                cboProgramControl.SelectedIndex = Convert.ToInt32(cGlobal.oScanSettings.ExitOnClose);
 
                 // The data source is only bound once, so reloading does not rebuild the list and
                 // lose the bindings.
@@ -57,7 +96,7 @@ namespace ASP.UserControls
                 {
                     cboGenLanguage.DataSource = cGlobal.oScanSettings.LanguageDetails;
                     cboGenLanguage.DisplayMember = "NameEn";
-                    cboGenLanguage.ValueMember = "LanguageIdentifier";
+                    cboGenLanguage.ValueMember = "LangIdentifier";
                 }
 
                 cboGenLanguage.SelectedItem = cGlobal.oScanSettings.CurrentLangSettings;
@@ -86,7 +125,7 @@ namespace ASP.UserControls
                     cGlobal.oScanSettings.LanguagePref = Convert.ToInt32(cboGenLanguage.SelectedValue);
                     // First() throws if no language has the chosen identifier, and the catch logs
                     // it.
-                    cGlobal.oScanSettings.CurrentLangSettings = cGlobal.oScanSettings.LanguageDetails.Where(oLang => oLang.LangIdentifier == cGlobal.oScanSettings.LanguagePref).First();
+                    cGlobal.oScanSettings.CurrentLangSettings = cGlobal.oScanSettings.LanguageDetails.Where(oLang => (int)oLang.LangIdentifier == cGlobal.oScanSettings.LanguagePref).First();
                     cGlobal.oScanSettings.LanguageCode = cGlobal.oScanSettings.CurrentLangSettings.NameAbbv.ToLower();
 
                     if (MessageBoxEx.Show(this, cResourceManager.LoadString(SimpleAV_Strings.CONFIRMATION_ON_APPLICATION_RESTART), cGlobal.GetProductNameFromDesc(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -681,6 +720,7 @@ namespace ASP.UserControls
         {
             try
             {
+                currentWizardState = oWizardState;
                 // Step colours: the active step is highlighted, and finished or pending steps use
                 // the normal colour. Finished steps get a check mark in their format string. Step
                 // 3 gets "x" in the install state.

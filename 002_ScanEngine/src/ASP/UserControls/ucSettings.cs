@@ -7,7 +7,6 @@ using ScanEngine;
 using ScanEngine.Core;
 using ScanEngine.Utils;
 using ScanEngine.Data;
-using ScanEngine.Dlls;
 using Microsoft.Win32.TaskScheduler;
 using System.Linq;
 using Microsoft.Win32;
@@ -18,7 +17,143 @@ namespace ASP.UserControls
 {
     public partial class ucSettings : UserControl
     {
+        private CUtils oUtils = new CUtils();
+        private cSQliteFunction oDbf = new cSQliteFunction();
+
+        /// <summary>
+        /// The drives a deep scan covers, each enabled (1); the scan page's path list starts from
+        /// them while no scan paths were saved.
+        /// </summary>
+        private List<KeyValuePair<string, int>> oLsDeepScanList = new List<KeyValuePair<string, int>>();
+
+        private bool b_mScheduleExists;
+        private bool bUpdateSchedule;
+
+        /// <summary>
+        /// The settings screen is a direct child of the main window.
+        /// </summary>
+        private frmMain ofrmMainObj
+        {
+            get { return (frmMain)Parent; }
+        }
+
+        /// <summary>
+        /// Loads every page from the settings as they are now. frmMain calls it each time the
+        /// settings screen is shown.
+        /// </summary>
+        public void InitControl()
+        {
+            try
+            {
+                cGlobal.oScanSettings.GetCustomScanSettings();
+                rbCustomScan.Checked = cGlobal.oScanParams.ScanType == cEnums.eScanType.CustomScan;
+                rbDeepScan.Checked = !rbCustomScan.Checked;
+                chkFileSystem.Checked = cGlobal.oScanParams.ScanFileSystem;
+                chkRegistry.Checked = cGlobal.oScanParams.ScanRegistry;
+                chkCookies.Checked = cGlobal.oScanParams.ScanCookies;
+                chkMemory.Checked = cGlobal.oScanParams.ScanMemory;
+                chkWindowsSettings.Checked = cGlobal.oScanParams.ScanWindowsSettings;
+                chkLstCustomPath.Items.Clear();
+                rbCustomScan_Click(this, EventArgs.Empty);
+
+                RefillExclusionList();
+                // The schedule shown is the one in the task store, copied into the schedule
+                // database first.
+                SaveScheduleFromTaskScheduler();
+
+                chkAutoUpdate.Checked = cGlobal.oScanSettings.AutoUpdate;
+                chkGenScanCompress.Checked = cGlobal.oScanSettings.ScanCompressedFile;
+                chkGenFth.Checked = cGlobal.FILEHELPER_ENABLED;
+                LoadGeneralSettings();
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("{0:U} + {1}", this, ex.Message));
+            }
+        }
+
+        #region Tab Events
+        // The tab strip of cTabMainSettings is hidden; these buttons show its pages.
+        void cTabScanSettings_Click(object sender, EventArgs e)
+        {
+            cTabMainSettings.ShowTab("ScanSettings");
+        }
+        void cTabExclusion_Click(object sender, EventArgs e)
+        {
+            cTabMainSettings.ShowTab("Exclusion");
+        }
+        /// <summary>
+        /// Also called by frmMain, with null arguments, to open the schedule for "-scheduler".
+        /// </summary>
+        public void cTabSchedule_Click(object sender, EventArgs e)
+        {
+            cTabSchedule.Checked = true;
+            cTabMainSettings.ShowTab("Schedule");
+        }
+        void cTabGeneral_Click(object sender, EventArgs e)
+        {
+            cTabMainSettings.ShowTab("General");
+        }
+        #endregion
+
         #region Click Events
+        /// <summary>
+        /// Shared by both scan-type radios, and run when an area change switches to custom. A deep
+        /// scan covers every area, so choosing it checks them all. The path list is filled here
+        /// when it is empty: from the saved scan paths or, while none were saved, from the drives,
+        /// all checked.
+        /// </summary>
+        void rbCustomScan_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (rbDeepScan.Checked)
+                {
+                    chkFileSystem.Checked = chkRegistry.Checked = chkCookies.Checked = chkMemory.Checked = chkWindowsSettings.Checked = true;
+                }
+                if (chkLstCustomPath.Items.Count == 0)
+                {
+                    if (cGlobal.oScanParams.CustomScanItems.Count == 0)
+                    {
+                        oLsDeepScanList.Clear();
+                        Environment.GetLogicalDrives().All(AddDeepScanPath);
+                        oLsDeepScanList.ForEach(AddCustomScanItem);
+                    }
+                    else
+                    {
+                        cGlobal.oScanParams.CustomScanItems.ForEach(AddCustomPathToList);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("{0:U} + {1}", this, ex.Message));
+            }
+        }
+        /// <summary>
+        /// Stores the scan page in cGlobal.oScanParams and the settings database: the scan type,
+        /// the areas, and every listed path with its check mark (1 checked, 0 not), so unchecked
+        /// paths stay listed.
+        /// </summary>
+        void SaveScanSettings()
+        {
+            try
+            {
+                cGlobal.oScanParams.ScanType = rbCustomScan.Checked ? cEnums.eScanType.CustomScan : cEnums.eScanType.DeepScan;
+                cGlobal.oScanParams.ScanFileSystem = chkFileSystem.Checked;
+                cGlobal.oScanParams.ScanRegistry = chkRegistry.Checked;
+                cGlobal.oScanParams.ScanCookies = chkCookies.Checked;
+                cGlobal.oScanParams.ScanMemory = chkMemory.Checked;
+                cGlobal.oScanParams.ScanWindowsSettings = chkWindowsSettings.Checked;
+                cGlobal.oScanParams.CustomScanItems = Enumerable.Range(0, chkLstCustomPath.Items.Count)
+                    .Select(i => new KeyValuePair<string, int>(chkLstCustomPath.Items[i].ToString(), chkLstCustomPath.GetItemChecked(i) ? 1 : 0)).ToList();
+                cGlobal.oScanSettings.SaveCustomScanSettings();
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("{0:U} + {1}", this, ex.Message));
+            }
+        }
         void cbtnCustomScanApply_Click(object sender, EventArgs e)
         {
             try
@@ -218,6 +353,91 @@ namespace ASP.UserControls
 
         #region Schedule Settings
 
+        /// <summary>
+        /// Shared by the schedule radios, the weekday boxes, the scan choice and the date and time
+        /// pickers: days can be chosen only for a weekly schedule and a date and time for any
+        /// schedule, and any change enables Apply.
+        /// </summary>
+        private void chkThursday_CheckedChanged(object sender, EventArgs e)
+        {
+            grpSelectDay.Enabled = rdWeekly.Checked;
+            cplScheduleDateTime.Enabled = dtPicker.Enabled = timePicker.Enabled = !rdNoTask.Checked;
+            bUpdateSchedule = cBtnScheduleApply.Enabled = true;
+        }
+
+        /// <summary>
+        /// The schedule summary under the schedule page: i_Schedule is the stored trigger type
+        /// (Time, Daily or Weekly; anything else, such as 8, means no schedule), daysOfWeekValue
+        /// the sum of the weekly trigger's DaysOfTheWeek flags.
+        /// </summary>
+        string GetScheduleSettingString(int i_Schedule, int daysOfWeekValue, DateTime dtScheduleDateTime)
+        {
+            switch (i_Schedule)
+            {
+                case (int)TaskTriggerType.Time:
+                    return string.Format(cResourceManager.LoadString(SimpleAV_Strings.SCHEDULE_ONCE), dtScheduleDateTime.ToShortDateString(), dtScheduleDateTime.ToShortTimeString());
+                case (int)TaskTriggerType.Daily:
+                    return string.Format(cResourceManager.LoadString(SimpleAV_Strings.SCHEDULE_DAILY), dtScheduleDateTime.ToShortTimeString());
+                case (int)TaskTriggerType.Weekly:
+                    DayTranslator oDayTranslator = new DayTranslator();
+                    oDayTranslator.arrTranslatedDays = new List<string>();
+                    foreach (DaysOfTheWeek oDay in new[] { DaysOfTheWeek.Monday, DaysOfTheWeek.Tuesday, DaysOfTheWeek.Wednesday, DaysOfTheWeek.Thursday, DaysOfTheWeek.Friday, DaysOfTheWeek.Saturday, DaysOfTheWeek.Sunday })
+                    {
+                        if ((daysOfWeekValue & (int)oDay) != 0)
+                        {
+                            oDayTranslator.TranslateDay(oDay.ToString());
+                        }
+                    }
+                    return string.Format(cResourceManager.LoadString(SimpleAV_Strings.SCHEDULE_WEEKLY), string.Join(", ", oDayTranslator.arrTranslatedDays), dtScheduleDateTime.ToShortTimeString());
+                default:
+                    return cResourceManager.LoadString(SimpleAV_Strings.SCHEDULE_NONE);
+            }
+        }
+
+        /// <summary>
+        /// Keeps the IPM task, cGlobal.SR_IPM_SCHEDULE_NAME_NEW, in the task store: Create
+        /// registers it (again), a daily start of this program in IPM mode; Delete removes it;
+        /// Generate_UID writes the program's UID file, client.xml in the application data folder,
+        /// when it is missing. frmMain uses no other state.
+        /// </summary>
+        public void CreateOrUpdateIPMSchedular(eIPMScheduleStatus oStatus)
+        {
+            try
+            {
+                switch (oStatus)
+                {
+                    case eIPMScheduleStatus.Create:
+                        using (TaskService ts = new TaskService())
+                        {
+                            TaskDefinition td = ts.NewTask();
+                            td.Principal.LogonType = TaskLogonType.InteractiveToken;
+                            using (DailyTrigger trigger = new DailyTrigger())
+                            {
+                                trigger.StartBoundary = DateTime.Now;
+                                td.Triggers.Add(trigger);
+                            }
+                            td.Actions.Add(new ExecAction(Application.ExecutablePath, cGlobal.SR_IPM_MODE_AUTOSTART));
+                            ts.RootFolder.RegisterTaskDefinition(cGlobal.SR_IPM_SCHEDULE_NAME_NEW, td);
+                        }
+                        break;
+                    case eIPMScheduleStatus.Delete:
+                        new cTaskScheduler().DeleteSchedule(cGlobal.SR_IPM_SCHEDULE_NAME_NEW);
+                        break;
+                    case eIPMScheduleStatus.Generate_UID:
+                        string sUidFile = Path.Combine(oUtils.getAppDataApplicationPath(), "client.xml");
+                        if (!File.Exists(sUidFile))
+                        {
+                            File.WriteAllText(sUidFile, Guid.NewGuid().ToString());
+                        }
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("{0:U} + {1}", this, ex.Message));
+            }
+        }
+
         void SaveSchedule(int AddedValue, DateTime dtScheduleDateTime)
         {
             try
@@ -349,7 +569,7 @@ namespace ASP.UserControls
                             iTask_Tuesday = iSetOneForValue;
                             iTask_Monday = iSetOneForValue;
 
-                            daysOfWeek_Number = iSetOneForValue;
+                            daysOfWeek_Number = (int)DaysOfTheWeek.All;
                         }
                         else
                         {
@@ -473,7 +693,7 @@ namespace ASP.UserControls
                                     oScanType = ScanEngine.Core.cEnums.eScanType.DeepScan;
                                 }
                                 //set the next scheduled date for scan
-                                cGlobal.oRegSettings.PbScheduleTime = tf.Tasks[cGlobal.GetSchedulerName()].NextRunTime;
+                                cGlobal.oRegSettings.PbScheduleTime = t.NextRunTime;
                             }
                             // The flag lets the outer loop stop as soon as the inner loop has
                             // found a match.
@@ -505,7 +725,7 @@ namespace ASP.UserControls
                 oDbf.CreateConnection(oUtils.getAppDataApplicationPath(), cDataType.cScheduleDbFile, false, true);
                 if (oDbf.doesTableExist(cDataType.TableSchoduleSettings))
                 {
-                    string sSelQuery = "SELECT * FROM " + cDataType.TableSchoduleSettings + "";
+                    string sSelQuery = "SELECT 0, * FROM " + cDataType.TableSchoduleSettings + "";
                     SQLiteDataReader oReader = oDbf.SelectDataReader(sSelQuery);
                     while (oReader.Read())
                     {
@@ -594,7 +814,7 @@ namespace ASP.UserControls
                                 if (DateTime.Now.Subtract(dtRecordedDateTime).TotalSeconds > 0)
                                 {
                                     cTaskScheduler oTaskScheduler = new cTaskScheduler();
-                                    oTaskScheduler.DeleteSchedule(cGlobal.GetSchedulerName());
+                                    oTaskScheduler.DeleteSchedule(cGlobal.GetProductNameFromDesc());
                                     rdNoTask.Checked = true;
                                     SaveSchedule(0, dtRecordedDateTime);
                                     // The recursive reload finds an empty table, so it shows the

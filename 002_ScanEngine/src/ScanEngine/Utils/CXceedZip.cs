@@ -17,7 +17,7 @@ namespace ScanEngine.Utils
     /// single entries. Failures are logged through oUtils and reported as a false return value
     /// rather than thrown.
     /// </summary>
-    public class cXceedZip
+    public partial class cXceedZip
     {
         public delegate void delZipProgress(object sender, cProgressArgs oProgressEventArg);
 

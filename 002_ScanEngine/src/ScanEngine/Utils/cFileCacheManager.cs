@@ -13,7 +13,7 @@ namespace ScanEngine.Utils
     /// compare across machines, users and Windows versions. Each method tries its prefixes in a
     /// fixed order and stops at the first one that matches.
     /// </summary>
-    public class cFileCacheManager
+    public partial class cFileCacheManager
     {
         private static ulong arrindex = 0;
 

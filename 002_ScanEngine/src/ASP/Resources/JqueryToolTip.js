@@ -1,0 +1,1 @@
+// Not used by any page here: tool tips are shown without a script.

@@ -1,0 +1,1 @@
+// Not used by any page here.

@@ -1,0 +1,1 @@
+// Not used by any page here: the pages run with plain script only.
