@@ -99,6 +99,9 @@ namespace ASP
         /// </summary>
         public frmMain(string[] args)
         {
+            // The screens read their strings (AM.ini beside the program) when they are made.
+            new cResourceManager().LoadStringsFromIni();
+
             COMMAND_LINE_PARAM = new List<string>(args ?? new string[0]);
             HAS_CMD_PARAM = COMMAND_LINE_PARAM.Count > 0;
             LAUNCHED_FROM_STARTUP = COMMAND_LINE_PARAM.Contains("/" + cGlobal.STARTUP_SWITCH);

@@ -2103,7 +2103,7 @@ namespace ScanEngine.Core
             {
                 if (oDbf.doesTableExist("Tbl_ShieldSettings"))
                 {
-                    uint nId = oDbf.getMax("Tbl_ShieldSettings", "ID", "ShieldType=" + (int)oShieldType);
+                    uint nId = oDbf.getScalar("SELECT max(ID) FROM Tbl_ShieldSettings WHERE ShieldType=?", oShieldType.ToString());
                     if (nId > 0)
                     {
                         oDbf.deleteData("UPDATE Tbl_ShieldSettings SET IsEnabled=" + Convert.ToInt32(EnabledState) + " WHERE ID=" + nId);

@@ -79,7 +79,7 @@ namespace ASP.UserControls
             this.clblCleanTitle.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
             this.clblCleanTitle.Location = new System.Drawing.Point(30, 40);
             this.clblCleanTitle.Name = "clblCleanTitle";
-            this.clblCleanTitle.Size = new System.Drawing.Size(700, 24);
+            this.clblCleanTitle.Size = new System.Drawing.Size(540, 24);
             this.clblCleanTitle.TabIndex = 0;
             this.clblCleanTitle.UseCompatibleTextRendering = true;
             // 
@@ -87,7 +87,7 @@ namespace ASP.UserControls
             // 
             this.prgBarClean.Location = new System.Drawing.Point(30, 80);
             this.prgBarClean.Name = "prgBarClean";
-            this.prgBarClean.Size = new System.Drawing.Size(700, 20);
+            this.prgBarClean.Size = new System.Drawing.Size(540, 20);
             this.prgBarClean.TabIndex = 1;
             // 
             // clblCleanItem
@@ -95,7 +95,7 @@ namespace ASP.UserControls
             this.clblCleanItem.AutoEllipsis = true;
             this.clblCleanItem.Location = new System.Drawing.Point(30, 115);
             this.clblCleanItem.Name = "clblCleanItem";
-            this.clblCleanItem.Size = new System.Drawing.Size(700, 40);
+            this.clblCleanItem.Size = new System.Drawing.Size(540, 40);
             this.clblCleanItem.TabIndex = 2;
             this.clblCleanItem.UseCompatibleTextRendering = true;
             // 
@@ -107,7 +107,7 @@ namespace ASP.UserControls
             this.Controls.Add(this.clblCleanItem);
             this.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.Name = "ucCleaner";
-            this.Size = new System.Drawing.Size(760, 470);
+            this.Size = new System.Drawing.Size(600, 568);
             this.ResumeLayout(false);
         }
     }

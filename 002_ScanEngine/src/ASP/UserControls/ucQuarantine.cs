@@ -216,7 +216,7 @@ namespace ASP.UserControls
             this.clblQuarantineTitle.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
             this.clblQuarantineTitle.Location = new System.Drawing.Point(20, 15);
             this.clblQuarantineTitle.Name = "clblQuarantineTitle";
-            this.clblQuarantineTitle.Size = new System.Drawing.Size(720, 22);
+            this.clblQuarantineTitle.Size = new System.Drawing.Size(560, 22);
             this.clblQuarantineTitle.TabIndex = 0;
             this.clblQuarantineTitle.UseCompatibleTextRendering = true;
             // 
@@ -229,29 +229,33 @@ namespace ASP.UserControls
             this.chType});
             this.lvQuarantine.FullRowSelect = true;
             this.lvQuarantine.HideSelection = false;
+            this.lvQuarantine.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
             this.lvQuarantine.Location = new System.Drawing.Point(20, 45);
             this.lvQuarantine.Name = "lvQuarantine";
-            this.lvQuarantine.Size = new System.Drawing.Size(720, 330);
+            this.lvQuarantine.Size = new System.Drawing.Size(560, 420);
             this.lvQuarantine.TabIndex = 1;
             this.lvQuarantine.UseCompatibleStateImageBehavior = false;
             this.lvQuarantine.View = System.Windows.Forms.View.Details;
             // 
             // chSpywareName
             // 
-            this.chSpywareName.Width = 200;
+            this.chSpywareName.Width = 150;
             // 
             // chItem
             // 
-            this.chItem.Width = 400;
+            this.chItem.Width = 300;
             // 
             // chType
             // 
-            this.chType.Width = 100;
+            this.chType.Width = 90;
             // 
             // btnRestore
             // 
+            this.btnRestore.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnRestore.Enabled = false;
-            this.btnRestore.Location = new System.Drawing.Point(520, 385);
+            this.btnRestore.Location = new System.Drawing.Point(360, 475);
             this.btnRestore.Name = "btnRestore";
             this.btnRestore.Size = new System.Drawing.Size(105, 25);
             this.btnRestore.TabIndex = 2;
@@ -260,8 +264,9 @@ namespace ASP.UserControls
             // 
             // btnDelete
             // 
+            this.btnDelete.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnDelete.Enabled = false;
-            this.btnDelete.Location = new System.Drawing.Point(635, 385);
+            this.btnDelete.Location = new System.Drawing.Point(475, 475);
             this.btnDelete.Name = "btnDelete";
             this.btnDelete.Size = new System.Drawing.Size(105, 25);
             this.btnDelete.TabIndex = 3;
@@ -270,10 +275,12 @@ namespace ASP.UserControls
             // 
             // clblQuarantineStatus
             // 
+            this.clblQuarantineStatus.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
             this.clblQuarantineStatus.AutoEllipsis = true;
-            this.clblQuarantineStatus.Location = new System.Drawing.Point(20, 420);
+            this.clblQuarantineStatus.Location = new System.Drawing.Point(20, 510);
             this.clblQuarantineStatus.Name = "clblQuarantineStatus";
-            this.clblQuarantineStatus.Size = new System.Drawing.Size(720, 40);
+            this.clblQuarantineStatus.Size = new System.Drawing.Size(560, 40);
             this.clblQuarantineStatus.TabIndex = 4;
             this.clblQuarantineStatus.UseCompatibleTextRendering = true;
             // 
@@ -292,7 +299,7 @@ namespace ASP.UserControls
             this.Controls.Add(this.clblQuarantineStatus);
             this.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.Name = "ucQuarantine";
-            this.Size = new System.Drawing.Size(760, 470);
+            this.Size = new System.Drawing.Size(600, 568);
             this.ResumeLayout(false);
         }
     }

@@ -391,7 +391,7 @@ namespace ASP.UserControls
             this.clblShieldsTitle.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
             this.clblShieldsTitle.Location = new System.Drawing.Point(20, 15);
             this.clblShieldsTitle.Name = "clblShieldsTitle";
-            this.clblShieldsTitle.Size = new System.Drawing.Size(720, 22);
+            this.clblShieldsTitle.Size = new System.Drawing.Size(560, 22);
             this.clblShieldsTitle.TabIndex = 0;
             this.clblShieldsTitle.UseCompatibleTextRendering = true;
             // 
@@ -399,7 +399,7 @@ namespace ASP.UserControls
             // 
             this.chkHostShield.Location = new System.Drawing.Point(30, 55);
             this.chkHostShield.Name = "chkHostShield";
-            this.chkHostShield.Size = new System.Drawing.Size(700, 24);
+            this.chkHostShield.Size = new System.Drawing.Size(540, 24);
             this.chkHostShield.TabIndex = 1;
             this.chkHostShield.UseVisualStyleBackColor = true;
             this.chkHostShield.CheckedChanged += new System.EventHandler(this.chkHostShield_CheckedChanged);
@@ -408,7 +408,7 @@ namespace ASP.UserControls
             // 
             this.chkIEHomeShield.Location = new System.Drawing.Point(30, 90);
             this.chkIEHomeShield.Name = "chkIEHomeShield";
-            this.chkIEHomeShield.Size = new System.Drawing.Size(700, 24);
+            this.chkIEHomeShield.Size = new System.Drawing.Size(540, 24);
             this.chkIEHomeShield.TabIndex = 2;
             this.chkIEHomeShield.UseVisualStyleBackColor = true;
             this.chkIEHomeShield.CheckedChanged += new System.EventHandler(this.chkIEHomeShield_CheckedChanged);
@@ -417,7 +417,7 @@ namespace ASP.UserControls
             // 
             this.clblShieldStatus.Location = new System.Drawing.Point(30, 130);
             this.clblShieldStatus.Name = "clblShieldStatus";
-            this.clblShieldStatus.Size = new System.Drawing.Size(700, 40);
+            this.clblShieldStatus.Size = new System.Drawing.Size(540, 40);
             this.clblShieldStatus.TabIndex = 3;
             this.clblShieldStatus.UseCompatibleTextRendering = true;
             // 
@@ -435,7 +435,7 @@ namespace ASP.UserControls
             this.Controls.Add(this.clblShieldStatus);
             this.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.Name = "ucShields";
-            this.Size = new System.Drawing.Size(760, 470);
+            this.Size = new System.Drawing.Size(600, 568);
             this.ResumeLayout(false);
         }
     }

@@ -12,8 +12,23 @@ namespace ScanEngine.Core
         public cEnums.eScanArea ScanArea { get; set; }
         public bool PrintOnNewLine { get; set; }
         public string CustomMessage { get; set; }
-        public string CurrentPath { get; set; }
-        public double Percentage { get; set; }
+
+        /// <summary>
+        /// The item being worked on, as the quarantine and delete steps report it (ScanItem).
+        /// </summary>
+        public string CurrentPath
+        {
+            get { return ScanItem; }
+        }
+
+        /// <summary>
+        /// The share done, in percent: Progress of MaxCount (0 while MaxCount is not known).
+        /// </summary>
+        public double Percentage
+        {
+            get { return MaxCount > 0 ? 100.0 * Progress / MaxCount : 0; }
+        }
+
         public System.DateTime StartTime { get; set; }
 
         /// <summary>
