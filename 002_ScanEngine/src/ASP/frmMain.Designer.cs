@@ -93,14 +93,16 @@ namespace ASP
         private frmShowTransDialog oShowProgressTrans;
 
         /// <summary>
-        /// Starts the main window with the program's arguments: the splash picture while the page
-        /// loads (unless the program runs silently or from the startup entry), the language menu,
-        /// the tray animation, and the scan engine's reports wired to the window.
+        /// Starts the main window with the program's arguments: the language and its strings, the
+        /// splash picture while the page loads (unless the program runs silently or from the
+        /// startup entry), the language menu, the tray animation, and the scan engine's reports
+        /// wired to the window.
         /// </summary>
         public frmMain(string[] args)
         {
-            // The screens read their strings (AM.ini beside the program) when they are made.
-            new cResourceManager().LoadStringsFromIni();
+            // The screens read their strings (the chosen language's file beside the program) when
+            // they are made.
+            LoadLanguage();
 
             COMMAND_LINE_PARAM = new List<string>(args ?? new string[0]);
             HAS_CMD_PARAM = COMMAND_LINE_PARAM.Count > 0;

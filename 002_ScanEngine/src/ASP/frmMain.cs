@@ -607,6 +607,47 @@ namespace ASP
                 oUtils.WriteToFile(this + " Method : writeGUIDInRegistry : Error : " + ex.Message);
             }
         }
+        /// <summary>
+        /// The languages the program offers, each with its strings file beside the program (AM.ini
+        /// for English, AM_XX.ini for the others); the one in use is the language last saved
+        /// (LanguageCode in the registry, else LanguagePref), and its strings are loaded.
+        /// </summary>
+        private void LoadLanguage()
+        {
+            try
+            {
+                cGlobal.oScanSettings.LanguageDetails = new List<cLanguageSettings>
+                {
+                    new cLanguageSettings("English", "English", "English", "AM", "en", 0, cEnums.LanguageIdentifier.Lang_English, null, "EN"),
+                    new cLanguageSettings("Dansk", "Dansk", "Danish (Standard)", "AM_DA", "da", 11, cEnums.LanguageIdentifier.Lang_Danish, null, "Dansk"),
+                    new cLanguageSettings("Nederlands", "Nederlands", "Dutch (Standaard)", "AM_NL", "nl", 11, cEnums.LanguageIdentifier.Lang_Dutch__Standard_, null, "Nederlands"),
+                    new cLanguageSettings("français", "français", "français (NM)", "AM_FR", "fr", 10, cEnums.LanguageIdentifier.Lang_French__Standard_, null, "Français"),
+                    new cLanguageSettings("Deutsch", "Deutsch", "Deutsch (Standard)", "AM_DE", "de", 11, cEnums.LanguageIdentifier.Lang_German__Standard_, null, "Deutsch"),
+                    new cLanguageSettings("Italiano", "Italiano", "Italian (Standard)", "AM_IT", "it", 12, cEnums.LanguageIdentifier.Lang_Italian__Standard_, null, "Italiano"),
+                    new cLanguageSettings("日本語", "日本語", "日本語 (カジュアル)", "AM_JA", "ja", 12, cEnums.LanguageIdentifier.Lang_Japanese, null, "日本語"),
+                    new cLanguageSettings("Norsk (Bokmål)", "Norsk (Bokmål)", "Norwegian (Nynorsk)", "AM_NO", "no", 12, cEnums.LanguageIdentifier.Lang_Norwegian__Nynorsk_, null, "Norsk (Bokmål)"),
+                    new cLanguageSettings("Português (Brasil)", "Português (Brasil)", "Português (Brasil) (Onça)", "AM_PT", "pt", 11, cEnums.LanguageIdentifier.Lang_Portuguese__Brazil_, null, "Português (Brasil)"),
+                    new cLanguageSettings("Español", "Español", "Spanish (España)", "AM_ES", "es", 11, cEnums.LanguageIdentifier.Lang_Spanish__Spain_, null, "Español"),
+                    new cLanguageSettings("Svenska", "Svenska", "Swedish (Standard)", "AM_SV", "sv", 11, cEnums.LanguageIdentifier.Lang_Swedish, null, "Svenska"),
+                    new cLanguageSettings("Suomi", "Suomi", "Finnish (kirjakielessä)", "AM_FI", "fi", 11, cEnums.LanguageIdentifier.Lang_Finnish, null, "Suomi"),
+                    new cLanguageSettings("русский", "русский", "Russian (повседневной)", "AM_RU", "ru", 11, cEnums.LanguageIdentifier.Lang_Russian, null, "русский"),
+                    new cLanguageSettings("繁體中文 (台灣)", "繁体中文(台湾)", "Chinese (台灣)", "AM_ZH-TW", "zh-tw", 12, cEnums.LanguageIdentifier.Lang_Chinese__Taiwan_, null, "繁體中文 (台灣)")
+                };
+
+                cGlobal.oScanSettings.ShowGeneralSettings();
+                cGlobal.oScanSettings.GetLanguageFromRegistry();
+                // A language code "en-US" names the language "en"; "zh-tw" is a language of its own.
+                cGlobal.oScanSettings.CurrentLangSettings = String.IsNullOrEmpty(cGlobal.oScanSettings.LanguageCode)
+                    ? cGlobal.oScanSettings.LanguageDetails.First(x => (int)x.LangIdentifier == cGlobal.oScanSettings.LanguagePref)
+                    : cGlobal.oScanSettings.LanguageDetails.First(x => (cGlobal.oScanSettings.LanguageCode.ToLower() + "-").StartsWith(x.NameAbbv.ToLower() + "-"));
+                new cResourceManager(cGlobal.oScanSettings.CurrentLangSettings).LoadStringsFromIni();
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(this + " Method : LoadLanguage : Error : " + ex.Message);
+            }
+        }
+
         private void frmMain_Load(object sender, EventArgs e)
         {
             try
