@@ -189,6 +189,17 @@ namespace ASP
                             oCleanerUI.Visible = true;
                             oCleanerUI.InitControl();
                             oCleanerUI.BringToFront();
+                            // The browser cleaner opens over the cleaner screen where the showbc
+                            // value turns it on; a trial copy asked to register goes on there.
+                            cGlobal.BROWSER_CLEANER_ENABLED = Convert.ToString(cGlobal.GetUserAppDataRegistryValue(cRegistrySettings.REGSTR_BROWSER_CLEANER_ENABLED, 0)) == "1";
+                            if (cGlobal.BROWSER_CLEANER_ENABLED)
+                            {
+                                BrowserCleaner.frmAddonsNewUI oFrmAddons = new BrowserCleaner.frmAddonsNewUI();
+                                Progress_Show(oFrmAddons, true);
+                                Progress_Close(oFrmAddons);
+                                if (oFrmAddons.ShowRegistrationNag)
+                                    ofrmHelp_oOpenForm_CloseMe_Event(cEnums.eOpenHelpMenuItem.RegistrationDialog);
+                            }
                             break;
                         }
                         //Shields

@@ -321,9 +321,10 @@ namespace BrowserCleaner
                                     {
                                         string sFlagsValue = cBrowserCleanerGlobal.GetValueOfRegistryKey(oRegistryKey, "Flags");
                                         // The per-user Flags value is compared as exact text. Only
-                                        // these spellings count as disabled, so for example "0x1"
-                                        // or "0x01d" are treated as enabled.
-                                        if (sFlagsValue == "0x0" || sFlagsValue == "0x00000000" || sFlagsValue == "0x0000001d"
+                                        // these spellings count as disabled (1 is what the
+                                        // EnableDisable writers set to disable), so for example
+                                        // "0x1" or "0x01d" are treated as enabled.
+                                        if (sFlagsValue == "0x00000001" || sFlagsValue == "0x0000001d"
                                               || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d" || sFlagsValue == "0x1000001d")
                                         {
                                             bDisable = true;
@@ -883,7 +884,7 @@ namespace BrowserCleaner
                                 if (oRegistryKey != null)
                                 {
                                     string sFlagsValue = cBrowserCleanerGlobal.GetValueOfRegistryKey(oRegistryKey, "Flags");
-                                    if (sFlagsValue == "0x0" || sFlagsValue == "0x00000000" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d" || sFlagsValue == "0x1000001d")
+                                    if (sFlagsValue == "0x00000001" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d" || sFlagsValue == "0x1000001d")
                                     {
                                         bDisable = true;
                                     }
@@ -1137,7 +1138,7 @@ namespace BrowserCleaner
                                                     string sFlagsValue = cBrowserCleanerGlobal.GetValueOfRegistryKey(oRegistryKey, "Flags");
                                                     // The enabled check is the same as the one used for
                                                     // the other add-on kinds, including "0x1000001d".
-                                                    if (sFlagsValue == "0x0" || sFlagsValue == "0x00000000" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d" || sFlagsValue == "0x1000001d")
+                                                    if (sFlagsValue == "0x00000001" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d" || sFlagsValue == "0x1000001d")
                                                     {
                                                         bDisable = true;
                                                     }
@@ -1287,7 +1288,7 @@ namespace BrowserCleaner
                                                             // This list omits "0x1000001d", so an entry with
                                                             // that Flags value is reported as enabled in this
                                                             // pass, but as disabled in the first pass.
-                                                            if (sFlagsValue == "0x0" || sFlagsValue == "0x00000000" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d")
+                                                            if (sFlagsValue == "0x00000001" || sFlagsValue == "0x0000001d" || sFlagsValue == "0x0000001f" || sFlagsValue == "0x1d")
                                                             {
                                                                 bDisable = true;
                                                             }
@@ -2219,10 +2220,11 @@ namespace BrowserCleaner
             bool bReturn = false;
             try
             {
-                if (bReturn && File.Exists(sPath))
+                if (File.Exists(sPath))
                 {
                     File.Delete(sPath);
                 }
+                bReturn = true;
             }
             catch (Exception err)
             {

@@ -330,9 +330,9 @@ namespace BrowserCleaner
                 if (e.Y >= this.nCurrentY1 & e.Y <= this.nCurrentY2)
                     return;
 
-                // The hit test uses X = 0 so any point on the row finds its node, whatever the
-                // indent. The horizontal limits are checked below by hand.
-                TreeViewHitTestInfo oInfo = this.tvList.HitTest(0, e.Y);
+                // The hit test uses the pointer's X (Mono's finds no node at X = 0, left of the
+                // row's node); the horizontal limits are checked below by hand.
+                TreeViewHitTestInfo oInfo = this.tvList.HitTest(e.X, e.Y);
 
                 if (oInfo != null && oInfo.Node != null)
                 {

@@ -10,8 +10,8 @@ namespace BrowserCleaner
     public partial class frmAddonsNewUI : Form
     {
         /// <summary>
-        /// Gives the form a scan engine with empty results for ScanObjects: a new one, or the
-        /// existing one reset.
+        /// Gives the form a scan engine with empty results and the file signatures loaded for
+        /// ScanObjects: a new one, or the existing one reset.
         /// </summary>
         private void InitializeScanner()
         {
@@ -25,6 +25,8 @@ namespace BrowserCleaner
                 {
                     oScanEngine.ResetAllResults();
                 }
+                oScanEngine.AllowScanFileSystem = true;
+                oScanEngine.LoadScanSignatures();
             }
             catch (Exception exp)
             {

@@ -32,8 +32,9 @@ namespace BrowserCleaner
         }
 
         /// <summary>
-        /// Resets every add-on of all five browsers to NotScanned, scans each existing file, then
-        /// marks as Infected every add-on whose Path equals a file the engine reported. With
+        /// Resets every add-on of all five browsers to NotScanned, scans each existing file (and
+        /// each Chrome or Opera folder), then marks as Infected every add-on whose Path equals (or,
+        /// for a folder, holds) a file the engine reported. With
         /// scanfiles false no file is scanned, but the reset and the matching against the freshly
         /// reset engine still run.
         /// </summary>
@@ -104,6 +105,10 @@ namespace BrowserCleaner
                                 {
                                     oScanEngine.ScanFile(new FileInfo(oAddon.Path), string.Empty, false);
                                 }
+                                else if (!string.IsNullOrEmpty(oAddon.Path) && Directory.Exists(oAddon.Path) && scanfiles == true)
+                                {
+                                    oScanEngine.ScanFileSystem(new DirectoryInfo(oAddon.Path), string.Empty);
+                                }
                                 Application.DoEvents();
                             }
                         }
@@ -119,6 +124,10 @@ namespace BrowserCleaner
                                 if (!string.IsNullOrEmpty(oAddon.Path) && File.Exists(oAddon.Path) && scanfiles == true)
                                 {
                                     oScanEngine.ScanFile(new FileInfo(oAddon.Path), string.Empty, false);
+                                }
+                                else if (!string.IsNullOrEmpty(oAddon.Path) && Directory.Exists(oAddon.Path) && scanfiles == true)
+                                {
+                                    oScanEngine.ScanFileSystem(new DirectoryInfo(oAddon.Path), string.Empty);
                                 }
                                 Application.DoEvents();
                             }
@@ -160,11 +169,12 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailIE>> oAddonItem in oBrowsers.IEAddonList)
                                 {
-                                    // Matching uses exact, case-sensitive string equality with the
-                                    // path passed to ScanFile. FindIndex returns only the first
-                                    // match, so a second add-on with the same path in the same
-                                    // list is never marked.
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
+                                    // The engine reports paths in lower case, so the path passed
+                                    // to ScanFile is matched without case (a Chrome or Opera
+                                    // folder also by a file in it). FindIndex returns only the
+                                    // first match, so a second add-on with the same path in the
+                                    // same list is never marked.
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -178,7 +188,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailFF>> oAddonItem in oBrowsers.FFAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -192,7 +202,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailGoogleChrome>> oAddonItem in oBrowsers.GoogleChromeAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path.ToLower() + Path.DirectorySeparatorChar)));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -206,7 +216,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailOpera>> oAddonItem in oBrowsers.OperaAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path.ToLower() + Path.DirectorySeparatorChar)));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -220,7 +230,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailSafari>> oAddonItem in oBrowsers.SafariAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => o.Path == oItem.Value_1);
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;

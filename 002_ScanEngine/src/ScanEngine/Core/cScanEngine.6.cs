@@ -465,6 +465,15 @@ namespace ScanEngine.Core
             ScanDll.cGlobal.ExtractionPath = oUtils.getTempExtractionPath();
         }
 
+        /// <summary>
+        /// Loads the signatures the chosen areas need, so that ScanFile works outside StartScan
+        /// (the browser cleaner scans the files of the add-ons one by one).
+        /// </summary>
+        public void LoadScanSignatures()
+        {
+            LoadSignatures();
+        }
+
         private void LoadSignatureSet<T>(ref ICollection<cMalwareInfo<T>> hsSet, cEnums.eDbType oDbType)
         {
             if (!oSerializer.DeserializeData<cMalwareInfo<T>>(ref hsSet, oDbType, m_isDatabaseNew))
