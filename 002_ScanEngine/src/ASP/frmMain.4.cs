@@ -61,8 +61,9 @@ namespace ASP
 
 
                 // Logs are sent in the background only when the program was started with one of
-                // these command-line flags.
-                if (cGlobal.GetCommandLineArgs().Contains("ASPUpdated") || cGlobal.GetCommandLineArgs().Contains("QUARExcluded"))
+                // these command-line flags (ASPUpdated, QUARExcluded); GetCommandLineArgs gives
+                // them lower-cased.
+                if (cGlobal.GetCommandLineArgs().Contains("aspupdated") || cGlobal.GetCommandLineArgs().Contains("quarexcluded"))
                 {
                     // The worker compares against stored logs and uses m_CurrentLogName, so it
                     // must start after the log name is set and the log is saved above.
@@ -247,7 +248,7 @@ namespace ASP
 
                 //SEnd AV Information for automatic deploy
                 if (cGlobal.oScanSettings.AutoSendLogs &&
-                    (cGlobal.GetCommandLineArgs().Contains("ASPUpdated") || cGlobal.GetCommandLineArgs().Contains("-h")))
+                    (cGlobal.GetCommandLineArgs().Contains("aspupdated") || cGlobal.GetCommandLineArgs().Contains("-h")))
                 {
                     var oAntiVirusDetails = new cAntiVirusDetails();
                     var objMalwareBytes = oAntiVirusDetails.getMBMDetails();

@@ -663,8 +663,11 @@ namespace ScanEngine.Core
             try
             {
                 // On failure this returns an empty DataSet, never null.
-                // ShowGeneralSettingsAsDataSet returns null instead.
-                ds = oDbf.SelectData("SELECT ID, FoundItem, LastScan, FixedItem, LogPath,DatabaseVersion,RiskLevel, ObjectScanned, TimeElapsed FROM [Tbl_ScanLogDetails]");
+                // ShowGeneralSettingsAsDataSet returns null instead. The newest log comes first,
+                // and its file (LogPath) is also given as LogOut, which the log sender reads. The
+                // log sender runs on its own thread, so the query has its own connection, as in
+                // SaveLastScanLogDetails.
+                ds = new cSQliteFunction(oDbf.DatabaseConnectionString).SelectData("SELECT ID, FoundItem, LastScan, FixedItem, LogPath, LogPath AS LogOut, DatabaseVersion,RiskLevel, ObjectScanned, TimeElapsed FROM [Tbl_ScanLogDetails] ORDER BY ID DESC");
             }
             catch (Exception ex)
             {
