@@ -44,7 +44,7 @@ namespace Tests
             Assert.Equal(1, oLast.CurrentFixedCount);
             Assert.Equal(120, oLast.ObjectScanned);
             Assert.Equal("00:01:05", oLast.TimeElapsed);
-            Assert.Equal(sLog.ToLower(), oLast.LogPath);
+            Assert.Equal(sLog, oLast.LogPath);
         }
 
         [Fact]

@@ -1047,14 +1047,14 @@ namespace ScanEngine
 
         /// <summary>
         /// Environment.GetCommandLineArgs includes the program path as the first element. Each
-        /// argument loses its quotes, gets every backslash doubled, and is lowercased and trimmed.
-        /// For example, "C:\Temp" becomes "c:\\temp", so comparisons must use lowercase text with
-        /// doubled backslashes.
+        /// argument loses its quotes, gets every backslash doubled, and is trimmed; its case is
+        /// kept. For example, "C:\Temp" becomes "C:\\Temp", so comparisons must use doubled
+        /// backslashes.
         /// </summary>
         public static List<string> GetCommandLineArgs()
         {
             string[] args = System.Environment.GetCommandLineArgs();
-            return args.Select(rStr => rStr.Replace("\"", "").Replace("\'", "").Replace("\\", "\\\\").ToLower().Trim()).ToList();
+            return args.Select(rStr => rStr.Replace("\"", "").Replace("\'", "").Replace("\\", "\\\\").Trim()).ToList();
         }
 
         /// <summary>

@@ -326,6 +326,7 @@ namespace ASP
                         // The UI is locked and the scan tab selected before the worker starts, so
                         // no second scan or update can be launched from the UI while it runs.
                         DiableEnableControls(true, 2);
+                        oScannerUI.SetScanOptions();
                         obgScanner.RunWorkerAsync(null);
 
                         ShowScreen(2, 2);
@@ -715,7 +716,8 @@ namespace ASP
         {
             try
             {
-                this.oScannerUI.oScanEngine.LoadResults();
+                // The engine's StartScan has loaded the results and reported them already; loading
+                // them again would report and log the scan a second time.
                 DiableEnableControls(false, 2);
                 // Automatic cleaning runs only for a registered, unexpired licence, and only when
                 // the user did not stop the scan. It also needs the last command to have been the

@@ -66,6 +66,9 @@ namespace ASP
                     oScannerUI.oScanEngine.DFinalResultList = oScannerUI.oScanEngine.DFinalResultList.Where(et => !et.Key.StartsWith(cGlobal.DLL_PLUGIN_NAME + "|") && !et.Key.Equals(cGlobal.DLL_PLUGIN_NAME)).ToDictionary(k => k.Key, k => k.Value);
                     //Remove null values
                     oScannerUI.oScanEngine.DFinalResultList.All(et => et.Value.RemoveAll(et1 => et1 == null) >= 0);
+                    // The log keeps an item's spyware name only as its entry's key; the clean
+                    // (quarantine) files the item under it.
+                    oScannerUI.oScanEngine.DFinalResultList.All(et => { et.Value.ForEach(et1 => et1.SpywareName = et.Key); return true; });
                     
                     // Sorts groups by their default threat level, lowest value first. Keys with no
                     // default level get 4, so they go after any group whose level is below 4.
@@ -93,6 +96,9 @@ namespace ASP
                 {
                     //Set all counts based on found lists
                     SetAllCounts();
+                    // The pages show the objects scanned and the time of the scan in the log.
+                    oScannerUI.oScanEngine.FileScanCount = oLastScanDetail.ObjectScanned;
+                    oScannerUI.TimeElapsed = oLastScanDetail.TimeElapsed;
 
                     // bContainsItems only says the XML was read. TotalItemCount after SetAllCounts
                     // decides whether results are shown, so a log whose entries were all filtered
@@ -101,6 +107,9 @@ namespace ASP
                     {
                         webMainWindow.UIThread(() => webMainWindow.RefreshWebpage());
                         oScannerUI.webScaner.UIThread(() => oScannerUI.webScaner.InitWebpage());
+                        // The results are shown on the result screen, the one the result-screen
+                        // command looks for in front.
+                        this.UIThread(GotoResultPage);
 
                         if (!cGlobal.m_bSilentPowerBundle)
                         {

@@ -50,8 +50,10 @@ namespace ASP
 
 
                 // The timestamp names the log; hh is a 12-hour clock with no AM or PM marker, so
-                // two scans twelve hours apart on the same day get the same name.
-                m_CurrentLogName = "CurrentLog_" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss");
+                // two scans twelve hours apart on the same day get the same name. The log is
+                // written where SaveLastScanLogDetails records it (the log folder, ".dat"), so the
+                // last results can be read back from there.
+                m_CurrentLogName = Path.Combine(oUtils.getUserAppDataLogPath(), "CurrentLog_" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".dat");
 
                 oSerializer.SerializeToXML(oScannerUI.oScanEngine.DFinalResultList, m_CurrentLogName);
 
@@ -61,9 +63,8 @@ namespace ASP
 
 
                 // Logs are sent in the background only when the program was started with one of
-                // these command-line flags (ASPUpdated, QUARExcluded); GetCommandLineArgs gives
-                // them lower-cased.
-                if (cGlobal.GetCommandLineArgs().Contains("aspupdated") || cGlobal.GetCommandLineArgs().Contains("quarexcluded"))
+                // these command-line flags.
+                if (cGlobal.GetCommandLineArgs().Contains("ASPUpdated") || cGlobal.GetCommandLineArgs().Contains("QUARExcluded"))
                 {
                     // The worker compares against stored logs and uses m_CurrentLogName, so it
                     // must start after the log name is set and the log is saved above.
@@ -73,7 +74,9 @@ namespace ASP
                 oScannerUI.webScaner.UIThread(() => oScannerUI.webScaner.Visible = true);
 
 
-                cGlobal.oRegSettings.SaveSettings();
+                // On the window's thread, as the settings database's connection is shared with
+                // the screens there.
+                this.UIThread(() => cGlobal.oRegSettings.SaveSettings());
 
                 // A failure reporting to the host client is logged and does not stop the rest of
                 // the completion work.
@@ -248,7 +251,7 @@ namespace ASP
 
                 //SEnd AV Information for automatic deploy
                 if (cGlobal.oScanSettings.AutoSendLogs &&
-                    (cGlobal.GetCommandLineArgs().Contains("aspupdated") || cGlobal.GetCommandLineArgs().Contains("-h")))
+                    (cGlobal.GetCommandLineArgs().Contains("ASPUpdated") || cGlobal.GetCommandLineArgs().Contains("-h")))
                 {
                     var oAntiVirusDetails = new cAntiVirusDetails();
                     var objMalwareBytes = oAntiVirusDetails.getMBMDetails();
@@ -544,7 +547,7 @@ namespace ASP
                 //The button click event will happen on a different thread
                 if (oProgress.ScanArea != cEnums.eScanArea.None)
                 {
-                    oScannerUI.webScaner.UIThread(() => oScannerUI.webScaner.DocumentText = oScannerUI.CurrentProgressHTML(oProgress, iCurrentItemFound, iThreatLevel));
+                    oScannerUI.ShowProgress(oProgress, iCurrentItemFound, iThreatLevel);
 
                     //RPC
                     if (cGlobal.IS_RPC_ENABLED)

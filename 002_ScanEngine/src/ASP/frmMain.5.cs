@@ -327,9 +327,15 @@ namespace ASP
                 sSelectedMainTab = (int)eMenuIndex.Settings;
                 this.webMainWindow.UIThread(delegate
                 {
+                    webMainWindow.Document.InvokeScript("SelectTabNo", new object[] { (int)eMenuIndex.Settings });
                 });
+                // The settings screen runs the update; its completion starts the scan when one is
+                // to follow. The worker is passed as the sender, as the button's own click would
+                // clear StartScanAfterUpdate.
                 oSettingsUI.UIThread(delegate
                 {
+                    oSettingsUI.StartScanAfterUpdate = bStartScan;
+                    oSettingsUI.cBtnDownloadUpdateNow_Click(sender, e);
                 });
             }
             else
@@ -694,9 +700,14 @@ namespace ASP
                 sSelectedMainTab = (int)eMenuIndex.Settings;
                 this.webMainWindow.UIThread(delegate
                 {
+                    webMainWindow.Document.InvokeScript("SelectTabNo", new object[] { (int)eMenuIndex.Settings });
                 });
+                // The settings screen's update checks and fetches the product's updates when it
+                // is given the product.
                 this.oSettingsUI.UIThread(delegate
                 {
+                    oSettingsUI.StartScanAfterUpdate = false;
+                    oSettingsUI.cBtnDownloadUpdateNow_Click(oDownloadProduct, EventArgs.Empty);
                 });
             }
             catch (Exception ex)

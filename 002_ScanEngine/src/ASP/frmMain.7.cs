@@ -52,10 +52,10 @@ namespace ASP
         }
 
         /// <summary>
-        /// Sets the scanner's counters and threat levels from the results loaded into the engine,
-        /// as the found-item handlers set them during a scan: a skipped item is listed but not
-        /// counted, each area keeps its lowest threat level above 0 (cookies their last one, the
-        /// Windows settings 4).
+        /// Sets the scanner's counters and threat levels, and the engine's count, from the results
+        /// loaded into the engine, as the found-item handlers set them during a scan: a skipped
+        /// item is listed but not counted, each area keeps its lowest threat level above 0
+        /// (cookies their last one, the Windows settings 4).
         /// </summary>
         private void SetAllCounts()
         {
@@ -95,6 +95,8 @@ namespace ASP
                     oScannerUI.TotalItemCount++;
                 }
             }
+            // The engine cleans only when it knows of found items.
+            oScannerUI.oScanEngine.TotalItemsFound = oScannerUI.TotalItemCount;
         }
 
         /// <summary>

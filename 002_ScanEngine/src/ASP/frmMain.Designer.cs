@@ -145,6 +145,7 @@ namespace ASP
             oScanEngine.oAddtoIgnoreList_UpdatingEvent += oScanEngine_oAddtoIgnoreList_UpdatingEvent;
             oScanEngine.oRemoveFromIgnoreList_UpdatingEvent += oScanEngine_oRemoveFromIgnoreList_UpdatingEvent;
             oScanEngine.oShowQuarantineProgressEvent += DisplayQuarantineStatus;
+            oScanEngine.oShowDeleteProgressEvent += DisplayQuarantineStatus;
             oScanEngine.oAskForConfirmationEvent += oScanEngine_oAskForConfirmationEvent;
         }
 
@@ -330,6 +331,16 @@ namespace ASP
             // oBgCheckActivation
             // 
             this.oBgCheckActivation.DoWork += new System.ComponentModel.DoWorkEventHandler(this.l_oBgCheckActivation_DoWork);
+            // 
+            // oBgCLeaner
+            // 
+            this.oBgCLeaner.DoWork += new System.ComponentModel.DoWorkEventHandler(this.oBgCLeaner_DoWork);
+            this.oBgCLeaner.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.oBgCleaner_RunWorkerCompleted);
+            // 
+            // oBgCleanerOptional
+            // 
+            this.oBgCleanerOptional.DoWork += new System.ComponentModel.DoWorkEventHandler(this.oBgCleanerOptional_DoWork);
+            this.oBgCleanerOptional.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.oBgCleaner_RunWorkerCompleted);
             // 
             // oBgDownloadPBUpdates
             // 

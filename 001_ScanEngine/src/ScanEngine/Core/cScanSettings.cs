@@ -411,7 +411,7 @@ namespace ScanEngine.Core
                 string sLogPath = LogPath;
                 // A bare file name is placed in the user's app-data log folder. A name with no
                 // extension gets ".dat". For example, "scan1" is stored as "<log
-                // folder>\scan1.dat", in lower case.
+                // folder>\scan1.dat".
                 if (!sLogPath.Contains(Path.DirectorySeparatorChar))
                 {
                     sLogPath = Path.Combine(oUtils.getUserAppDataLogPath(), LogPath);
@@ -422,10 +422,10 @@ namespace ScanEngine.Core
                     sLogPath += ".dat";
                 }
 
-                // Paths are stored in lower case and the lookup lowercases both sides, so the same
-                // log file saved again with different casing updates its existing row instead of
-                // adding a new one. AUTOINCREMENT IDs start at 1, so an ID of 0 means no matching
-                // row.
+                // The lookup lowercases both sides, so the same log file saved again with
+                // different casing updates its existing row instead of adding a new one. The path
+                // is stored as it is, since it is read back to open the log. AUTOINCREMENT IDs
+                // start at 1, so an ID of 0 means no matching row.
                 uint nId = oSQlite.getScalar(string.Format("SELECT ID FROM [Tbl_ScanLogDetails] WHERE LOWER(LogPath)='{0}'", EscapeSql(sLogPath.ToLower())));
 
                 if (nId == 0)
@@ -447,7 +447,7 @@ namespace ScanEngine.Core
                                 DateTime.Now.ToString(), 
                                 TotalProblemFound.ToString(), 
                                 TotalFixedCount.ToString(), 
-                                sLogPath.ToLower(), 
+                                sLogPath, 
                                 cGlobal.DATABASE_VERSION.ToString(),
                                 nThreatLevel.ToString(), 
                                 uObjectsScanned.ToString(),

@@ -55,6 +55,8 @@ namespace ASP.UserControls
                     }
                 }
 
+                // The page's Quarantine and Delete buttons clean through the scan screen.
+                webResultScreen.ObjectForScripting = oScanner;
                 webResultScreen.DocumentText = oScanner.LoadResult(dResults);
             }
             catch (Exception ex)

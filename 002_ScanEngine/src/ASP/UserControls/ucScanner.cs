@@ -47,6 +47,13 @@ namespace ASP.UserControls
         private int m_nLastItemsFound;
         private int m_nLastThreatLevel;
 
+        /// <summary>
+        /// When the progress page was last drawn. The page's renderer makes its buttons anew each
+        /// time the page is set, so while the scan runs the page is set at most once a second,
+        /// which leaves the Stop button there long enough to be clicked.
+        /// </summary>
+        private DateTime m_dtLastDrawn = DateTime.MinValue;
+
         public ucScanner()
         {
             InitializeComponent();
@@ -122,9 +129,9 @@ namespace ASP.UserControls
         #region Scan
 
         /// <summary>
-        /// Runs the scan on the calling (background) thread: sets the engine's options from the
-        /// scan parameters and settings, and runs it; the engine's events report progress, found
-        /// items and the results. e.Result is true when the scan ran to its end.
+        /// Runs the scan on the calling (background) thread with the options SetScanOptions gave
+        /// the engine; the engine's events report progress, found items and the results. e.Result
+        /// is true when the scan ran to its end.
         /// </summary>
         public void StartScan(ref DoWorkEventArgs e)
         {
@@ -135,7 +142,6 @@ namespace ASP.UserControls
                 m_sTimeElapsed = FormatElapsed(TimeSpan.Zero);
                 m_bScanning = true;
 
-                SetScanOptions();
                 oScanEngine.StartScan();
 
                 e.Result = !BStop;
@@ -161,8 +167,11 @@ namespace ASP.UserControls
         /// deep or quick scan (the scan parameters' type) of every area. The engine scans all
         /// drives for a deep scan and its quick-scan folders for a quick scan when it is given no
         /// folders. Cleaning is not part of the scan: it is chosen afterwards from the results.
+        /// The main window calls it on its own thread before the scan's thread starts, as the
+        /// settings database's connection is the one the screens use there and takes one thread
+        /// at a time.
         /// </summary>
-        private void SetScanOptions()
+        internal void SetScanOptions()
         {
             cScanParams oParams = cGlobal.oScanParams;
             string[] asPaths = new string[0];
@@ -226,6 +235,19 @@ namespace ASP.UserControls
             }
         }
 
+        /// <summary>
+        /// Cleans the found items (from the results page's Quarantine and Delete buttons): the
+        /// main window quarantines them, or deletes them when bQuarantine is false.
+        /// </summary>
+        public void CleanFoundItems(bool bQuarantine)
+        {
+            frmMain oMain = ParentForm as frmMain;
+            if (oMain != null)
+            {
+                oMain.CleanFoundItems(bQuarantine);
+            }
+        }
+
         #endregion
 
         #region Pages
@@ -264,6 +286,10 @@ namespace ASP.UserControls
                 sbDetails.Append("</table>");
                 sbDetails.Append("<input type=\"button\" id=\"btnStopScan\" value=\"").Append(cScreenPage.Encode(cResourceManager.LoadString("UI_STOP_SCAN"))).Append("\" onclick=\"window.external.StopScan()\"/>");
                 sbDetails.Append("<table id=\"tblFoundItems\">");
+                if (webScaner.FoundRows.Any())
+                {
+                    sbDetails.Append(HeaderRow("UI_SPYWARE_NAME", "UI_THREAT_LEVEL", "UI_ITEM_TYPE", "UI_ITEM"));
+                }
                 foreach (string sRow in webScaner.FoundRows)
                 {
                     sbDetails.Append(sRow);
@@ -279,7 +305,7 @@ namespace ASP.UserControls
 
         /// <summary>
         /// The results page: each found spyware (in the order of the list) with its most severe
-        /// threat level and its items.
+        /// threat level and its items, and, when there are some, the buttons that clean them.
         /// </summary>
         public string LoadResult(Dictionary<string, List<cFoundItems>> dResults)
         {
@@ -295,7 +321,17 @@ namespace ASP.UserControls
                 sbDetails.Append(cScreenPage.Row(cResourceManager.LoadString("UI_INFECTED_ITEMS"), nItems, "tdResultItems"));
                 sbDetails.Append(cScreenPage.Row(cResourceManager.LoadString("UI_SCANNED_ITEMS"), oScanEngine.FileScanCount, "tdResultScanned"));
                 sbDetails.Append(cScreenPage.Row(cResourceManager.LoadString("UI_TIME_ELAPSED"), TimeElapsed, "tdResultTime"));
-                sbDetails.Append("</table><table id=\"tblScanResults\">");
+                sbDetails.Append("</table>");
+                if (nItems > 0)
+                {
+                    sbDetails.Append("<input type=\"button\" id=\"btnQuarantine\" value=\"").Append(cScreenPage.Encode(cResourceManager.LoadString("UI_QUARANTINE"))).Append("\" onclick=\"window.external.CleanFoundItems(true)\"/>");
+                    sbDetails.Append("<input type=\"button\" id=\"btnDelete\" value=\"").Append(cScreenPage.Encode(cResourceManager.LoadString("UI_DELETE"))).Append("\" onclick=\"window.external.CleanFoundItems(false)\"/>");
+                }
+                sbDetails.Append("<table id=\"tblScanResults\">");
+                if (nItems > 0)
+                {
+                    sbDetails.Append(HeaderRow("UI_SPYWARE_NAME", "UI_THREAT_LEVEL", "UI_INFECTED_ITEMS"));
+                }
 
                 foreach (KeyValuePair<string, List<cFoundItems>> oGroup in lsGroups)
                 {
@@ -331,6 +367,28 @@ namespace ASP.UserControls
         }
 
         /// <summary>
+        /// Shows the scan's progress in the page (from any thread); see m_dtLastDrawn. The
+        /// progress is kept, so the next drawing shows the newest.
+        /// </summary>
+        public void ShowProgress(cProgressArgs oProgress, int nItemsFound, int nThreatLevel)
+        {
+            m_oLastProgress = oProgress;
+            m_nLastItemsFound = nItemsFound;
+            m_nLastThreatLevel = nThreatLevel;
+            DrawProgress();
+        }
+
+        internal void DrawProgress()
+        {
+            if ((DateTime.Now - m_dtLastDrawn).TotalSeconds < 1)
+            {
+                return;
+            }
+            m_dtLastDrawn = DateTime.Now;
+            webScaner.UIThread(() => webScaner.DocumentText = LastProgressHTML());
+        }
+
+        /// <summary>
         /// What a found item is, as the pages show it: the file or cookie, or the registry key
         /// with its value.
         /// </summary>
@@ -346,6 +404,14 @@ namespace ASP.UserControls
                 default:
                     return !string.IsNullOrEmpty(oItem.DisplayValue) ? oItem.DisplayValue : oItem.Value_1;
             }
+        }
+
+        /// <summary>
+        /// The captions (language keys) of a table's columns.
+        /// </summary>
+        private static string HeaderRow(params string[] asKeys)
+        {
+            return "<tr>" + string.Concat(asKeys.Select(sKey => "<th>" + cScreenPage.Encode(cResourceManager.LoadString(sKey)) + "</th>")) + "</tr>";
         }
 
         private static string JoinNonEmpty(params string[] asParts)
@@ -483,7 +549,7 @@ namespace ASP.UserControls
                 cScreenPage.Encode(sName), cScreenPage.Encode(nThreatLevel), cScreenPage.Encode(sArea), cScreenPage.Encode(sItem)));
             if (bShow)
             {
-                DocumentText = m_oScanner.LastProgressHTML();
+                m_oScanner.DrawProgress();
             }
         }
     }
