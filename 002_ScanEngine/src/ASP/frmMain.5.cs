@@ -328,6 +328,9 @@ namespace ASP
                 this.webMainWindow.UIThread(delegate
                 {
                     webMainWindow.Document.InvokeScript("SelectTabNo", new object[] { (int)eMenuIndex.Settings });
+                    // The page runs no script, so the settings screen, where the update shows its
+                    // steps, is shown here.
+                    ShowScreen((int)eMenuIndex.Settings, (int)eMenuIndex.Settings);
                 });
                 // The settings screen runs the update; its completion starts the scan when one is
                 // to follow. The worker is passed as the sender, as the button's own click would

@@ -125,9 +125,10 @@ namespace ASP
 
         /// <summary>
         /// Tells whether sNewPath is already covered by PathsToCompare - the same folder or one
-        /// inside a listed folder - and, with bCheckSubFolders, also when a listed folder lies
-        /// inside sNewPath. A covered path is told to the user (bFromCustomScan: the list is the
-        /// custom scan's folders, else the exclusions) and true is returned.
+        /// inside a listed folder - or, with bCheckSubFolders, whether it is a listed folder or
+        /// holds one (a folder inside a listed drive is not covered then). A covered path is told
+        /// to the user (bFromCustomScan: the list is the custom scan's folders, else the
+        /// exclusions) and true is returned.
         /// </summary>
         public bool CheckForExistingParentPath(string sNewPath, List<string> PathsToCompare, bool bFromCustomScan, bool bCheckSubFolders)
         {
@@ -137,7 +138,7 @@ namespace ASP
                 foreach (string sPath in PathsToCompare)
                 {
                     string sOld = sPath.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
-                    bool bInside = sNew.StartsWith(sOld, StringComparison.OrdinalIgnoreCase);
+                    bool bInside = !bCheckSubFolders && sNew.StartsWith(sOld, StringComparison.OrdinalIgnoreCase);
                     bool bContains = bCheckSubFolders && sOld.StartsWith(sNew, StringComparison.OrdinalIgnoreCase);
                     if (bInside || bContains)
                     {

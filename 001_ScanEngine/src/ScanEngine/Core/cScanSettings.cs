@@ -808,7 +808,7 @@ namespace ScanEngine.Core
                             "ScanCookies",
                             "ScanMemory",
                             "ScanWindowsSettings" },
-                        new byte[] { 2,2,2,2,2,2 },
+                        new byte[] { 1,2,2,2,2,2 },
                         new[] { ((byte)cGlobal.oScanParams.ScanType).ToString(),
                             cGlobal.oScanParams.ScanFileSystem.ToString(),
                             cGlobal.oScanParams.ScanRegistry.ToString(),
@@ -833,7 +833,7 @@ namespace ScanEngine.Core
                             "ScanMemory",
                             "ScanWindowsSettings" },
                         new byte[] {
-                            2, 2, 2, 2, 2, 2 },
+                            1, 2, 2, 2, 2, 2 },
                         new[] { 
                             ((byte)cGlobal.oScanParams.ScanType).ToString(),
                             cGlobal.oScanParams.ScanFileSystem.ToString(),
@@ -849,7 +849,7 @@ namespace ScanEngine.Core
                 {
                     if (cGlobal.oScanParams.ScanType == cEnums.eScanType.CustomScan)
                     {
-                        oDbf.deleteData("DELETE FROM [Tbl_ScanItems] WHERE ScanType='" + cEnums.eScanType.CustomScan.ToString() + "'");
+                        oDbf.deleteData("DELETE FROM [Tbl_ScanItems]");
                         foreach (KeyValuePair<string, int> oPathDetail in cGlobal.oScanParams.CustomScanItems)
                         {
                             oDbf.insertData("Tbl_ScanItems",
@@ -868,7 +868,7 @@ namespace ScanEngine.Core
 
                     if (cGlobal.oScanParams.ScanType == cEnums.eScanType.DeepScan)
                     {
-                        oDbf.deleteData("DELETE FROM [Tbl_ScanItems] WHERE ScanType='" + cEnums.eScanType.DeepScan.ToString() + "'");
+                        oDbf.deleteData("DELETE FROM [Tbl_ScanItems]");
                         foreach (KeyValuePair<string, int> oPathDetail in cGlobal.oScanParams.CustomScanItems)
                         {
                             oDbf.insertData("Tbl_ScanItems",

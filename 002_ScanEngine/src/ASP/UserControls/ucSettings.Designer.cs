@@ -674,6 +674,7 @@ namespace ASP.UserControls
             this.cBtnScheduleApply.TabStop = false;
             this.cBtnScheduleApply.Text = "Apply";
             this.cBtnScheduleApply.Enabled = false;
+            this.cBtnScheduleApply.Click += new System.EventHandler(this.cBtnScheduleApply_Click);
             // 
             // chkGenScanCompress
             // 

@@ -438,6 +438,47 @@ namespace ASP.UserControls
             }
         }
 
+        /// <summary>
+        /// Apply: the schedule chosen replaces the product's task in the task store (no schedule
+        /// removes it) - once at the date and time chosen, daily at that time, or weekly on the
+        /// days ticked - starting the reminder with a deep or a custom scan; the page is then read
+        /// back from the store.
+        /// </summary>
+        void cBtnScheduleApply_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                cTaskScheduler oTaskScheduler = new cTaskScheduler();
+                oTaskScheduler.DeleteSchedule(cGlobal.GetProductNameFromDesc());
+                if (!rdNoTask.Checked)
+                {
+                    DateTime dtStart = dtPicker.Value.Date + timePicker.Value.TimeOfDay;
+                    CheckBox[] aDays = { ChkSunday, chkMonday, chkTuesday, chkWednesday, chkThursday, chkFriday, chkSaturday };
+                    cTaskScheduler.TriggerSettings oTriggerSettings = new cTaskScheduler.TriggerSettings();
+                    oTriggerSettings.b_Once = rdOnce.Checked;
+                    oTriggerSettings.b_Daily = rdDaily.Checked;
+                    oTriggerSettings.b_Weekly = rdWeekly.Checked;
+                    oTriggerSettings.OneTimeOnly.Active = true;
+                    oTriggerSettings.OneTimeOnly.Date = dtStart;
+                    // Sunday is the lowest DaysOfTheWeek flag, Saturday the highest.
+                    oTriggerSettings.iWeekCount = Enumerable.Range(0, aDays.Length).Where(i => aDays[i].Checked).Sum(i => 1 << i);
+                    cTaskScheduler.timePicker = dtStart;
+                    using (TaskService ts = new TaskService())
+                    {
+                        TaskDefinition td = ts.NewTask();
+                        td.Actions.Add(new ExecAction(cGlobal.ASP_MANAGER_PATH, Schedule_optCustomScan.Checked ? AppSettings.CMDCustomScan : AppSettings.CMDDeapScan));
+                        oTaskScheduler.CreateSchedule(ref oTriggerSettings, ref td);
+                        ts.RootFolder.RegisterTaskDefinition(cGlobal.GetProductNameFromDesc(), td);
+                    }
+                }
+                SaveScheduleFromTaskScheduler();
+            }
+            catch (Exception ex)
+            {
+                oUtils.WriteToFile(string.Format("{0:U} + {1}", this, ex.Message));
+            }
+        }
+
         void SaveSchedule(int AddedValue, DateTime dtScheduleDateTime)
         {
             try
@@ -816,6 +857,9 @@ namespace ASP.UserControls
                                     cTaskScheduler oTaskScheduler = new cTaskScheduler();
                                     oTaskScheduler.DeleteSchedule(cGlobal.GetProductNameFromDesc());
                                     rdNoTask.Checked = true;
+                                    // The row is cleared through the same connection, which the
+                                    // open reader would keep locked.
+                                    oReader.Close();
                                     SaveSchedule(0, dtRecordedDateTime);
                                     // The recursive reload finds an empty table, so it shows the
                                     // no-schedule state. The return stops this pass from reading
