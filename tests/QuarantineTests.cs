@@ -9,7 +9,7 @@ namespace Tests
 {
     public class QuarantineTests : IDisposable
     {
-        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "quarjob-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "QuarJob-" + Guid.NewGuid().ToString("N"));
 
         public QuarantineTests()
         {
@@ -108,8 +108,8 @@ namespace Tests
 
             try
             {
-                Assert.Contains(sExcluded, oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Files));
-                Assert.Contains(sFolder, oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Folder));
+                Assert.Contains(sExcluded.ToLower(), oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Files));
+                Assert.Contains(sFolder.ToLower(), oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Folder));
 
                 string sListed = Path.Combine(m_Folder, "listed.txt");
                 cScanEngine oScan = ScanFolder(sExcluded, sListed);
@@ -117,7 +117,7 @@ namespace Tests
                 Assert.Equal(sListed, oScan.DFinalResultList.Values.Single().Single().Value_1);
 
                 oEngine.RemoveFromIgnoreList(new[] { sFolder }, cEnums.eIgnoreListType.Folder);
-                Assert.DoesNotContain(sFolder, oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Folder));
+                Assert.DoesNotContain(sFolder.ToLower(), oEngine.GetFromIgnoreList(cEnums.eIgnoreListType.Folder));
             }
             finally
             {

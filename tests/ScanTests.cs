@@ -17,7 +17,7 @@ namespace Tests
     public class ScanTests : IDisposable
     {
         private static readonly string PeFile = typeof(ScanTests).Assembly.Location;
-        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "scanjob-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "ScanJob-" + Guid.NewGuid().ToString("N"));
 
         public ScanTests()
         {
@@ -90,12 +90,12 @@ namespace Tests
             oEngine.oFileFoundEventArgs += (int n, ref cFoundItems o, ulong k) => nFoundEvents++;
             oEngine.StartScan();
 
-            Assert.Equal(sSigned.ToLower(), Found(oEngine, "Test.Signature").Single().Value_1);
+            Assert.Equal(sSigned, Found(oEngine, "Test.Signature").Single().Value_1);
             Assert.Equal(1, Found(oEngine, "Test.Signature").Single().ThreatLevel);
             Assert.Equal(cEnums.eDbType.Md5, Found(oEngine, "Test.Md5").Single().FoundType);
-            Assert.Equal(sListed.ToLower(), Found(oEngine, "Test.Path").Single().Value_1);
-            Assert.Contains(Found(oEngine, "Test.Folder"), o => o.Value_1 == sBadFolder.ToLower());
-            Assert.DoesNotContain(oEngine.DFinalResultList.Values.SelectMany(l => l), o => o.Value_1 == sClean.ToLower());
+            Assert.Equal(sListed, Found(oEngine, "Test.Path").Single().Value_1);
+            Assert.Contains(Found(oEngine, "Test.Folder"), o => o.Value_1 == sBadFolder);
+            Assert.DoesNotContain(oEngine.DFinalResultList.Values.SelectMany(l => l), o => o.Value_1 == sClean);
             Assert.Equal(oEngine.TotalItemsFound, nFoundEvents);
             Assert.Equal(1, oEngine.oFoundItemsByName["Test.Path"].FoundCount);
 
@@ -128,8 +128,8 @@ namespace Tests
             oEngine.StartScan();
 
             List<string> lsFound = Found(oEngine, "Test.Archived").Select(o => o.Value_1).ToList();
-            Assert.Contains(sZip.ToLower(), lsFound);
-            Assert.Contains(sRar.ToLower(), lsFound);
+            Assert.Contains(sZip, lsFound);
+            Assert.Contains(sRar, lsFound);
         }
 
         [Fact]
@@ -180,7 +180,7 @@ namespace Tests
                 oEngine.AllowScanCookies = true;
                 oEngine.StartScan();
 
-                Assert.Equal(sCookie.ToLower(), Found(oEngine, "Test.Cookie").Single().Value_1);
+                Assert.Equal(sCookie, Found(oEngine, "Test.Cookie").Single().Value_1);
             }
             finally
             {

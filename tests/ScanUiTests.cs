@@ -31,7 +31,7 @@ namespace Tests
     /// </summary>
     public class ScanUiTests : IDisposable
     {
-        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "scanui-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "ScanUi-" + Guid.NewGuid().ToString("N"));
         private readonly string m_Alpha, m_Beta;
         private readonly SynchronizationContext m_Context = SynchronizationContext.Current;
         private readonly bool m_AutoUpdate = cGlobal.oScanSettings.AutoUpdate;
@@ -319,7 +319,7 @@ namespace Tests
                 Wait(() => Scanner(oMain).oScanEngine.DFinalResultList != null && ScanDone(oMain));
 
                 Assert.Equal(6u, cGlobal.DATABASE_VERSION);
-                Assert.Equal(m_Alpha.ToLower(), Scanner(oMain).oScanEngine.DFinalResultList["Test.ScanUi.Alpha"].Single().Value_1);
+                Assert.Equal(m_Alpha, Scanner(oMain).oScanEngine.DFinalResultList["Test.ScanUi.Alpha"].Single().Value_1);
                 // The shown window's tray icon is taken away while the display is still there.
                 Field<NotifyIcon>(oMain, "notifyMainApp").Visible = false;
             }

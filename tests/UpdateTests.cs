@@ -159,7 +159,7 @@ namespace Tests
             ICollection<cMalwareInfo<ulong>> hsCached = null;
             Assert.True(new cSerializer().DeserializeData(ref hsCached, cEnums.eDbType.FileSignature, false));
             Assert.Contains(hsCached, o => o.NId == 61 && o.Value_1 == uSignature);
-            Assert.Equal(sFile.ToLower(), Scan(sFile).Single().Value_1);
+            Assert.Equal(sFile, Scan(sFile).Single().Value_1);
         }
 
         /// <summary>

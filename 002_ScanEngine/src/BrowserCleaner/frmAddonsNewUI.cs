@@ -202,7 +202,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailGoogleChrome>> oAddonItem in oBrowsers.GoogleChromeAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path.ToLower() + Path.DirectorySeparatorChar)));
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;
@@ -216,7 +216,7 @@ namespace BrowserCleaner
                             {
                                 foreach (KeyValuePair<string, List<cAddonDetailOpera>> oAddonItem in oBrowsers.OperaAddonList)
                                 {
-                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path.ToLower() + Path.DirectorySeparatorChar)));
+                                    int nIndex = oAddonItem.Value.FindIndex(o => string.Equals(o.Path, oItem.Value_1, StringComparison.OrdinalIgnoreCase) || (!string.IsNullOrEmpty(o.Path) && oItem.Value_1.StartsWith(o.Path + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)));
                                     if (nIndex > -1)
                                     {
                                         oAddonItem.Value[nIndex].Infected = eScanStatus.Infected;

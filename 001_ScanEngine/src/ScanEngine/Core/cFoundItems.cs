@@ -79,14 +79,14 @@ namespace ScanEngine.Core
         }
 
         /// <summary>
-        /// Value_1 to Value_3 and DisplayValue are lowercased on set, so comparisons in Equals are
-        /// in effect case-insensitive. Setting null throws.
+        /// Value_1 and DisplayValue keep their case, so a found file is reached under its own path;
+        /// Value_2 and Value_3 are lowercased on set, and setting null there throws.
         /// </summary>
         [System.Xml.Serialization.XmlElement("V1")]
         public string Value_1
         {
             get { return m_Value_1; }
-            set { m_Value_1 = value.ToLower(); }
+            set { m_Value_1 = value; }
         }
 
         [System.Xml.Serialization.XmlElement("V2")]
@@ -145,7 +145,7 @@ namespace ScanEngine.Core
         public string DisplayValue
         {
             get { return m_DisplayValue; }
-            set { m_DisplayValue = value.ToLower(); }
+            set { m_DisplayValue = value; }
         }
 
         [System.Xml.Serialization.XmlElement("FA")]

@@ -787,9 +787,9 @@ namespace ScanEngine.Core
                         else if (oFoundItem.PackedType == cEnums.ePackedType.CompressedZip)
                         {
                             // The file is not on disk here, so it is looked up among the rows
-                            // already added in this run by its encrypted lower-case path. Its
+                            // already added in this run by its encrypted path. Its
                             // archive name is then reused for the new row.
-                            DataRow[] _Row = this.oDbf.oDsUpdate.Tables[0].Select("FQPath='" + this.oUtils.EncryptString(oFoundItem.Value_1.ToLower()) + "'");
+                            DataRow[] _Row = this.oDbf.oDsUpdate.Tables[0].Select("FQPath='" + this.oUtils.EncryptString(oFoundItem.Value_1) + "'");
                             if (_Row.Length == 0)
                             {
                                 this.oUtils.WriteToFile("QFE Lookup Failed for : " + oFoundItem.Value_1);

@@ -813,9 +813,10 @@ namespace ScanEngine.Core
                 {
                     // A path with no folder part, such as a root, gives null here. The exception
                     // from ToLower is then caught by ScanSystemMemory's handler.
-                    string sFileDir = Path.GetDirectoryName(sProcessFile).ToLower();
-                    if (!sFileDir.Contains("\\windows\\") && !sFileDir.Contains("\\microsoft\\")
-                    && !sFileDir.Contains("\\dell\\")
+                    string sFileDir = Path.GetDirectoryName(sProcessFile);
+                    string sLowerFileDir = sFileDir.ToLower();
+                    if (!sLowerFileDir.Contains("\\windows\\") && !sLowerFileDir.Contains("\\microsoft\\")
+                    && !sLowerFileDir.Contains("\\dell\\")
                         )
                     {
                         if (!cGlobal.QUICK_SCAN_DIR_LIST_FROM_PROCESS.Contains(sFileDir))
@@ -866,7 +867,7 @@ namespace ScanEngine.Core
                         {
                             foreach (ProcessModule mod in p.Modules)
                             {
-                                string sProcMod = mod.FileName.ToLower();
+                                string sProcMod = mod.FileName;
                                 if (!sModuleFileNames.Contains(sProcMod))
                                 {
                                     sModuleFileNames.Add(sProcMod);

@@ -114,7 +114,7 @@ namespace ScanEngine.Core
                         // A directory matched in the folder database is reported and walked by
                         // ScanFolderRecursive, so the normal recursive scan only descends into
                         // unmatched directories.
-                        if (FindDirectoryInDatabase(ignorepath) == false) //Identify directory using CRC64 and then scan recursively
+                        if (FindDirectoryInDatabase(sSubDirectory.FullName) == false) //Identify directory using CRC64 and then scan recursively
                         {
                             //Check for Reparse point and ignore them
                             if ((sSubDirectory.Attributes & FileAttributes.ReparsePoint) != FileAttributes.ReparsePoint)
@@ -1001,7 +1001,7 @@ namespace ScanEngine.Core
                     cFoundItems oFoundItem = new cFoundItems();
                     oFoundItem.FoundType = cEnums.eDbType.Registry;
                     oFoundItem.FoundArea = cEnums.eScanArea.Registry;
-                    oFoundItem.Value_1 = KeyName.Substring(0, KeyName.IndexOf(@"\"));
+                    oFoundItem.Value_1 = KeyName.Substring(0, KeyName.IndexOf(@"\")).ToLower();
                     oFoundItem.Value_2 = KeyName.Substring(KeyName.IndexOf(@"\") + 1);
                     oFoundItem.Value_3 = string.Empty;
                     oFoundItem.IsParentId = false;

@@ -32,26 +32,26 @@ namespace ScanEngine.Core
 
             try
             {
-                // Both paths are lowercased because the ignore lists and the path hash are
-                // compared exactly, so they must be in the same case as the stored entries.
-                sFile = sFile.ToLower();
+                // Lowercased copies of both paths are compared with the ignore lists, which hold
+                // lower-case entries; the file is read and reported under its own path.
+                string sLowerFile = sFile.ToLower();
                 // Callers pass an empty string, not null, when the file was not extracted from an
                 // archive. A null here throws, and the outer catch then returns false.
-                PathIfFileIsCompressed = PathIfFileIsCompressed.ToLower();
+                string sLowerCompressedPath = PathIfFileIsCompressed.ToLower();
                 String sDisplayValue = sFile;
 
                 if (!String.IsNullOrEmpty(PathIfFileIsCompressed))
                 {
                     // BinarySearch gives correct answers only while m_IgnoreFileListfromDB stays
                     // sorted in the same ordinal/case order as these lowercased paths.
-                    if (m_IgnoreFileListfromDB.BinarySearch(PathIfFileIsCompressed) > -1)
+                    if (m_IgnoreFileListfromDB.BinarySearch(sLowerCompressedPath) > -1)
                     {
                         return false;
                     }
 
                     // An ignored archive skips everything inside it. An entry that is ignored on
                     // its own is skipped even when it comes from an archive.
-                    if (m_DefaultIgnoreFileList.Count(x => x == sFile) > 0)
+                    if (m_DefaultIgnoreFileList.Count(x => x == sLowerFile) > 0)
                     {
                         return false;
                     }
@@ -64,12 +64,12 @@ namespace ScanEngine.Core
                     oFoundItems.PackedType = cEnums.ePackedType.CompressedZip;
                 }
 
-                if (m_IgnoreFileListfromDB.BinarySearch(sFile) > -1)
+                if (m_IgnoreFileListfromDB.BinarySearch(sLowerFile) > -1)
                 {
                     return false;
                 }
 
-                if (m_DefaultIgnoreFileList.Count(x => x == sFile) > 0)
+                if (m_DefaultIgnoreFileList.Count(x => x == sLowerFile) > 0)
                 {
                     return false;
                 }
