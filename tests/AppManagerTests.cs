@@ -106,12 +106,31 @@ namespace Tests
         }
 
         [Fact]
-        public void Now_TriesTheUpdateProgram_WhichIsNotHere_AndCloses()
+        public void Now_StartsTheUpdateProgramBesideTheMainProgram_WithTheScansArguments_AndCloses()
         {
-            frmScheduleNag oForm = NewReminder();
-            string sLog = Logged(() => Raise(oForm, "cBtnCustomScan_Click", EventArgs.Empty));
-            Assert.Contains("frmScheduleNag::System.ComponentModel.Win32Exception", sLog);
-            Assert.True(oForm.IsDisposed);
+            // The update program is stood for by a script that records its arguments.
+            string sFolder = Path.Combine(Path.GetTempPath(), "Reminder-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sFolder);
+            string sUpdate = Path.Combine(sFolder, "AppManagerUpdate.exe"), sRecord = Path.Combine(sFolder, "args");
+            File.WriteAllText(sUpdate, "#!/bin/sh\necho \"$@\" > \"" + sRecord + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + sUpdate + "\"").WaitForExit();
+            cGlobal.m_ASP_PATH = Path.Combine(sFolder, "ASP.exe");
+            try
+            {
+                frmScheduleNag oForm = NewReminder();
+                Raise(oForm, "cBtnCustomScan_Click", EventArgs.Empty);
+                Assert.True(oForm.IsDisposed);
+                for (int i = 0; i < 50 && (!File.Exists(sRecord) || new FileInfo(sRecord).Length == 0); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Equal("-deepscan", File.ReadAllText(sRecord).Trim());
+            }
+            finally
+            {
+                cGlobal.m_ASP_PATH = string.Empty;
+                Directory.Delete(sFolder, true);
+            }
         }
 
         [Fact]

@@ -157,6 +157,10 @@ namespace Tests
                 Assert.Equal(cEnums.eScanType.CustomScan, cGlobal.oScanParams.ScanType);
                 Assert.False(cGlobal.oScanParams.ScanRegistry);
                 Assert.Equal(new[] { "/:0", sChosen + ":1", sOther + ":0" }, cGlobal.oScanParams.CustomScanItems.Select(o => o.Key + ":" + o.Value));
+                // Showing the screen again (as an update run does) keeps the scan type a command chose.
+                cGlobal.oScanParams.ScanType = cEnums.eScanType.DeepScan;
+                oScreen.InitControl();
+                Assert.True(Field<RadioButton>(oScreen, "rbCustomScan").Checked && cGlobal.oScanParams.ScanType == cEnums.eScanType.DeepScan);
 
                 oMain.oScannerUI.UseCustomScanSettings = true;
                 Call(oMain.oScannerUI, "SetScanOptions");
@@ -261,6 +265,7 @@ namespace Tests
                 Assert.IsType<DailyTrigger>(OnlyTask().Definition.Triggers.Single());
                 Assert.Equal(dtStart, OnlyTask().Definition.Triggers[0].StartBoundary);
                 Assert.Equal("-customscan", ((ExecAction)OnlyTask().Definition.Actions[0]).Arguments);
+                Assert.Equal(Path.GetFileName(typeof(AppManager.frmScheduleNag).Assembly.Location), Path.GetFileName(((ExecAction)OnlyTask().Definition.Actions[0]).Path));
                 Assert.Equal("Daily at " + dtStart.ToShortTimeString() + ".", Field<Control>(oScreen, "lblSchdeuleInfoCaption").Text);
 
                 Field<DateTimePicker>(oScreen, "dtPicker").Value = DateTime.Today.AddDays(-1);

@@ -706,7 +706,9 @@ namespace ScanEngine.Utils
 
             // Create new instance.
             Process process = new Process();
-            process.StartInfo.FileName = sProcName;
+            // The file name is one value already; Mono's shell execute finds no file under a
+            // name that callers quoted.
+            process.StartInfo.FileName = sProcName.Trim('"');
             process.StartInfo.Arguments = ProcArgs;
             process.StartInfo.UseShellExecute = shellExecute;
             process.StartInfo.CreateNoWindow = CreateNoWindow;

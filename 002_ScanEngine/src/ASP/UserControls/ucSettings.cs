@@ -45,8 +45,12 @@ namespace ASP.UserControls
         {
             try
             {
+                // The saved settings are shown; the scan type that a command or button chose for
+                // the next scan is kept.
+                cEnums.eScanType eNextScanType = cGlobal.oScanParams.ScanType;
                 cGlobal.oScanSettings.GetCustomScanSettings();
                 rbCustomScan.Checked = cGlobal.oScanParams.ScanType == cEnums.eScanType.CustomScan;
+                cGlobal.oScanParams.ScanType = eNextScanType;
                 rbDeepScan.Checked = !rbCustomScan.Checked;
                 chkFileSystem.Checked = cGlobal.oScanParams.ScanFileSystem;
                 chkRegistry.Checked = cGlobal.oScanParams.ScanRegistry;
