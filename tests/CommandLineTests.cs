@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ListOptions_RaiseTheirLists_AndAnUnknownOptionIsRefused()
+        public void ListOptions_RaiseTheirLists_AnUnknownOptionIsRefused_AndAFailedUpdateFails()
         {
             cScanEngine oEngine = new cScanEngine();
             bool bQuarantineList = false;
@@ -45,6 +45,8 @@ namespace Tests
             Assert.NotNull(lsIgnored);
 
             Assert.False(new cScanEngine().RunCommandLine(new[] { "--no-such-option" }));
+            // No update server answers on the configured port here: the update fails.
+            Assert.False(new cScanEngine().RunCommandLine(new[] { "s1497872" }));
         }
     }
 }

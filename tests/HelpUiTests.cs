@@ -313,10 +313,12 @@ namespace Tests
             frmMain oMain = new frmMain(new string[0]);
             bool bAutoSendLogs = cGlobal.oScanSettings.AutoSendLogs;
             List<string> lsLogs = new List<string>();
+            string sRun = @"Software\Microsoft\Windows\CurrentVersion\Run";
             try
             {
                 cGlobal.oScanSettings.AutoSendLogs = true;
                 cGlobal.STARTUP_MANAGER_LOGS_ENABLED = true;
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sRun).SetValue("Test.LogStartup", "/bin/true");
                 MethodInfo oSendLogs = typeof(frmMain).GetMethod("obgSendLogs_DoWork", BindingFlags.NonPublic | BindingFlags.Instance);
                 FieldInfo oLogName = typeof(frmMain).GetField("m_CurrentLogName", BindingFlags.NonPublic | BindingFlags.Instance);
 
@@ -328,7 +330,7 @@ namespace Tests
                 XElement oRequest = Stored("SendLog").Single();
                 Assert.Contains("Test.New", Field(oRequest, "Log"));
                 Assert.DoesNotContain("Test.Old", Field(oRequest, "Log"));
-                Assert.StartsWith("<StartupItems", Field(oRequest, "StartupItems"));
+                Assert.Contains("Name=\"Test.LogStartup\"", Field(oRequest, "StartupItems"));
 
                 lsLogs.Add(SaveLog("again", "Test.Old", "Test.New"));
                 oLogName.SetValue(oMain, lsLogs.Last());
@@ -339,6 +341,7 @@ namespace Tests
             {
                 cGlobal.oScanSettings.AutoSendLogs = bAutoSendLogs;
                 cGlobal.STARTUP_MANAGER_LOGS_ENABLED = false;
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sRun).DeleteValue("Test.LogStartup", false);
                 lsLogs.ForEach(s => cGlobal.oScanSettings.DeleteLog(s));
                 oMain.Dispose();
             }

@@ -141,11 +141,17 @@ namespace Tests
             }
             SetVersion(6);
             Publish("full6.rar");
-            using (new Definitions().Spyware(1, "Test.Old", 1))
+            // The old database lists another file, so the engine has read its spyware names
+            // before the update; the same engine scans again after it.
+            string sOther = Path.Combine(m_Folder, "other.txt");
+            File.WriteAllText(sOther, "other");
+            using (new Definitions().Spyware(1, "Test.Old", 1).Crc("FilePaths", 1, Definitions.PathKey(sOther)))
             {
             }
             SetVersion(5);
-            Assert.Empty(Scan(sFile));
+            cScanEngine oEngine = new cScanEngine { ScanType = cEnums.eScanType.CustomScan, CustomFilePathList = new[] { sFile, sOther }, AllowScanFileSystem = true };
+            Assert.Empty(Scan(oEngine));
+            Assert.True(oEngine.DFinalResultList.ContainsKey("Test.Old"));
 
             cUpdator oUpdator = Updator();
             bool? bSuccess = null;
@@ -159,15 +165,15 @@ namespace Tests
             ICollection<cMalwareInfo<ulong>> hsCached = null;
             Assert.True(new cSerializer().DeserializeData(ref hsCached, cEnums.eDbType.FileSignature, false));
             Assert.Contains(hsCached, o => o.NId == 61 && o.Value_1 == uSignature);
-            Assert.Equal(sFile, Scan(sFile).Single().Value_1);
+            Assert.Equal(sFile, Scan(oEngine).Single().Value_1);
         }
 
         /// <summary>
-        /// What a scan of the file finds as Test.Update, from the cached signature sets.
+        /// What a scan finds as Test.Update, from the cached signature sets.
         /// </summary>
-        private static List<cFoundItems> Scan(string sFile)
+        private static List<cFoundItems> Scan(cScanEngine oEngine)
         {
-            cScanEngine oEngine = new cScanEngine { ScanType = cEnums.eScanType.CustomScan, CustomFilePathList = new[] { sFile }, AllowScanFileSystem = true };
+            oEngine.ResetAllResults();
             oEngine.StartScan();
             List<cFoundItems> lsItems;
             return oEngine.DFinalResultList != null && oEngine.DFinalResultList.TryGetValue("Test.Update", out lsItems) ? lsItems : new List<cFoundItems>();

@@ -246,7 +246,16 @@ namespace ASP
                         }
                         break;
                     case cEnums.eOpenHelpMenuItem.CompanyWebsite:
-                        Process.Start(cGlobal.COMPANY_WEBSITE);
+                        // Mono's shell execute opens no web address itself; off Windows the
+                        // desktop's xdg-open is given it.
+                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                        {
+                            Process.Start("xdg-open", cGlobal.COMPANY_WEBSITE);
+                        }
+                        else
+                        {
+                            Process.Start(cGlobal.COMPANY_WEBSITE);
+                        }
                         break;
                     case cEnums.eOpenHelpMenuItem.SendFeedback:
                         frmSubmitFeedback oFrm = new frmSubmitFeedback(null, cEnums.eFeedbackType.SubmitSample);

@@ -35,7 +35,8 @@ namespace ASP.UserControls
                 List<cSMGlobal.STARTUP_PROGRAM> lsPrograms;
                 using (cStartupManager oStartupManager = new cStartupManager())
                 {
-                    lsPrograms = oStartupManager.GetStatupInfo() ?? new List<cSMGlobal.STARTUP_PROGRAM>();
+                    // A copy: disposing the manager clears the list it returned.
+                    lsPrograms = new List<cSMGlobal.STARTUP_PROGRAM>(oStartupManager.GetStatupInfo() ?? new List<cSMGlobal.STARTUP_PROGRAM>());
                 }
 
                 StringBuilder sbXml = new StringBuilder();

@@ -85,7 +85,8 @@ namespace ScanEngine.Core
         }
 
         /// <summary>
-        /// Name, category and threat level of a spyware, read once from the spyware table.
+        /// Name, category and threat level of a spyware, read from the spyware table once after
+        /// ResetSpywareDetails.
         /// </summary>
         public cSpywareDetails GetSpywareDetails(int nSpywareId)
         {
@@ -120,6 +121,14 @@ namespace ScanEngine.Core
 
             cSpywareDetails oDetails;
             return dSpywareDetails.TryGetValue(nSpywareId, out oDetails) ? oDetails : null;
+        }
+
+        /// <summary>
+        /// Forgets the spyware details read so far: an update may have changed the table.
+        /// </summary>
+        public void ResetSpywareDetails()
+        {
+            dSpywareDetails = null;
         }
 
         /// <summary>

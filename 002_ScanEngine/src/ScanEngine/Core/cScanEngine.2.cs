@@ -433,14 +433,15 @@ namespace ScanEngine.Core
         /// <summary>
         /// Initialize Others Scan
         /// </summary>
-        private void InitializeOtherOptions()
+        private bool InitializeOtherOptions()
         {
+            bool bSuccess = true;
             try
             {
                 if (m_UpdateDefinitions)
                 {
                     m_CurrentAction = eCurrentAction.Update_In_Progress;
-                    UpdateSignatures();
+                    bSuccess = UpdateSignatures();
                     m_CurrentAction = eCurrentAction.Update_Finished;
                 }
                 else if (m_QuarantineList)
@@ -455,7 +456,7 @@ namespace ScanEngine.Core
                 }
                 else if (m_QuarantineRestore)
                 {
-                    QuarantineRestoreSpyware(string.Empty);
+                    bSuccess = QuarantineRestoreSpyware(string.Empty);
                 }
                 else if (m_QuarantineDelete)
                 {
@@ -496,7 +497,9 @@ namespace ScanEngine.Core
             catch (Exception exp)
             {
                 oUtils.WriteToFile("Problem while Initialize Others\n" + exp.Message);
+                bSuccess = false;
             }
+            return bSuccess;
         }
 
         /// <summary>
@@ -565,9 +568,15 @@ namespace ScanEngine.Core
             {
                 cUpdator oUpdator = new cUpdator();
                 oUpdator.oShowUpdateProgress += new cUpdator.delUpdateProgress(oUpdator_oShowUpdateProgress);
-                if (oUpdator.CheckForUpdate() == eUpdateStatus.NewUpdateAvailable)
+                eUpdateStatus eStatus = oUpdator.CheckForUpdate();
+                if (eStatus == eUpdateStatus.NewUpdateAvailable)
                 {
                     oUpdator.StartDownloadUpdates();
+                }
+                // A server that cannot be reached fails the update, as an error does.
+                if (eStatus == eUpdateStatus.ConnectionError)
+                {
+                    throw new Exception(cResourceManager.LoadString("MSG_CONNECTION_ERROR_OCCURED"));
                 }
                 isCommandExecuSuccess = true;
             }

@@ -443,6 +443,8 @@ namespace ScanEngine.Core
         private void LoadSignatures()
         {
             ExposeDelegateProperties(cResourceManager.LoadString(Constants.UIConstants.PLEASE_WAIT), true, string.Empty, cEnums.eScanArea.None, 0);
+            // The names and levels are read again with the signatures, from the same database.
+            oLoadDatabase.ResetSpywareDetails();
 
             if (m_ScanFileSystem || m_ScanMemory)
             {
@@ -666,8 +668,7 @@ namespace ScanEngine.Core
 
             if (m_ScanType == cEnums.eScanType.None)
             {
-                InitializeOtherOptions();
-                return true;
+                return InitializeOtherOptions();
             }
 
             StartScan();
