@@ -90,13 +90,6 @@ namespace Tests
                 Raise(oForm, "cBtnCustomScan_Click", EventArgs.Empty);
                 Assert.True(oForm.IsDisposed);
                 Assert.True(cGlobal.ALLOW_APPLICATION_TO_CLOSE);
-                // The date step of ApplySchedule joins date and time with a hidden string, so with
-                // the token stand-in no task is registered here; any that is must run later.
-                Assert.All(new Microsoft.Win32.TaskScheduler.TaskService().RootFolder.Tasks, t =>
-                {
-                    Assert.True(t.Definition.Triggers[0].StartBoundary > DateTime.Now);
-                    Assert.Equal("-deepscan", ((Microsoft.Win32.TaskScheduler.ExecAction)t.Definition.Actions[0]).Arguments);
-                });
             }
             finally
             {

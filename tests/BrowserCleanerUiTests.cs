@@ -19,7 +19,7 @@ namespace Tests
     /// <summary>
     /// Browser profiles and Internet Explorer keys made under this user's folders and Mono's
     /// registry, and a definitions database that lists one file of an add-on of each browser;
-    /// Dispose removes what it made. The screen run uses it too (BrowserFixture.Main).
+    /// Dispose removes what it made.
     /// </summary>
     public sealed class BrowserFixture : IDisposable
     {
@@ -260,18 +260,6 @@ namespace Tests
             foreach (string sFile in Directory.GetFiles(m_DefinitionsBackup))
                 File.Copy(sFile, Path.Combine(cGlobal.DATABASE_PATH, Path.GetFileName(sFile)));
             Directory.Delete(m_DefinitionsBackup, true);
-        }
-
-        /// <summary>For the screen run: makes the profiles, waits for a line on standard input,
-        /// then removes them.</summary>
-        public static void Main()
-        {
-            using (new BrowserFixture())
-            {
-                Console.WriteLine("ready");
-                Console.ReadLine();
-            }
-            Console.WriteLine("removed");
         }
     }
 

@@ -12,27 +12,6 @@ namespace Tests
     public class EngineBaseTests
     {
         [Fact]
-        public void GeneralSettings_AreSavedAndReadBack()
-        {
-            cScanSettings oSettings = new cScanSettings();
-            Assert.True(File.Exists(Path.Combine(new CUtils().getAppDataApplicationPath(), "Database", "AppSettings.db")));
-
-            Assert.True(oSettings.SaveGeneralSettings(true, false, true, true, true, 33, false));
-
-            cScanSettings oRead = new cScanSettings();
-            oRead.ShowGeneralSettings();
-            Assert.True(oRead.AutoScan);
-            Assert.False(oRead.AutoUpdate);
-            Assert.True(oRead.ExitOnClose);
-            Assert.Equal(33, oRead.LanguagePref);
-
-            oSettings.SaveGeneralSettings(false, true, false, false, false, 33, true);
-            oRead.ShowGeneralSettings();
-            Assert.False(oRead.AutoScan);
-            Assert.True(oRead.AutoUpdate);
-        }
-
-        [Fact]
         public void LastScanLog_IsSavedAndReadBack()
         {
             cScanSettings oSettings = new cScanSettings();

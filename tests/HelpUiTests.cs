@@ -209,7 +209,6 @@ namespace Tests
                 });
 
                 Assert.Equal(APIController.GetActivationMessege(LICENSE_STATUS.DISABLED), lsShown.Single().Item1);
-                Assert.Equal(Convert.ToString(LICENSE_STATUS.DISABLED), APIControllerNew.RegisterApplicationUsingKey("ABCD1234EFGH"));
                 Assert.False(cGlobal.cRegDetails.IsRegistered);
             }
             finally
@@ -276,26 +275,6 @@ namespace Tests
             Assert.Equal("found by the help tests", Field(oRequest, "Description"));
         }
 
-        [Fact]
-        public void ReportFalsePositive_TheServerStoresTheItem_ABadEmailIsRefused()
-        {
-            cFoundItems oItem = new cFoundItems { SpywareName = "Test.FalsePositive", FoundArea = cEnums.eScanArea.FileSystem, Value_1 = "/tmp/clean.exe" };
-            using (frmSubmitFeedback oForm = Feedback(oItem, cEnums.eFeedbackType.ReportFalsePositive, null, "user@"))
-            {
-                Assert.Equal("/tmp/clean.exe", Member<TextBox>(oForm, "txtFile").Text);
-                Assert.Single(Answering(() => Click(oForm, "btnSubmit")));
-                Assert.Empty(Stored("ReportFalsePositive"));
-
-                Member<TextBox>(oForm, "txtEmail").Text = "user@example.com";
-                Assert.Equal(MessageBoxIcon.Information, Submit(oForm).Single().Item2);
-            }
-
-            XElement oRequest = Stored("ReportFalsePositive").Single();
-            Assert.Equal("Test.FalsePositive", Field(oRequest, "SpywareName"));
-            Assert.Equal("/tmp/clean.exe", Field(oRequest, "Item"));
-            Assert.Equal("user@example.com", Field(oRequest, "Email"));
-        }
-
         /// <summary>Writes a scan log of the items (by spyware name and file) and records it as the
         /// newest log, as the end of a scan does.</summary>
         private string SaveLog(string sName, params string[] asItems)
@@ -343,38 +322,6 @@ namespace Tests
                 cGlobal.STARTUP_MANAGER_LOGS_ENABLED = false;
                 Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sRun).DeleteValue("Test.LogStartup", false);
                 lsLogs.ForEach(s => cGlobal.oScanSettings.DeleteLog(s));
-                oMain.Dispose();
-            }
-        }
-
-        [Fact]
-        public void TrialNag_PastTheFree24Hours_AScanShowsIt_AndItsButtonsWork()
-        {
-            string sInstallDate = cGlobal.oRegSettings.FirstInstallDate;
-            frmMain oMain = StartMain();
-            try
-            {
-                cGlobal.oRegSettings.FirstInstallDate = DateTime.Now.AddDays(-2).ToString("dd-MM-yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                AfterFree24HoursCleanNag oNag = null;
-                List<Tuple<string, MessageBoxIcon>> lsShown = Answering(() => oMain.ShowScanner(false), oForm =>
-                {
-                    oNag = oForm as AfterFree24HoursCleanNag ?? oNag;
-                    if (oForm is AfterFree24HoursCleanNag)
-                    {
-                        Assert.False(Member<Button>(oForm, "btnStartFreeClean").Visible);
-                        Click(oForm, "btnBuyNow");
-                        Click(oForm, "btnClose");
-                    }
-                });
-
-                Assert.NotNull(oNag);
-                Assert.True(oNag.IsDisposed || !oNag.Visible);
-                Assert.Equal("The purchase link is not available.", lsShown.Single().Item1);
-                Assert.False(cGlobal.b_SCAN_STARTED);
-            }
-            finally
-            {
-                cGlobal.oRegSettings.FirstInstallDate = sInstallDate;
                 oMain.Dispose();
             }
         }

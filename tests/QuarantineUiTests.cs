@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using ASP;
 using ASP.UserControls;
 using ScanEngine;
 using ScanEngine.Core;
@@ -40,7 +41,7 @@ namespace Tests
         /// Lists each file under a spyware of its own, scans the folder and quarantines what the
         /// scan finds, reporting the quarantine's progress to oProgress.
         /// </summary>
-        private void Quarantine(cScanEngine.delShowQuarantineProgress oProgress, params string[] asFiles)
+        private void Quarantine(cScanEngine oEngine, cScanEngine.delShowQuarantineProgress oProgress, params string[] asFiles)
         {
             using (Definitions oDefinitions = new Definitions())
             {
@@ -51,7 +52,9 @@ namespace Tests
                 }
             }
 
-            cScanEngine oEngine = new cScanEngine { ScanType = cEnums.eScanType.CustomScan, CustomFilePathList = new[] { m_Folder }, DatabaseNew = true, AllowScanFileSystem = true };
+            oEngine.ScanType = cEnums.eScanType.CustomScan;
+            oEngine.CustomFilePathList = new[] { m_Folder };
+            oEngine.DatabaseNew = oEngine.AllowScanFileSystem = true;
             oEngine.StartScan();
             Assert.Equal(asFiles.Length, oEngine.TotalItemsFound);
             oEngine.oShowQuarantineProgressEvent += oProgress;
@@ -86,7 +89,7 @@ namespace Tests
         {
             string sFirst = Path.Combine(m_Folder, "first.txt");
             string sSecond = Path.Combine(m_Folder, "second.txt");
-            Quarantine(oProgress => { }, sFirst, sSecond);
+            Quarantine(new cScanEngine(), oProgress => { }, sFirst, sSecond);
 
             SynchronizationContext oContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
@@ -173,14 +176,22 @@ namespace Tests
         /// in its progress bar and the item in its label.
         /// </summary>
         [Fact]
-        public void Clean_ReportsTheShareDoneAndTheItem()
+        public void Clean_TheCleanerScreenShowsTheShareDoneAndTheItem()
         {
             string sFirst = Path.Combine(m_Folder, "one.txt");
             string sSecond = Path.Combine(m_Folder, "two.txt");
-            List<Tuple<double, string>> lsReports = new List<Tuple<double, string>>();
-            Quarantine(oProgress => lsReports.Add(Tuple.Create(oProgress.Percentage, oProgress.CurrentPath)), sFirst, sSecond);
+            List<Tuple<int, string>> lsReports = new List<Tuple<int, string>>();
+            using (frmMain oMain = new frmMain(new string[0]))
+            using (System.Windows.Forms.Timer oYes = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                // The main window asks before it cleans; the answer is yes.
+                oYes.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                oYes.Start();
+                // Read after the main window's own handler has shown the report on the screen.
+                Quarantine(oMain.oScannerUI.oScanEngine, oProgress => lsReports.Add(Tuple.Create(oMain.oCleanerUI.prgBarClean.Value, oMain.oCleanerUI.clblCleanItem.Text)), sFirst, sSecond);
+            }
 
-            Assert.Equal(new[] { 50.0, 100.0 }, lsReports.Select(t => t.Item1));
+            Assert.Equal(new[] { 50, 100 }, lsReports.Select(t => t.Item1));
             Assert.Equal(new[] { sFirst, sSecond }.OrderBy(s => s), lsReports.Select(t => t.Item2).OrderBy(s => s));
         }
     }

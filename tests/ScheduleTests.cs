@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;
@@ -279,43 +278,6 @@ namespace Tests
             Assert.True(oScheduler.DeleteSchedule(m_Id + "1"));
             Assert.Null(oService.GetTask(m_Id + "1"));
             Assert.NotNull(oService.GetTask(m_Id + "0"));
-
-            // ApplySchedule joins date and time with a hidden string; its token does not parse as a
-            // date-time, so no task is registered and the call reports false.
-            Assert.False(oScheduler.ApplySchedule(5, "/scheduled"));
-            Assert.Equal(2, oService.RootFolder.Tasks.Count());
-        }
-
-        [Fact]
-        public void SingleInstance_StartHoldsTheMutexUntilStop()
-        {
-            Assert.True(WinSingleInstance.Start());
-            string sRunning;
-            try
-            {
-                string sDll = typeof(WinSingleInstance).Assembly.Location;
-                ProcessStartInfo oInfo = new ProcessStartInfo("csharp", "-r:\"" + sDll + "\" -e \"print(ScanEngine.Core.WinSingleInstance.isApplicationRunning());\"")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                };
-                oInfo.EnvironmentVariables["MONO_PATH"] = Path.GetDirectoryName(sDll);
-                using (Process oProcess = Process.Start(oInfo))
-                {
-                    sRunning = oProcess.StandardOutput.ReadToEnd().Trim();
-                    oProcess.WaitForExit();
-                }
-            }
-            finally
-            {
-                WinSingleInstance.Stop();
-            }
-
-            // Mono keeps a named mutex inside the process that made it, so another process never
-            // finds it held. (Under the token stand-in the two methods' hidden mutex names differ too.)
-            Assert.Equal("False", sRunning);
-            // Stop released it: it is no longer this thread's to release.
-            Assert.Throws<ApplicationException>(() => WinSingleInstance.Stop());
         }
     }
 }

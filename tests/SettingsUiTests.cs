@@ -115,6 +115,36 @@ namespace Tests
             }
         }
 
+        /// <summary>Answers the file or folder dialog the action opens with the path, as the user's
+        /// choice would.</summary>
+        private static void Choosing(string sPath, System.Action oAction)
+        {
+            FieldInfo oOwner = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic).GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (System.Windows.Forms.Timer oTimer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                oTimer.Tick += (s, e) =>
+                {
+                    foreach (Form oForm in Application.OpenForms.Cast<Form>().Where(f => oOwner.DeclaringType.IsInstanceOfType(f) && f.Visible).ToList())
+                    {
+                        object oDialog = oOwner.GetValue(oForm);
+                        if (oDialog is FileDialog)
+                        {
+                            // The name typed into the dialog's box, then its Open button.
+                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oDialog)).Text = sPath;
+                            ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oDialog)).PerformClick();
+                        }
+                        else
+                        {
+                            ((FolderBrowserDialog)oDialog).SelectedPath = sPath;
+                            oForm.DialogResult = DialogResult.OK;
+                        }
+                    }
+                };
+                oTimer.Start();
+                oAction();
+            }
+        }
+
         private static Task OnlyTask()
         {
             return new TaskService().RootFolder.Tasks.Single();
@@ -209,11 +239,8 @@ namespace Tests
                 Assert.True(bHoldingFolder);
                 Assert.Equal(new[] { "The path is already in the list.\r\n" + sFolder }, m_Messages);
 
-                // What the Add folder and Add file buttons do with the paths their dialogs give.
-                bool bError;
-                oEngine.AddToIgnoreList(sFolder, cEnums.eIgnoreListType.Folder, true, out bError);
-                oEngine.AddToIgnoreList(sFile, cEnums.eIgnoreListType.Files, true, out bError);
-                oScreen.RefillExclusionList();
+                Choosing(sFolder, () => Press(oScreen, "cBtnExcAddFolder", "cBtnExcAddFolder_Click"));
+                Choosing(sFile, () => Press(oScreen, "cBtnExcAddFile", "cBtnExcAddFile_Click"));
                 CheckedListBox chkExclusions = Field<CheckedListBox>(oScreen, "chklstExclusion");
                 Assert.Contains(sFolder, chkExclusions.Items.Cast<string>());
                 Assert.Contains(sFile, chkExclusions.Items.Cast<string>());

@@ -19,40 +19,24 @@ namespace ReadHeader
         [Flags]
         public enum EFileAccess : uint
         {
-            GenericRead = 0x80000000,
-            GenericWrite = 0x40000000,
-            GenericExecute = 0x20000000,
-            GenericAll = 0x10000000
+            GenericRead = 0x80000000
         }
 
         [Flags]
         public enum EFileShare : uint
         {
-            None = 0x00000000,
             Read = 0x00000001,
-            Write = 0x00000002,
-            Delete = 0x00000004
+            Write = 0x00000002
         }
 
         public enum ECreationDisposition : uint
         {
-            New = 1,
-            CreateAlways = 2,
-            OpenExisting = 3,
-            OpenAlways = 4,
-            TruncateExisting = 5
+            OpenExisting = 3
         }
 
         [Flags]
         public enum EFileAttributes : uint
         {
-            Readonly = 0x00000001,
-            Hidden = 0x00000002,
-            System = 0x00000004,
-            Directory = 0x00000010,
-            Archive = 0x00000020,
-            Normal = 0x00000080,
-            Temporary = 0x00000100
         }
 
         #endregion

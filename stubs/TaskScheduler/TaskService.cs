@@ -131,10 +131,6 @@ namespace Microsoft.Win32.TaskScheduler
             this.items = items;
         }
 
-        /// <summary>The task of that name (any case), or null when the folder has none.</summary>
-        public Task this[string name] =>
-            items.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
-
         public IEnumerator<Task> GetEnumerator() => items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -76,8 +76,3 @@ int32_t MoveFileExW(const uint16_t *existing, const uint16_t *new_name, uint32_t
     errno = saved;
     return ok;
 }
-
-int32_t MoveFileExA(const char *existing, const char *new_name, uint32_t flags)
-{
-    return move_file(existing, new_name, flags);
-}

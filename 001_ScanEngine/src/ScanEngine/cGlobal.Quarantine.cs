@@ -37,7 +37,6 @@ namespace ScanEngine
         /// The per-item table as the quarantine list reads it: its key, the item's original path
         /// and its type.
         /// </summary>
-        internal static string MASTER_TBL = QUARANTINE_TBL;
         internal static string MASTER_COL_ID = QRTBL_COL_ID;
         internal static string MASTER_COL_NAME = "FQPath";
         internal static string MASTER_COL_TYPE = "FType";

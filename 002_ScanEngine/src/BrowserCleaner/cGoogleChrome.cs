@@ -39,20 +39,9 @@ namespace BrowserCleaner
             get { return m_Installed; }
         }
 
-        public bool Stop
-        {
-            get { return m_Stop; }
-            set { m_Stop = value; }
-        }
-
         public Icon ApplicationIcon
         {
             get { return m_ApplicationIcon; }
-        }
-
-        public List<string> ProfilePaths
-        {
-            get { return m_ProfilePaths; }
         }
         #endregion
 

@@ -7,16 +7,9 @@ namespace ScanEngine.Core
     /// </summary>
     public class cParamList
     {
-        public List<string> Params { get; private set; }
-
-        public cParamList(List<string> lsParams)
-        {
-            Params = lsParams;
-        }
-
         public static implicit operator cParamList(List<string> lsParams)
         {
-            return new cParamList(lsParams);
+            return new cParamList();
         }
     }
 }

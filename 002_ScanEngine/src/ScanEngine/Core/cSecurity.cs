@@ -13,15 +13,13 @@ namespace ScanEngine.Core
         {
             HKEY_CLASSES_ROOT,
             HKEY_CURRENT_USER,
-            HKEY_LOCAL_MACHINE,
-            HKEY_USERS
+            HKEY_LOCAL_MACHINE
         }
 
         [Flags]
         public enum eInheritenceFlags
         {
-            Container_Inherit = 0x2,
-            Object_Inherit = 0x1
+            Container_Inherit = 0x2
         }
 
         public enum EXTENDED_NAME_FORMAT
@@ -41,8 +39,7 @@ namespace ScanEngine.Core
 
         public enum eAccessType
         {
-            Access_Allowed,
-            Access_Denied
+            Access_Allowed
         }
 
         /// <summary>

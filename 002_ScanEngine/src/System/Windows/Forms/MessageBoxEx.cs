@@ -10,11 +10,6 @@ namespace System.Windows.Forms
             return MessageBox.Show(sText);
         }
 
-        public static DialogResult Show(string sText, string sCaption)
-        {
-            return MessageBox.Show(sText, sCaption);
-        }
-
         public static DialogResult Show(string sText, string sCaption, MessageBoxButtons oButtons, MessageBoxIcon oIcon)
         {
             return MessageBox.Show(sText, sCaption, oButtons, oIcon);

@@ -1,1 +1,0 @@
-// Not used by any page here: tool tips are shown without a script.

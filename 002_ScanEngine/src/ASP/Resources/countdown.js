@@ -1,1 +1,0 @@
-// Not used by any page here.

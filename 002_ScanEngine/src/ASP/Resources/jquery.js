@@ -1,1 +1,0 @@
-// Not used by any page here: the pages run with plain script only.
