@@ -243,12 +243,8 @@ namespace ASP
                 // Unregistered users more than 24 hours past the reference date get the nag
                 // instead of a scan. This check runs before the call is marshalled to the UI
                 // thread.
-                if (!cGlobal.cRegDetails.IsRegistered && ParseDateToTimeInHours() > 24)
+                if (ShowNagAfterFreeDay())
                 {
-                    AfterFree24HoursCleanNag oFrmAFter24Clean = new AfterFree24HoursCleanNag();
-                    oFrmAFter24Clean.StartFreeClean = false;
-                    Progress_Show(oFrmAFter24Clean, true);
-                    Progress_Close(oFrmAFter24Clean);
                     return;
                 }
                 if (InvokeRequired)

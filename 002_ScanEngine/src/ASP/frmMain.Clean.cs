@@ -20,12 +20,8 @@ namespace ASP
         {
             try
             {
-                if (!cGlobal.cRegDetails.IsRegistered && ParseDateToTimeInHours() > 24)
+                if (ShowNagAfterFreeDay())
                 {
-                    AfterFree24HoursCleanNag oFrmAFter24Clean = new AfterFree24HoursCleanNag();
-                    oFrmAFter24Clean.StartFreeClean = false;
-                    Progress_Show(oFrmAFter24Clean, true);
-                    Progress_Close(oFrmAFter24Clean);
                     return;
                 }
                 // RunWorkerAsync throws while a clean runs; the catch logs it.
@@ -35,6 +31,23 @@ namespace ASP
             {
                 oUtils.WriteToFile(string.Format("{0}.CleanFoundItems: {1}", this.Name, ex.Message));
             }
+        }
+
+        /// <summary>
+        /// An unregistered copy more than 24 hours past its install date gets the nag instead of
+        /// a scan or a clean; true when the nag was shown.
+        /// </summary>
+        private bool ShowNagAfterFreeDay()
+        {
+            if (cGlobal.cRegDetails.IsRegistered || ParseDateToTimeInHours() <= 24)
+            {
+                return false;
+            }
+            AfterFree24HoursCleanNag oFrmAFter24Clean = new AfterFree24HoursCleanNag();
+            oFrmAFter24Clean.StartFreeClean = false;
+            Progress_Show(oFrmAFter24Clean, true);
+            Progress_Close(oFrmAFter24Clean);
+            return true;
         }
 
         /// <summary>
