@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using ScanEngine.Core;
 using ScanEngine.RegistryUtils;
 
@@ -41,11 +40,7 @@ namespace scanEnginePro
 
         private static void Print(cFoundItems oFound)
         {
-            // A registry item is shown by its key and value, anything else by its path.
-            string sItem = oFound.FoundArea == cEnums.eScanArea.Registry
-                ? string.Join(@"\", new[] { oFound.Value_1, oFound.Value_2, oFound.Value_3 }.Where(s => !string.IsNullOrEmpty(s)))
-                : (string.IsNullOrEmpty(oFound.DisplayValue) ? oFound.Value_1 : oFound.DisplayValue);
-            Console.WriteLine("{0}\t{1}\t{2}", oFound.SpywareName, oFound.ThreatLevel, sItem);
+            Console.WriteLine("{0}\t{1}\t{2}", oFound.SpywareName, oFound.ThreatLevel, oFound.ItemText());
         }
     }
 }

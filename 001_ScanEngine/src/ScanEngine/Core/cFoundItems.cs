@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace ScanEngine.Core
 {
@@ -278,6 +279,29 @@ namespace ScanEngine.Core
             {
                 return ((cFoundItems)(obj)).m_SpywareName.Equals(this.m_SpywareName);
             }
+        }
+
+        /// <summary>
+        /// What the item is, as the pages and the command line show it: the file or cookie, or
+        /// the registry key with its value.
+        /// </summary>
+        public string ItemText()
+        {
+            switch (m_FoundArea)
+            {
+                case cEnums.eScanArea.Registry:
+                case cEnums.eScanArea.WindowsSettings:
+                    return JoinNonEmpty(m_Value_1, m_Value_2, m_Value_3);
+                case cEnums.eScanArea.RegistryValueData:
+                    return JoinNonEmpty(m_Value_1, m_Value_2, m_Value_3, m_Value_4);
+                default:
+                    return !string.IsNullOrEmpty(m_DisplayValue) ? m_DisplayValue : m_Value_1;
+            }
+        }
+
+        private static string JoinNonEmpty(params string[] asParts)
+        {
+            return string.Join(@"\", asParts.Where(s => !string.IsNullOrEmpty(s)));
         }
 
         /// <summary>

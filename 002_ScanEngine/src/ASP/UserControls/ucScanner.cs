@@ -346,7 +346,7 @@ namespace ASP.UserControls
                     {
                         sbDetails.Append("<tr class=\"item\"><td>").Append(cScreenPage.Encode(oItem.FoundArea))
                             .Append("</td><td>").Append(cScreenPage.Encode(oItem.ThreatLevel))
-                            .Append("</td><td>").Append(cScreenPage.Encode(ItemText(oItem))).Append("</td></tr>");
+                            .Append("</td><td>").Append(cScreenPage.Encode(oItem.ItemText())).Append("</td></tr>");
                     }
                 }
                 sbDetails.Append("</table></div>");
@@ -389,34 +389,11 @@ namespace ASP.UserControls
         }
 
         /// <summary>
-        /// What a found item is, as the pages show it: the file or cookie, or the registry key
-        /// with its value.
-        /// </summary>
-        internal static string ItemText(cFoundItems oItem)
-        {
-            switch (oItem.FoundArea)
-            {
-                case cEnums.eScanArea.Registry:
-                case cEnums.eScanArea.WindowsSettings:
-                    return JoinNonEmpty(oItem.Value_1, oItem.Value_2, oItem.Value_3);
-                case cEnums.eScanArea.RegistryValueData:
-                    return JoinNonEmpty(oItem.Value_1, oItem.Value_2, oItem.Value_3, oItem.Value_4);
-                default:
-                    return !string.IsNullOrEmpty(oItem.DisplayValue) ? oItem.DisplayValue : oItem.Value_1;
-            }
-        }
-
-        /// <summary>
         /// The captions (language keys) of a table's columns.
         /// </summary>
         private static string HeaderRow(params string[] asKeys)
         {
             return "<tr>" + string.Concat(asKeys.Select(sKey => "<th>" + cScreenPage.Encode(cResourceManager.LoadString(sKey)) + "</th>")) + "</tr>";
-        }
-
-        private static string JoinNonEmpty(params string[] asParts)
-        {
-            return string.Join(@"\", asParts.Where(s => !string.IsNullOrEmpty(s)));
         }
 
         private static string FormatElapsed(TimeSpan tsElapsed)
@@ -514,7 +491,7 @@ namespace ASP.UserControls
                 {
                     return;
                 }
-                AddRow(oFoundItem.SpywareName, oFoundItem.ThreatLevel, oFoundItem.FoundArea.ToString(), ucScanner.ItemText(oFoundItem), !bStealthMode);
+                AddRow(oFoundItem.SpywareName, oFoundItem.ThreatLevel, oFoundItem.FoundArea.ToString(), oFoundItem.ItemText(), !bStealthMode);
             }
             catch (Exception ex)
             {
