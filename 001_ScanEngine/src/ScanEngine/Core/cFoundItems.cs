@@ -305,11 +305,12 @@ namespace ScanEngine.Core
         }
 
         /// <summary>
-        /// Combines Value_1 to Value_3 and throws if any of them is null.
+        /// Returns the same value for every item, because Equals may match on Value_1, DisplayValue or
+        /// spyware name depending on the argument, so no single field is shared by all equal items.
         /// </summary>
         public override int GetHashCode()
         {
-            return Value_1.GetHashCode() ^ Value_2.GetHashCode() ^ Value_3.GetHashCode();
+            return 0;
         }
     }
 
