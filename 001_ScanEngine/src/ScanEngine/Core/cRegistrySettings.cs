@@ -213,7 +213,7 @@ namespace ScanEngine.Core
                 {
                     try
                     {
-                        cGlobal.SetUserAppDataRegistryValue(("ErrorCount"), oLSLD.FoundItem, RegistryValueKind.String);
+                        cGlobal.SetUserAppDataRegistryValue(("StrLastScanResults"), oLSLD.FoundItem, RegistryValueKind.String);
                         cGlobal.SetUserAppDataRegistryValue(("StrLastErrorsFixed"), oLSLD.CurrentFixedCount, RegistryValueKind.String);
                         // When LastScanDate cannot be parsed, CurrentScanTime keeps its previous
                         // value instead of being cleared.
