@@ -46,11 +46,11 @@ namespace ScanEngine.Core
         }
 
         /// <summary>
-        /// Uses the reference-based hash inherited from object.
+        /// Hash is by SpywareName only, matching Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_SpywareName == null ? 0 : m_SpywareName.GetHashCode();
         }
     }
 
