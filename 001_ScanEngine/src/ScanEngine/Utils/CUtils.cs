@@ -268,7 +268,7 @@ namespace ScanEngine.Utils
             catch (Exception ex)
             {
                 WriteToFile(string.Format("[CALCULATE SHA128 FAILED] {0} {1}", sFilepath, ex.Message));
-                return ex.ToString();
+                return string.Empty;
             }
         }
 
@@ -403,11 +403,11 @@ namespace ScanEngine.Utils
                 {
                     if (detectedName.ToLower().LastIndexOf("win32.") != -1)
                     {
-                        newDetectedName = detectedName.Substring(detectedName.LastIndexOf("Win32.") + 7).ToLower();
+                        newDetectedName = detectedName.Substring(detectedName.ToLower().LastIndexOf("win32.") + 6).ToLower();
                     }
                     else if (detectedName.ToLower().LastIndexOf("w32.") != -1)
                     {
-                        newDetectedName = detectedName.Substring(detectedName.LastIndexOf("W32.") + 6).ToLower();
+                        newDetectedName = detectedName.Substring(detectedName.ToLower().LastIndexOf("w32.") + 4).ToLower();
                     }
                     else
                     {
@@ -623,8 +623,8 @@ namespace ScanEngine.Utils
                 {
                     fs.Position = 78;
                 }
-                fContents = new byte[fs.Length];
-                oReader.Read(fContents, 0, (int)fs.Length);
+                fContents = new byte[fs.Length - fs.Position];
+                oReader.Read(fContents, 0, fContents.Length);
                 oReader.Close();
                 fs.Close();
             }
@@ -889,7 +889,7 @@ namespace ScanEngine.Utils
         public static string GetApplicationExecutablePath()
         {
             string m_AppPath = Assembly.GetExecutingAssembly().Location;
-            m_AppPath = m_AppPath.Substring(0, m_AppPath.LastIndexOf(""));
+            m_AppPath = Path.GetDirectoryName(m_AppPath);
             return m_AppPath;
         }
 
@@ -1281,6 +1281,10 @@ namespace ScanEngine.Utils
                 {
                     if (!Directory.Exists(CustomPathList[n]))
                     {
+                        if (disableRedirection)
+                        {
+                            cWin32APIs.EnableWin64FsRedirection();
+                        }
                         return false;
                     }
                 }
@@ -1288,6 +1292,10 @@ namespace ScanEngine.Utils
                 {
                     if (!File.Exists(CustomPathList[n]))
                     {
+                        if (disableRedirection)
+                        {
+                            cWin32APIs.EnableWin64FsRedirection();
+                        }
                         return false;
                     }
                 }
@@ -1321,6 +1329,10 @@ namespace ScanEngine.Utils
 
                 if (!File.Exists(CustomPathList[n]))
                 {
+                    if (disableRedirection)
+                    {
+                        cWin32APIs.EnableWin64FsRedirection();
+                    }
                     return false;
                 }
 
@@ -1628,7 +1640,7 @@ namespace ScanEngine.Utils
                     }
                     if (oHive == null)
                     {
-                        oRegistryHive.CreateSubKey(sSubKey);
+                        oHive = oRegistryHive.CreateSubKey(sSubKey);
                     }
                     string[] SubKeys = oHive.GetSubKeyNames();
                     if (SubKeys == null)
@@ -2025,7 +2037,7 @@ namespace ScanEngine.Utils
 
         public bool IsWindows8OrAbove()
         {
-            return Environment.OSVersion.Version.Major > 5 && Environment.OSVersion.Version.Minor >= 2;
+            return Environment.OSVersion.Version.Major > 6 || (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor >= 2);
         }
 
         /// <summary>
