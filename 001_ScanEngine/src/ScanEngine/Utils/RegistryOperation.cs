@@ -118,6 +118,8 @@ namespace ScanEngine.Utils
         }
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern int RegOpenKeyExW(UIntPtr hKey, string subKey, uint options, int sam, out UIntPtr phkResult);
+        [DllImport("advapi32.dll")]
+        private static extern int RegCloseKey(UIntPtr hKey);
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode)]
         public static extern int RegEnumKeyW(
             UIntPtr keyBase,
@@ -169,6 +171,7 @@ namespace ScanEngine.Utils
                 System.Text.StringBuilder lpResult = new System.Text.StringBuilder(100);
                 int lpcbData = lpResult.Capacity;
                 RegQueryValueEx_DllImport(hkResult, strData, 0, out lpType, lpResult, ref lpcbData);
+                RegCloseKey(hkResult);
                 return lpResult.ToString();
             }
             else
@@ -234,7 +237,7 @@ namespace ScanEngine.Utils
                 {
                     // Each subkey's default value is read through RegFind in the same view the
                     // parent was opened in. A subkey that cannot be opened maps to null.
-                    subKeys.Add(result.ToString(), RegFind(@"HKEY_LOCAL_MACHINE\" + sKeyPath + "\\" + result.ToString(), "", bIs64BitKey ? 64 : 32));
+                    subKeys.Add(result.ToString(), RegFind(@"HKEY_CURRENT_USER\" + sKeyPath + "\\" + result.ToString(), "", bIs64BitKey ? 64 : 32));
                     Console.WriteLine(result.ToString());
                     // Resets the buffer before the next enumeration call.
                     result.Length = 0;
@@ -275,14 +278,14 @@ namespace ScanEngine.Utils
                 samDesired = (int)RegistryRights.WriteKey;
             }
 
-            int hkResult;
+            IntPtr hkResult;
             if (RegOpenKeyEx(_getRegistryKeyHandle(parentKey), subKeyName, 0, KEY_QUERY_VALUE | samDesired | (int)options, out hkResult) != 0)
             {
                 return null;
             }
 
             // ownsHandle is false, so disposing the returned key leaves the native handle open.
-            return _pointerToRegistryKey((System.IntPtr)hkResult, writable, false);
+            return _pointerToRegistryKey(hkResult, writable, false);
         }
         public static IntPtr _getRegistryKeyHandle(RegistryKey registryKey)
         {
@@ -321,7 +324,7 @@ namespace ScanEngine.Utils
             string subKey,
             int ulOptions,
             int samDesired,
-            out int phkResult);
+            out IntPtr phkResult);
 
         public enum RegistryRights // ReSharper disable InconsistentNaming
         {
