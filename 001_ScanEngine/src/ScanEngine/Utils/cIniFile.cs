@@ -90,7 +90,7 @@ namespace ScanEngine.Utils
             try
             {
                 //Allocate max section space
-                IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize);
+                IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize * sizeof(char));
                 try
                 {
                     //Get section
@@ -139,7 +139,7 @@ namespace ScanEngine.Utils
             // Number of cahracters copies to the return buffer
             int charLength;
             // Allocate memory
-            IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize);
+            IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize * sizeof(char));
             try
             {
                 //Returns all Section names from the ini fle
@@ -175,7 +175,7 @@ namespace ScanEngine.Utils
                     throw new System.ArgumentNullException("sectionName");
                 }
                 // Allocate memory
-                IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize);
+                IntPtr pointer = Marshal.AllocCoTaskMem(cIniFile.MaxSectionSize * sizeof(char));
                 try
                 {
                     //Gets all session values
