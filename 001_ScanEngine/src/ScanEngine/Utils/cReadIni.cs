@@ -45,7 +45,8 @@ namespace ScanEngine.Utils
                 // it stays null and ReadFromIni falls back to Encoding.Default.
                 if (File.Exists(m_FileName))
                 {
-                    StreamReader sr = new StreamReader(m_FileName);
+                    StreamReader sr = new StreamReader(m_FileName, Encoding.Default, true);
+                    sr.Peek();
                     m_CurrentEncoding = sr.CurrentEncoding;
                     sr.Close();
                     sr.Dispose();
