@@ -63,6 +63,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Reminder_TabMovesOnFromTheScanButton()
+        {
+            frmScheduleNag oForm = NewReminder();
+            oForm.Show();
+            cMultiResButton oButton = Field<cMultiResButton>(oForm, "cBtnCustomScan");
+            oForm.ActiveControl = oButton;
+            Message oTab = Message.Create(oButton.Handle, 0x100, (IntPtr)Keys.Tab, IntPtr.Zero);
+            oButton.PreProcessMessage(ref oTab);
+            Assert.NotSame(oButton, oForm.ActiveControl);
+            oForm.Close();
+        }
+
+        [Fact]
         public void Reminder_ShowsAtTheTaskbarCorner_WithItsTextsAndChoices()
         {
             frmScheduleNag oForm = NewReminder();

@@ -38,6 +38,7 @@ namespace System.Windows.Forms
 		private bool down;
 		private bool isDefault;
 		private bool holdingSpace;
+		private bool suppressMouseUp;
 		private bool bOtherButton;
 
 		private int m_DownShiftToRight = 1;
@@ -676,6 +677,9 @@ namespace System.Windows.Forms
 		/// </summary>
 		public void PerformClick()
 		{
+			Form form = FindForm();
+			if (form != null && m_DialogResult != DialogResult.None)
+				form.DialogResult = m_DialogResult;
 			base.OnClick(EventArgs.Empty);
 		}
 		#endregion
@@ -744,9 +748,10 @@ namespace System.Windows.Forms
 			{
 				Focus();
 				// The release path runs first so leftover pressed state is cleared before the
-				// press is applied. This also raises MouseUp, with null arguments, before
-				// MouseDown.
+				// press is applied, without raising MouseUp.
+				suppressMouseUp = true;
 				OnMouseUp(null);
+				suppressMouseUp = false;
 				down = true;
 				if (!m_DownForeColor.IsEmpty)
 					ForeColor = m_DownForeColor;
@@ -815,14 +820,14 @@ namespace System.Windows.Forms
 					m_Icon = m_DisabledIcon;
 				else m_Icon = m_NormalIcon;
 			}
-			base.OnMouseUp(e);
+			if (!suppressMouseUp)
+				base.OnMouseUp(e);
 		}
 
 		public override bool PreProcessMessage(ref Message msg)
 		{
-			// 0x101 is WM_KEYUP and 0x100 is WM_KEYDOWN. Returning true marks every key-up and
-			// key-down as handled while this control has focus, so none of them reaches normal key
-			// processing.
+			// 0x101 is WM_KEYUP and 0x100 is WM_KEYDOWN. Only the keys handled here are marked as
+			// handled; other keys go on to normal key processing.
 			if (msg.Msg == 0x101)
 			{
 				// Releasing Space clicks only if Space went down on this control. Escape or Tab
@@ -841,7 +846,8 @@ namespace System.Windows.Forms
 							OnMouseUp(null);
 						}
 				}
-				return true;
+				if (((int)msg.WParam) == (int)Keys.Space)
+					return true;
 			}
 			else if (msg.Msg == 0x100)
 			{
@@ -860,9 +866,10 @@ namespace System.Windows.Forms
 						PerformClick();
 					}
 
-				return true;
+				if (((int)msg.WParam) == (int)Keys.Space || ((int)msg.WParam) == (int)Keys.Enter)
+					return true;
 			}
-			else return base.PreProcessMessage(ref msg);
+			return base.PreProcessMessage(ref msg);
 
 		}
 
@@ -897,8 +904,8 @@ namespace System.Windows.Forms
 		/// </summary>
 		private static Image cropImage(Image img, Rectangle cropArea)
 		{
-			var bmpImage = new Bitmap(img);
-			return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
+			using (var bmpImage = new Bitmap(img))
+				return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
 		}
 
 
@@ -956,7 +963,8 @@ namespace System.Windows.Forms
 					   iSourceLeftX, 0, iLeftImageWidth, m_LeftImage.Height, GraphicsUnit.Pixel);
 					pe.Graphics.DrawImage(imgMiddle,
 					   new Rectangle(iLeftImageWidth, 0, iMiddleDestWidth, m_MiddleImage.Height),
-					   iSourceMiddleX, 0, iMiddleImageWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, imageAttributes);
+					   0, 0, iMiddleImageWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, imageAttributes);
+					imgMiddle.Dispose();
 
 					pe.Graphics.DrawImage(m_RightImage,
 					   new Rectangle(iLeftImageWidth + iMiddleDestWidth, 0, iRightImageWidth, m_RightImage.Height),
@@ -968,7 +976,6 @@ namespace System.Windows.Forms
 
 				if (m_MiddleImage != null)
 				{
-					pe.Graphics.Clear(Color.Red);
 					System.Drawing.Imaging.ImageAttributes imageAttributes = new System.Drawing.Imaging.ImageAttributes();
 
 					imageAttributes.SetWrapMode(System.Drawing.Drawing2D.WrapMode.Tile);
@@ -991,7 +998,8 @@ namespace System.Windows.Forms
 
 					pe.Graphics.DrawImage(imgMiddle,
 					 new Rectangle(0, 0, iMiddleDestWidth, m_MiddleImage.Height),
-					 iSourceMiddleX, 0, iMiddleImageWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, imageAttributes);
+					 0, 0, iMiddleImageWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, imageAttributes);
+					imgMiddle.Dispose();
 
 				}
 			}
@@ -1108,6 +1116,9 @@ namespace System.Windows.Forms
 		{
 			if (!bOtherButton)
 			{
+				Form form = FindForm();
+				if (form != null && m_DialogResult != DialogResult.None)
+					form.DialogResult = m_DialogResult;
 				base.OnClick(e);
 				return;
 			}
