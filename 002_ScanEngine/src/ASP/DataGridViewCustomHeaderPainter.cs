@@ -195,16 +195,16 @@ namespace ASP
 
         protected override void OnMouseClick(System.Windows.Forms.DataGridViewCellMouseEventArgs e)
         {
-            // The hit area starts at the cell origin (0,0) and uses the checkbox size.
-            // CheckBoxRegion is never assigned in this class, so its size stays empty.
-            System.Drawing.Rectangle HeaderClickArea = new System.Drawing.Rectangle(new System.Drawing.Point (0,0), CheckBoxRegion.Size);
+            // The hit area is the 15x15 checkbox centred in the cell, in cell-relative coordinates.
+            CheckBoxRegion = new System.Drawing.Rectangle((this.Size.Width - 15) / 2, (this.Size.Height - 15) / 2, 15, 15);
+            System.Drawing.Rectangle HeaderClickArea = new System.Drawing.Rectangle(CheckBoxRegion.Location, CheckBoxRegion.Size);
 
-            // The flag flips on any click on the header cell, whether or not the hit test below
-            // passes. Only the repaint depends on it.
-            m_CheckAll = !m_CheckAll;
-
+            // The flag flips only when the click lands on the checkbox, together with the repaint.
             if (HeaderClickArea.Contains(e.Location))
+            {
+                m_CheckAll = !m_CheckAll;
                 this.DataGridView.Invalidate();
+            }
 
             base.OnMouseClick(e);
         }
