@@ -219,9 +219,9 @@ namespace ASP
 
                 // Draw button on cell
                 graphics.DrawImage(m_LeftImage, leftDrawRect, leftImgCopyX, 0, leftImgWidth, m_LeftImage.Height, GraphicsUnit.Pixel);
-                // The source rectangle still starts at middleImgCopyX inside the cropped frame, so
-                // for frames other than 0 it reads from past the crop's edge.
-                graphics.DrawImage(middleImage, middleDrawRect, middleImgCopyX, 0, middleImgWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, oImgAtt);
+                // The source rectangle starts at 0 inside the cropped frame.
+                graphics.DrawImage(middleImage, middleDrawRect, 0, 0, middleImgWidth, m_MiddleImage.Height, GraphicsUnit.Pixel, oImgAtt);
+                middleImage.Dispose();
                 graphics.DrawImage(m_RightImage, rightDrawRect, rightImgCopyX, 0, rightImgWidth, m_RightImage.Height, GraphicsUnit.Pixel);
 
                 // Draw text on button
@@ -272,8 +272,10 @@ namespace ASP
         /// </summary>
         private static Image cropImage(Image img, Rectangle cropArea)
         {
-            Bitmap bmpImage = new Bitmap(img);
-            return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
+            using (Bitmap bmpImage = new Bitmap(img))
+            {
+                return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
+            }
         }
     }
 
