@@ -554,7 +554,7 @@ namespace ASP
                                 oSettingsUI.BringToFront();
                                 this.BringToFront();
                             };
-                            Action();
+                            this.UIThread(Action);
                           
                             bool bCheckForMinimized = true;
                             // Mandatory updates, definition updates while in the tray, and a
@@ -622,7 +622,7 @@ namespace ASP
                             oSettingsUI.BringToFront();
                             this.BringToFront();
                         };
-                        DoWork();
+                        this.UIThread(DoWork);
                         cGlobal.b_UPDATER_RUNNING = false;
                         // A check triggered by a scan only shows a message when AutoScan is on.
                         // Otherwise, with AutoScan on, a deep scan starts.
