@@ -403,14 +403,14 @@ namespace BrowserCleaner
                 
                 // Create Directory if not available
                 string sDir = Path.GetDirectoryName(sDataSource);
-                if (!Directory.Exists(sDir))
+                if (!String.IsNullOrEmpty(sDir) && !Directory.Exists(sDir))
                 {
                     Directory.CreateDirectory(sDir);
                 }
 
                 if (!String.IsNullOrEmpty(sUserName))
                 {
-                    sConnectionString += "User ID=" + sUserName;
+                    sConnectionString += "User ID=" + sUserName + ";";
                 }
 
                 if (!String.IsNullOrEmpty(sPassword))
@@ -428,7 +428,10 @@ namespace BrowserCleaner
 
                 // After a failure the connection is released and set to null. OpenDatabase
                 // rebuilds it when it finds null.
-                m_oSQLiteConnection.Dispose();
+                if (m_oSQLiteConnection != null)
+                {
+                    m_oSQLiteConnection.Dispose();
+                }
                 m_oSQLiteConnection = null;
             }
             return result;
@@ -471,7 +474,7 @@ namespace BrowserCleaner
 
                 if (!String.IsNullOrEmpty(sUserName))
                 {
-                    sConnectionString += "User ID=" + sUserName;
+                    sConnectionString += "User ID=" + sUserName + ";";
                 }
 
                 if (!String.IsNullOrEmpty(sPassword))
