@@ -811,9 +811,10 @@ namespace BrowserCleaner
                             string sFileName = string.Empty;
                             string sVendor = string.Empty;
                             string sCLSID = cBrowserCleanerGlobal.GetValueOfRegistryKey(regSubKey, "CLSID");
-                            string sClsidPath = string.Format(@"Software\Classes\CLSID\{0}", key);
-                            // The path includes "Software\Classes\" even though it is opened under
-                            // HKCR. When that key is missing, the file name and vendor stay empty.
+                            string sClsidPath = string.Format(@"CLSID\{0}\InprocServer32", key);
+                            // The path is the class's InprocServer32 key under HKCR, whose default
+                            // value is the file path. When that key is missing, the file name and
+                            // vendor stay empty.
                             RegistryKey regKeyCLSID = Registry.ClassesRoot.OpenSubKey(sClsidPath, false);
                             if (regKeyCLSID != null)
                             {
@@ -1194,7 +1195,7 @@ namespace BrowserCleaner
                                 // unlike the disabled-flag lists elsewhere.
                                 if (!string.IsNullOrEmpty(sFlags) && sFlags == "0x0")
                                 {
-                                    string regKeyClsIDPath = string.Format(@"Software\Classes\CLSID\{0}", mKeyValues);
+                                    string regKeyClsIDPath = string.Format(@"CLSID\{0}", mKeyValues);
                                     RegistryKey mClsIdKey = Registry.ClassesRoot.OpenSubKey(regKeyClsIDPath, false);
                                     if (mClsIdKey != null)
                                     {
@@ -1596,11 +1597,10 @@ namespace BrowserCleaner
                                 {
                                     if (subValueName == "{e37eea3c-b669-498e-b8c0-739078e2ab23}")
                                     {
-                                        // The tree is deleted while subKey is still open on it,
-                                        // and the SetValue that follows targets that same deleted
-                                        // key.
-                                        regKey.DeleteSubKeyTree(sKey);
+                                        // The Flags value is written first, and then the tree is
+                                        // deleted while subKey is still open on it.
                                         subKey.SetValue("Flags", 0, RegistryValueKind.DWord);
+                                        regKey.DeleteSubKeyTree(sKey);
                                     }
                                 }
                                 subKey.Close();
@@ -2159,7 +2159,7 @@ namespace BrowserCleaner
                     }
 
                     mBackupPath1 = string.Format(@"CLSID\{0}", sKey);
-                    RegistryKey regClsPath2 = Registry.LocalMachine.OpenSubKey(mBackupPath1, true);
+                    RegistryKey regClsPath2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\" + mBackupPath1, true);
                     if (regClsPath2 != null)
                     {
                         regClsPath2.Close();
