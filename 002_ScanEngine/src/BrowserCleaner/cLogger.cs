@@ -125,8 +125,9 @@ namespace BrowserCleaner
                     string sDir = Path.GetDirectoryName(m_LogFileName);
 
                     // GetDirectoryName returns an empty string for a bare file name and throws on
-                    // an invalid path. Either case is caught below and reported as false.
-                    if (!Directory.Exists(sDir))
+                    // an invalid path. An empty directory means the current one; an invalid path
+                    // is caught below and reported as false.
+                    if (!String.IsNullOrEmpty(sDir) && !Directory.Exists(sDir))
                     {
                         Directory.CreateDirectory(sDir);
                     }
