@@ -431,10 +431,10 @@ namespace BrowserCleaner
                                             bool bResult = BackupRegistryItem(sTempDir, sPath, string.Empty);
                                             if (bResult == false)
                                             {
-                                                // If the registry export fails, the loop stops with
-                                                // no archive made, but the method still returns
-                                                // true.
-                                                break;
+                                                // If the registry export fails, no archive is made
+                                                // and the method returns false.
+                                                oRootKey.Close();
+                                                return false;
                                             }
 
                                             // Compress
@@ -624,15 +624,15 @@ namespace BrowserCleaner
                 {
                     if (Directory.Exists(sRomingProfileFolderPath))
                     {
-                        // The loop runs once for each profile subfolder, but every pass writes the
-                        // same administrator file; the folder found on each pass is not used.
+                        // The loop runs once for each profile subfolder and writes that profile's
+                        // managed items file.
                         string[] sPInfs = Directory.GetDirectories(sRomingProfileFolderPath);
                         foreach (string sPInfPath in sPInfs)
                         {
                             // m_Stop lets a running pass be cancelled between folders.
                             if (m_Stop == false)
                             {
-                                EnableDisableOperaExtensions(Path.Combine(sRomingProfileFolderPath, "administrator\\Extensions\\managed_items.json"), sKeyToEnable, State);
+                                EnableDisableOperaExtensions(Path.Combine(sPInfPath, "Extensions\\managed_items.json"), sKeyToEnable, State);
                             }
                         }
                     }
