@@ -52,9 +52,10 @@ namespace BrowserCleaner
 
                 if (File.Exists(m_FileName) == true)
                 {
-                    // Without a byte order mark the StreamReader reports its default UTF-8 here,
-                    // because the encoding is read before anything is read from the file.
-                    StreamReader oSR = new StreamReader(m_FileName);
+                    // Without a byte order mark the StreamReader keeps the system ANSI code page,
+                    // which matches the bytes the profile API returns.
+                    StreamReader oSR = new StreamReader(m_FileName, Encoding.Default);
+                    oSR.Peek();
                     m_CurrentEncoding = oSR.CurrentEncoding;
                     oSR.Close();
                     oSR.Dispose();
