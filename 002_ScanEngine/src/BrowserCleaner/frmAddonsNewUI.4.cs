@@ -95,8 +95,8 @@ namespace BrowserCleaner
                             case enumAddonType.AddonTypeBho:
                                 cInternetExplorer ocibho = new cInternetExplorer();
                                 sPath_with_file_name = System.IO.Path.Combine(cBrowserCleanerGlobal.sRegistryBackupPath, string.Format("bho_{0}_{1}.reg", System.DateTime.Now.Ticks, ieaddon.Id));
-                                ocibho.EnableDisableBHO(ieaddon.Id, 1, ieaddon.Type);
                                 ocibho.BackupBho(ieaddon.Id, sPath_with_file_name);
+                                ocibho.EnableDisableBHO(ieaddon.Id, 1, ieaddon.Type);
                                 ocibho.Dispose();
                                 break;
                             case enumAddonType.AddonTypeExtension:
@@ -109,8 +109,8 @@ namespace BrowserCleaner
                             case enumAddonType.AddonTypeToolbar:
                                 cInternetExplorer ocietb = new cInternetExplorer();
                                 sPath_with_file_name = System.IO.Path.Combine(cBrowserCleanerGlobal.sRegistryBackupPath, string.Format("activex_{0}_{1}.reg", System.DateTime.Now.Ticks, ieaddon.Id));
-                                ocietb.EnableDisableToolbar(ieaddon.Id, 1, ieaddon.Type);
                                 ocietb.BackupToolbar(ieaddon.Id, sPath_with_file_name);
+                                ocietb.EnableDisableToolbar(ieaddon.Id, 1, ieaddon.Type);
                                 ocietb.Dispose();
                                 break;
                             default:
@@ -578,10 +578,9 @@ namespace BrowserCleaner
                                 {
                                     foreach (cAddonDetailOpera oopera1 in oBrowsers.OperaAddonList[sKey])
                                     {
-                                        // Passes the inverse of each entry's cached AddonEnabled
-                                        // flag. The result depends on that cached state rather
-                                        // than on bNodeChecked.
-                                        oopinstance.EnableDisableOperaPlugins(oopera1.Path, oopera1.Name, oopera1.Version, !oopera1.AddonEnabled, oopera1.PluginWithExtension, oopera1.PathWithForwardSlash, oopera1.KeyOfExtension);
+                                        // Passes true, so every entry under the key is
+                                        // enabled whatever its cached AddonEnabled flag.
+                                        oopinstance.EnableDisableOperaPlugins(oopera1.Path, oopera1.Name, oopera1.Version, true, oopera1.PluginWithExtension, oopera1.PathWithForwardSlash, oopera1.KeyOfExtension);
                                     }
                                 }
                                 oopinstance.Dispose();
@@ -729,7 +728,7 @@ namespace BrowserCleaner
                     }
                     else
                     {
-                        sSQL = "Select * from Addon";
+                        sSQL = "INSERT INTO Addon (FeatureName, FeatureType, BrowserID, FeatureStatus) VALUES (@FeatureName, @FeatureType, @BrowserID, @FeatureStatus)";
                     }
                     oData.oSQLitecommand.Parameters.Clear();
                     oData.oSQLitecommand.Parameters.AddWithValue("@FeatureName", sName);
