@@ -302,7 +302,7 @@ namespace BrowserCleaner
                             // a Top50List row has the same type and name, otherwise 0. For
                             // example, a disabled toolbar that is also in Top50List gives orgFound
                             // = 1.
-                            string sQuery = "SELECT browser, type, name, CASE WHEN bkTable1.name IS NULL THEN 0 ELSE 1 END as orgFound from DisableList as disTable " +
+                            string sQuery = "SELECT disTable.browser as browser, disTable.type as type, disTable.name as name, CASE WHEN bkTable1.name IS NULL THEN 0 ELSE 1 END as orgFound from DisableList as disTable " +
                                             "LEFT OUTER JOIN Top50List as bkTable1 ON (disTable.type = bkTable1.type and disTable.name = bkTable1.name)";
 
                             oReturnDataTable = new DataTable();
