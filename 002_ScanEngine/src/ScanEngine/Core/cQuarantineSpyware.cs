@@ -1852,10 +1852,10 @@ namespace ScanEngine.Core
                         sResult = string.Format("\r\n\"{0}\"=dword:{1:x8}", RegValueName, RegValue);
                         break;
                     case RegistryValueKind.ExpandString:
-                        sResult = string.Format("\r\n\"{0}\"=hex(2):{1}", RegValueName, RegValue);
+                        sResult = string.Format("\r\n\"{0}\"=hex(2):{1}", RegValueName, System.BitConverter.ToString(Encoding.Unicode.GetBytes(Convert.ToString(RegValue) + "\0")).Replace("-", ","));
                         break;
                     case RegistryValueKind.MultiString:
-                        sResult = string.Format("\r\n\"{0}\"=hex(7):{1}", RegValueName, RegValue);
+                        sResult = string.Format("\r\n\"{0}\"=hex(7):{1}", RegValueName, System.BitConverter.ToString(Encoding.Unicode.GetBytes(string.Join("\0", (string[])RegValue) + "\0\0")).Replace("-", ","));
                         break;
                     case RegistryValueKind.String:
                         // Backslashes are doubled because .reg string syntax treats a backslash as
