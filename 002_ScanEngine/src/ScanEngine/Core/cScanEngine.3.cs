@@ -236,9 +236,9 @@ namespace ScanEngine.Core
                     case cEnums.eDbType.FileSignature:
                         if (dFoldersFoundItems != null)
                         {
-                            // The test is whether a folder item's Value_1 contains this file's
+                            // The test is whether this file's Value_1 contains a folder item's
                             // Value_1, compared in lower case.
-                            oAlreadyAddedItem = dFoldersFoundItems.Values.SelectMany(p => p).FirstOrDefault(p => (p.Value_1.ToLower().Contains(oFoundItems.Value_1.ToLower())));
+                            oAlreadyAddedItem = dFoldersFoundItems.Values.SelectMany(p => p).FirstOrDefault(p => (oFoundItems.Value_1.ToLower().Contains(p.Value_1.ToLower())));
                             bValueNotAdded = (oAlreadyAddedItem == null);
                         }
                         break;
@@ -404,16 +404,25 @@ namespace ScanEngine.Core
             catch (UnauthorizedAccessException)
             {
                 // On access denial, attributes are reset to Normal and the lookup is tried once
-                // more. Exceptions thrown here are not caught by this method.
-                File.SetAttributes(sFile.FullName, FileAttributes.Normal);
-                if (File.GetAttributes(sFile.FullName) == FileAttributes.Normal)
+                // more. The original attributes are put back afterwards and errors here are logged.
+                try
                 {
-                    UInt64 oFoundCrc64 = 0;
-                    cFoundItems oFoundItems1 = new cFoundItems();
-                    cEnums.eDbType oFindType;
-                    cMalwareInfo<UInt64> oFoundMalwareInfo1 = null;
-                    if (FindFileInDatabase(sFile.FullName, ref oFoundItems1, out oFoundCrc64, out oFindType, PathIfFileIsCompressed, out oFoundMalwareInfo1, bPerformYaraScan))
-                        this.AddFileScanResults<UInt64>(oFoundItems1, oFoundCrc64, oFindType, cEnums.eScanArea.FileSystem,oFoundMalwareInfo1);
+                    FileAttributes oOriginalAttributes = File.GetAttributes(sFile.FullName);
+                    File.SetAttributes(sFile.FullName, FileAttributes.Normal);
+                    if (File.GetAttributes(sFile.FullName) == FileAttributes.Normal)
+                    {
+                        UInt64 oFoundCrc64 = 0;
+                        cFoundItems oFoundItems1 = new cFoundItems();
+                        cEnums.eDbType oFindType;
+                        cMalwareInfo<UInt64> oFoundMalwareInfo1 = null;
+                        if (FindFileInDatabase(sFile.FullName, ref oFoundItems1, out oFoundCrc64, out oFindType, PathIfFileIsCompressed, out oFoundMalwareInfo1, bPerformYaraScan))
+                            this.AddFileScanResults<UInt64>(oFoundItems1, oFoundCrc64, oFindType, cEnums.eScanArea.FileSystem,oFoundMalwareInfo1);
+                    }
+                    File.SetAttributes(sFile.FullName, oOriginalAttributes);
+                }
+                catch (Exception ex)
+                {
+                    oUtils.WriteToFile(String.Format(" Method:ScanFile | Source: {0} | Error: {1} | File: {2}", this, ex.Message, sFile.Name));
                 }
             }
             catch (Exception ex)
