@@ -102,10 +102,9 @@ namespace ScanEngine.Core
                         }
 
 
-                        // Skips a directory when any entry in the default ignored-file list
-                        // contains its lowercased path. An ignored file therefore hides its parent
-                        // directories too.
-                        var iscontains = System.Linq.Enumerable.Count(m_DefaultIgnoreFileList, file => file.Contains(ignorepath));
+                        // Skips a directory when its lowercased path is itself an entry in the
+                        // default ignored-file list.
+                        var iscontains = System.Linq.Enumerable.Count(m_DefaultIgnoreFileList, file => file.Equals(ignorepath));
                         if (iscontains > 0)
                         {
                             continue;
@@ -233,8 +232,9 @@ namespace ScanEngine.Core
                 // to the zip extractor.
                 if (sCompressedFileName.ToLower().EndsWith(".rar"))
                 {
-                    // A new progress handler is added on every call and never removed, so each
-                    // archive scanned adds another subscriber to the same extractor event.
+                    // The progress handler is removed before being added, so the extractor
+                    // event holds a single subscriber across archives.
+                    this.oUnrar.oShowProgress -= new cUnrarWrapper.delShowProgress(oUnrar_oShowProgress);
                     this.oUnrar.oShowProgress += new cUnrarWrapper.delShowProgress(oUnrar_oShowProgress);
                     if (this.oUnrar.ExtractArchive(sCompressedFileName, ExtractPath, string.Empty))
                     {
@@ -249,6 +249,7 @@ namespace ScanEngine.Core
                 }
                 else
                 {
+                    this.oXceedZip.ZipProgress -= new cXceedZip.delZipProgress(oXceedZip_ZipProgress);
                     this.oXceedZip.ZipProgress += new cXceedZip.delZipProgress(oXceedZip_ZipProgress);
                     if (this.oXceedZip.ExtractArchive(sCompressedFileName, ExtractPath, string.Empty, string.Empty))
                     {
@@ -804,6 +805,10 @@ namespace ScanEngine.Core
                     // The key is opened only to test that it exists in the 64-bit view. Values are
                     // then read by path through GetRegKey64.
                     RegistryWOW6432.RegOpenKeyEx(RegHive.HKEY_LOCAL_MACHINE, sRegistryPath, 0, (int)(RegSAM.QueryValue | RegSAM.Key64), out hKey);
+                    if (hKey != 0)
+                    {
+                        RegistryWOW6432.RegCloseKey(hKey);
+                    }
                 }
                 catch (Exception e)
                 {

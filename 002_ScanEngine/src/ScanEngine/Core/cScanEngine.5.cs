@@ -155,7 +155,7 @@ namespace ScanEngine.Core {
       public static extern uint RegOpenKeyEx(UIntPtr hKey, string lpSubKey, uint ulOptions, int samDesired, out int phkResult);
 
       [DllImport("advapi32.dll", CharSet = CharSet.None, ExactSpelling = false, PreserveSig = true)]
-      private static extern uint RegCloseKey(int hKey);
+      public static extern uint RegCloseKey(int hKey);
 
       [DllImport("advapi32.dll", CharSet = CharSet.None, ExactSpelling = false, PreserveSig = true)]
       public static extern uint RegDeleteKeyEx(UIntPtr hKey, string lpSubKey, int samDesired, int Reserved);
