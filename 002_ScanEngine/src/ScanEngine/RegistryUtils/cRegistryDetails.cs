@@ -148,7 +148,7 @@ namespace ScanEngine.RegistryUtils
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.m_Section.GetHashCode();
         }
 
         public cRegistryDetails(){}
