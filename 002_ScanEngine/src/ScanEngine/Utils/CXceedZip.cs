@@ -233,11 +233,23 @@ namespace ScanEngine.Utils
                 if (oEvents != null) { oEvents = null; }
                 if (oFolder != null) { oFolder = null; }
 
-                // sSourceDir is the folder from the branch above. For a single-file source it is
-                // the file's parent folder, so the whole parent is deleted here.
+                // sSourceDir is the folder from the branch above. For a single-file source only
+                // that file is deleted; for a folder source the whole folder is deleted here.
                 if (m_DeleteAfterCompression)
                 {
-                    if (Directory.Exists(sSourceDir))
+                    if (!bRecursive)
+                    {
+                        try
+                        {
+                            System.IO.File.SetAttributes(sSourceFileName, FileAttributes.Normal);
+                            System.IO.File.Delete(sSourceFileName);
+                        }
+                        catch (Exception)
+                        {
+                            cWin32APIs.MoveFileExForRebootClean(sSourceFileName);
+                        }
+                    }
+                    else if (Directory.Exists(sSourceDir))
                     {
                         try
                         {
