@@ -94,6 +94,12 @@ namespace ScanEngine.Utils
         [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
         public static extern int RegOpenKeyEx(IntPtr hKey, string subKey, int ulOptions, int samDesired, out int phkResult);
 
+        [DllImport("advapi32.dll", CharSet = CharSet.Auto, EntryPoint = "RegOpenKeyEx")]
+        private static extern int RegOpenKeyExPtr(IntPtr hKey, string subKey, int ulOptions, int samDesired, out IntPtr phkResult);
+
+        [DllImport("advapi32.dll")]
+        private static extern int RegCloseKey(UIntPtr hKey);
+
         private UIntPtr retRegHive(string strHive)
         {
             switch (strHive)
@@ -137,8 +143,8 @@ namespace ScanEngine.Utils
                 int32ViewValue = KEY_WOW64_64KEY;
 
 
-            // The hive is resolved from the first path segment. Null is returned only when the key
-            // cannot be opened.
+            // The hive is resolved from the first path segment. Null is returned when the key
+            // cannot be opened or the value cannot be read.
             if (RegOpenKeyExW(retRegHive(srtSplit[0]), strSubKey, 0, KEY_READ | KEY_QUERY_VALUE | int32ViewValue, out hkResult) == Success)
             {
                 uint lpType;
@@ -147,8 +153,15 @@ namespace ScanEngine.Utils
                 int lpcbData = lpData.Capacity;
 
                 int lResult = RegQueryValueEx_DllImport(hkResult, strData, 0, out lpType, lpData, ref lpcbData);
+                if (lResult == MoreData)
+                {
+                    lpData = new System.Text.StringBuilder(lpcbData);
+                    lpcbData = lpData.Capacity;
+                    lResult = RegQueryValueEx_DllImport(hkResult, strData, 0, out lpType, lpData, ref lpcbData);
+                }
+                RegCloseKey(hkResult);
 
-                return lpData.ToString();
+                return lResult == Success ? lpData.ToString() : null;
 
             }
 
@@ -173,10 +186,10 @@ namespace ScanEngine.Utils
             bIs64BitKey = true;
             // The 64-bit view is tried first. The 32-bit view is tried only if that open fails,
             // and the method throws if both fail.
-            if (RegOpenKeyExW(HKEY_CURRENT_USER, regKeyPath, 0, KEY_READ | KEY_QUERY_VALUE | KEY_WOW64_64KEY, out returnHandle) != Success)
+            if (RegOpenKeyExW(HKEY_LOCAL_MACHINE, regKeyPath, 0, KEY_READ | KEY_QUERY_VALUE | KEY_WOW64_64KEY, out returnHandle) != Success)
             {
                 bIs64BitKey = false;
-                if (RegOpenKeyExW(HKEY_CURRENT_USER, regKeyPath, 0, KEY_READ | KEY_QUERY_VALUE | KEY_WOW64_32KEY, out returnHandle) != Success)
+                if (RegOpenKeyExW(HKEY_LOCAL_MACHINE, regKeyPath, 0, KEY_READ | KEY_QUERY_VALUE | KEY_WOW64_32KEY, out returnHandle) != Success)
                 {
                     throw new ApplicationException(string.Format("Handle Is Null For The Key: {0}\\{1}  ", Registry.LocalMachine, regKeyPath)); 
                 }
@@ -257,7 +270,7 @@ namespace ScanEngine.Utils
             // These rights values match KEY_READ and KEY_SET_VALUE-style access. The WOW64 option
             // bits are OR-ed in to choose the view.
             int winAccess = writable ? (int)RegistryRights.WriteKey : (int)RegistryRights.ReadKey;
-            int result = RegOpenKeyEx(
+            int result = RegOpenKeyExPtr(
                         _getRegistryKeyHandle(parentKey),
                         subKeyName,
                         0,
