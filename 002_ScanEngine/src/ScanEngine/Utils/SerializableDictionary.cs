@@ -100,10 +100,11 @@ namespace ScanEngine.Utils
 
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
-            // An empty container element such as <Dict /> means zero entries. Reading past it
-            // would consume the following sibling node.
+            // An empty container element such as <Dict /> means zero entries. It is consumed
+            // here so the caller resumes at the following node.
             if (reader.IsEmptyElement)
             {
+                reader.Read();
                 return;
             }
 
