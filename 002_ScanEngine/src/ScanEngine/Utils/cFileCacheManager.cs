@@ -177,7 +177,7 @@ namespace ScanEngine.Utils
             if (cWin32APIs.Replace(sFilePath, this.m_sAllFavorites, "%FavouritesAll%\\", ref sFilePath, StringComparison.Ordinal) == 1)
                 return;
 
-            if (cWin32APIs.Replace(sFilePath, this.m_sUserProfile, "%%UserProfile%\\", ref sFilePath, StringComparison.Ordinal) == 1)
+            if (cWin32APIs.Replace(sFilePath, this.m_sUserProfile, "%UserProfile%\\", ref sFilePath, StringComparison.Ordinal) == 1)
                 return; 
 
             // This is the fallback for paths that are only known to be on the system drive. After
