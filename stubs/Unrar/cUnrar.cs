@@ -59,6 +59,7 @@ namespace ScanEngine.Utils
 
         public string ArchivePathName { get; set; }
         public string DestinationPath { get; set; }
+        public string Password { get { return password; } set { password = value; } }
         public EntryInfo CurrentFile { get; private set; }
 
         private RarArchive archive;

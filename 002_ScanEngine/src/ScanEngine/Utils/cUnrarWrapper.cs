@@ -57,6 +57,7 @@ namespace ScanEngine.Utils
                 //Set archive settings.
                 oUnrar.ArchivePathName = fileName;
                 oUnrar.DestinationPath = directory;
+                if (!String.IsNullOrEmpty(password)) { oUnrar.Password = password; }
 
                 //Attach handlers.
                 AttachHandlers(oUnrar);
