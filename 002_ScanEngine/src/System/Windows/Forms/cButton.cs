@@ -27,6 +27,7 @@ namespace System.Windows.Forms
         private bool down;
         private bool isDefault;
         private bool holdingSpace;
+        private bool suppressMouseUp;
         /// <summary>
         /// Set while a non-left mouse button is down; OnClick then raises RightClick in place of
         /// Click. OnMouseUp clears it.
@@ -440,6 +441,8 @@ namespace System.Windows.Forms
         /// </summary>
         public void PerformClick()
         {
+            Form form = FindForm();
+            if (form != null && m_DialogResult != DialogResult.None) { form.DialogResult = m_DialogResult; }
             base.OnClick(EventArgs.Empty);
         }
         protected override void OnMouseMove(MouseEventArgs e)
@@ -486,7 +489,9 @@ namespace System.Windows.Forms
                 this.Focus();
                 // Clears bOtherButton and resets the look before down is set. This also means a
                 // right press followed by a left press starts a normal left press.
+                suppressMouseUp = true;
                 OnMouseUp(null);
+                suppressMouseUp = false;
                 down = true;
                 this.ForeColor = m_DownForeColor;
                 if (m_DownFont != null) { this.Font = m_DownFont; }
@@ -530,12 +535,12 @@ namespace System.Windows.Forms
                 if (m_DisabledIcon != null) { m_Icon = m_DisabledIcon; }
                 else { m_Icon = m_NormalIcon; }
             }
-            base.OnMouseUp(e);
+            if (!suppressMouseUp) { base.OnMouseUp(e); }
         }
         public override bool PreProcessMessage(ref Message msg)
         {
             // Key up (0x101). Space ends the press and clicks, Escape or Tab only ends it; a
-            // release with no held space is swallowed.
+            // space release is swallowed.
             if (msg.Msg == 0x101)
             {
                 if (holdingSpace)
@@ -551,9 +556,8 @@ namespace System.Windows.Forms
                         OnMouseUp(null);
                     }
                 }
-                // Returning true consumes every key up and key down, so the form never sees keys
-                // while this button has focus.
-                return true;
+                // Returning true consumes only the keys handled here; other keys go on to the form.
+                if ((int)msg.WParam == 32) { return true; }
             }
             else if (msg.Msg == 0x100)
             {
@@ -566,7 +570,7 @@ namespace System.Windows.Forms
                 {
                     PerformClick();
                 }
-                return true;
+                if ((int)msg.WParam == 32 || (int)msg.WParam == 13) { return true; }
             }
             return base.PreProcessMessage(ref msg);
         }
@@ -654,6 +658,8 @@ namespace System.Windows.Forms
         {
             if (!bOtherButton)
             {
+                Form form = FindForm();
+                if (form != null && m_DialogResult != DialogResult.None) { form.DialogResult = m_DialogResult; }
                 base.OnClick(e);
             }
             else
