@@ -101,7 +101,7 @@ namespace System.Windows.Forms
                 ylocation = 1;
             }
 
-            if (this.Columns.Count > 0)
+            if (this.Columns.Count > 0 && this.FirstDisplayedScrollingColumnIndex >= 0)
             {
                 int DispCol = 0;
                 DispCol = this.FirstDisplayedScrollingColumnIndex;
