@@ -388,11 +388,13 @@ namespace System.Windows.Forms
 			set
 			{
 				base.Font = value;
-				// Every font assignment also overwrites NormalFont, including the hover, down and
-				// selected fonts set by the state handlers. After the selected font is applied,
-				// NormalFont is the selected font, so leaving the state does not bring back the
+				// A font assignment also updates NormalFont, except when it is the hover, down or
+				// selected font applied by the state handlers, so leaving a state brings back the
 				// original.
-				NormalFont = base.Font;
+				if (value != m_HoverFont && value != m_DownFont && value != m_SelectedFont)
+				{
+					NormalFont = base.Font;
+				}
 				Refresh();
 			}
 		}
@@ -744,6 +746,10 @@ namespace System.Windows.Forms
 		protected override void OnLostFocus(EventArgs e)
 		{
 			base.OnLostFocus(e);
+			if (LostFocus != null)
+			{
+				LostFocus(this, e);
+			}
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
