@@ -172,7 +172,10 @@ namespace System.Windows.Forms
             set
             {
                 base.Font = value;
-                NormalFont = Font;
+                if (value == null || (value != m_HoverFont && value != m_DownFont && value != m_DisabledFont))
+                {
+                    NormalFont = Font;
+                }
                 Refresh();
             }
         }
@@ -262,6 +265,7 @@ namespace System.Windows.Forms
         private bool down = false;
         private bool isDefault = false;
         private bool holdingSpace = false;
+        private bool suppressMouseUp = false;
 
         private bool bOtherButton = false;
         protected override void OnMouseDown(MouseEventArgs e)
@@ -291,13 +295,14 @@ namespace System.Windows.Forms
                         Image = m_DownImage;
                     }
                     // OnMouseUp(null) is called before down is set so it clears any stale state
-                    // without undoing the down look; with null it also skips base.OnMouseUp's
-                    // argument use only if base tolerates null.
+                    // without undoing the down look, and without raising MouseUp.
                     this.Focus();
                     // Order matters: OnMouseUp sets down to false and may repaint hover visuals,
                     // so the down image and font set above are reapplied by OnMouseMove while down
                     // is true.
+                    suppressMouseUp = true;
                     this.OnMouseUp(null);
+                    suppressMouseUp = false;
                     down = true;
                     this.Refresh();
                 }
@@ -388,11 +393,9 @@ namespace System.Windows.Forms
                         if (c is cRadioButton)
                         {
                             cRadioButton rb = (cRadioButton)c;
-                            // Siblings are matched by Text as well as GroupName, so two buttons in
-                            // a group with equal Text are treated as the same button and neither
-                            // is unchecked by the other. A null GroupName matches other null
-                            // GroupNames.
-                            if (rb.GroupName == this.GroupName && rb.Text != this.Text)
+                            // Siblings are matched by GroupName, skipping this button itself. A
+                            // null GroupName matches other null GroupNames.
+                            if (rb.GroupName == this.GroupName && rb != this)
                             {
                                 rb.Checked = false;
                                 if (rb.Enabled == true)
@@ -564,7 +567,8 @@ namespace System.Windows.Forms
 
                 }
                 this.Refresh();
-                base.OnMouseUp(e);
+                if (!suppressMouseUp)
+                    base.OnMouseUp(e);
             }
         }
 
@@ -719,8 +723,8 @@ namespace System.Windows.Forms
         /// <summary>
         /// Handles keys before normal dispatch: 0x100 is key-down and 0x101 key-up. Space down
         /// shows the pressed look and space up clicks; Escape or Tab on release cancels. Enter
-        /// clicks at once. Every key-down and key-up is consumed by returning true, so no other key
-        /// reaches the control.
+        /// clicks at once. Only space and Enter are consumed by returning true; other keys pass on
+        /// to normal handling.
         /// </summary>
         public override bool PreProcessMessage(ref Message msg)
         {
@@ -741,7 +745,8 @@ namespace System.Windows.Forms
                         OnMouseUp(null);
                     }
                 }
-                return true;
+                if (msg.WParam == (IntPtr)32)
+                    return true;
             }
             else if (msg.Msg == 0x100)
             {
@@ -754,7 +759,8 @@ namespace System.Windows.Forms
                 {
                     PerformClick();
                 }
-                return true;
+                if (msg.WParam == (IntPtr)32 || msg.WParam == (IntPtr)13)
+                    return true;
             }
             return base.PreProcessMessage(ref msg);
         }
