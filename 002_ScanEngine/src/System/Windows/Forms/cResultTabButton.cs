@@ -17,6 +17,7 @@ namespace System.Windows.Forms
         private Image m_DisabledImage;
 
         private bool hover, down, isDefault, holdingSpace;
+        private bool suppressMouseUp;
         private string m_GroupName;
         private bool m_Checked;
         private bool m_UpdatingState;
@@ -854,10 +855,10 @@ namespace System.Windows.Forms
                 }
 
                 // Undoes the growth from UpdateState: the height goes back to NormalHeight and Top
-                // moves down by IncreaseTop. This runs on every call, so calling it twice in a row
-                // shifts the tab down twice.
+                // moves down by IncreaseTop, only when the tab was grown.
                 this.Height = m_NormalHeight;
-                this.Top += m_IncreaseTop;
+                if (bPositionAdjusted)
+                    this.Top += m_IncreaseTop;
 
                 // Lets the next UpdateState grow the tab again.
                 bPositionAdjusted = false;
@@ -1074,10 +1075,12 @@ namespace System.Windows.Forms
                         m_SubHeadingForeColor = m_SubHeadingDownForeColor;
 
                     // OnMouseUp(null) runs before down is set, so it resets the look and clears
-                    // the flag. Down is then set again so the pressed state holds until the real
-                    // release.
+                    // the flag, without raising MouseUp. Down is then set again so the pressed
+                    // state holds until the real release.
                     this.Focus();
+                    suppressMouseUp = true;
                     this.OnMouseUp(null);
+                    suppressMouseUp = false;
                     down = true;
                     this.Refresh();
                 }
@@ -1154,14 +1157,15 @@ namespace System.Windows.Forms
                     }
                 }
                 this.Refresh();
-                base.OnMouseUp(e);
+                if (!suppressMouseUp)
+                    base.OnMouseUp(e);
             }
         }
         /// <summary>
         /// Handles keys before normal processing. Holding the space key shows the tab as pressed.
         /// Releasing it clicks the tab, and two other keys cancel the press. A further key clicks
-        /// at once. Both handled message types return true, so every key-down and key-up reaching
-        /// this control is consumed, including keys not listed here.
+        /// at once. Only the space and enter keys are consumed. Other keys go on to normal
+        /// processing.
         /// </summary>
         public override bool PreProcessMessage(ref Message msg)
         {
@@ -1183,7 +1187,8 @@ namespace System.Windows.Forms
                         this.OnMouseUp(null);
                     }
                 }
-                return true;
+                if ((int)msg.WParam == 32 || (int)msg.WParam == 13)
+                    return true;
             }
 
             if (msg.Msg == 256)
@@ -1199,7 +1204,8 @@ namespace System.Windows.Forms
                 {
                     this.PerformClick();
                 }
-                return true;
+                if ((int)msg.WParam == 32 || (int)msg.WParam == 13)
+                    return true;
             }
 
             return base.PreProcessMessage(ref msg);
@@ -1226,8 +1232,8 @@ namespace System.Windows.Forms
         /// </summary>
         private static Image cropImage(Image img, Rectangle cropArea)
         {
-            Bitmap bmpImage = new Bitmap(img);
-            return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
+            using (Bitmap bmpImage = new Bitmap(img))
+                return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
         }
 
         /// <summary>
@@ -1304,7 +1310,13 @@ namespace System.Windows.Forms
                     // The right cap starts 2 pixels left of the centre's end so it overlaps the
                     // centre and leaves no gap.
                     pe.Graphics.DrawImage(RightImage, new Rectangle(CenterSize + LeftSize - 2, 0, RightSize, imgRight.Height));
+                    LeftImage.Dispose();
+                    CenterImage.Dispose();
+                    RightImage.Dispose();
                 }
+                imgLeft.Dispose();
+                img.Dispose();
+                imgRight.Dispose();
             }
 
             if (this.m_Checked == true && m_DrawSinglePixelImage == false && Image != null)
@@ -1348,6 +1360,8 @@ namespace System.Windows.Forms
                 // yet.
                 if (m_SubHeadingFont == null)
                     m_SubHeadingFont = m_SubHeadingNormalFont;
+                if (m_SubHeadingFont == null)
+                    m_SubHeadingFont = this.Font;
                 if (m_SubHeadingForeColor == Color.Empty)
                     m_SubHeadingForeColor = m_SubHeadingNormalForeColor;
 
