@@ -367,6 +367,12 @@ namespace ScanDll
             // Call WinVerifyTrust.
             uint lStatus = WinVerifyTrust(new IntPtr(-1), pGuid, pWinTrustData);
 
+            // Release the native copies, including the marshalled path string.
+            Marshal.DestroyStructure(winTrustData.pInfoStruct, typeof(WINTRUST_FILE_INFO));
+            Marshal.FreeHGlobal(winTrustData.pInfoStruct);
+            Marshal.FreeHGlobal(pGuid);
+            Marshal.FreeHGlobal(pWinTrustData);
+
             // Both flags are reset after the call so they describe only this file. Every status
             // other than success or expired leaves both flags false.
             m_IsDigitallySigned = false;
