@@ -24,107 +24,107 @@ namespace ScanEngine
                 // Each event forwards its handlers to a private delegate field, so the usual +=
                 // and -= rules apply: adding the same handler twice makes it run twice, and
                 // removing a handler that was never added does nothing.
-                add { aqh += value; }
-                remove { aqh -= value; }
+                add { m_ShowQuarantineDeleteFinishedEvent += value; }
+                remove { m_ShowQuarantineDeleteFinishedEvent -= value; }
             }
             
             // Event is fired to show the progress of the Delete operation
             public event delShowDeleteProgress oShowDeleteProgressEvent
             {
-                add { aqi += value; }
-                remove { aqi -= value; }
+                add { m_ShowDeleteProgressEvent += value; }
+                remove { m_ShowDeleteProgressEvent -= value; }
             }
 
             // Event is fired to show the completion of the Delete operation
             public event delShowDeleteProgressFinished oShowDeleteProgressFinishedEvent
             {
-                add { aqj += value; }
-                remove { aqj -= value; }
+                add { m_ShowDeleteProgressFinishedEvent += value; }
+                remove { m_ShowDeleteProgressFinishedEvent -= value; }
             }
 
             // Event is fired for asking the user about the file removal operation, this event will only be raised when
             // UserConfimation mode is set to TRUE
             public event delDeleteAskForConfirmation oDeleteAskForConfirmationEvent
             {
-                add { aqk += value; }
-                remove { aqk -= value; }
+                add { m_DeleteAskForConfirmationEvent += value; }
+                remove { m_DeleteAskForConfirmationEvent -= value; }
             }
 
             // Event is fired when the delete detected compressed file operation is found
             public event delAskForCompressedDelConfirmation oAskForCompressedDelConfirmationEvent
             {
-                add { aql += value; }
-                remove { aql -= value; }
+                add { m_AskForCompressedDelConfirmationEvent += value; }
+                remove { m_AskForCompressedDelConfirmationEvent -= value; }
             }
             
             // Event is fired to show the found cookie infection detected while scanning
             public event delCookieInfectionFound oCookieFoundEventArgs
             {
-                add { aqm += value; }
-                remove { aqm -= value; }
+                add { m_CookieFoundEventArgs += value; }
+                remove { m_CookieFoundEventArgs -= value; }
             }
             
             // Event is fired to show the file infection detected removed while scanning
             public event delFileInfectionFound oFileFoundEventArgs
             {
-                add { aqn += value; }
-                remove { aqn -= value; }
+                add { m_FileFoundEventArgs += value; }
+                remove { m_FileFoundEventArgs -= value; }
             }
             
             // Event is fired to show the registry infection detected while scanning
             public event delRegistryInfectionFound oRegistryFoundEventArgs
             {
-                add { aqo += value; }
-                remove { aqo -= value; }
+                add { m_RegistryFoundEventArgs += value; }
+                remove { m_RegistryFoundEventArgs -= value; }
             }
             
             // Event is fired to show the memory infection detected while scanning
             public event delMemoryInfectionFound oMemoryFoundEventArgs
             {
-                add { aqp += value; }
-                remove { aqp -= value; }
+                add { m_MemoryFoundEventArgs += value; }
+                remove { m_MemoryFoundEventArgs -= value; }
             }
 
             // Event is fired to show the windows setting infection while scanning
             public event delWinSettingInfectionFound oWinSettingsFoundEventArgs
             {
-                add { aqq += value; }
-                remove { aqq -= value; }
+                add { m_WinSettingsFoundEventArgs += value; }
+                remove { m_WinSettingsFoundEventArgs -= value; }
             }
 
             // Event is fired to show the scannig report while file is added to ignore list
             public event delAddtoIgnoreList_Updating oAddtoIgnoreList_UpdatingEvent
             {
-                add { aqr += value; }
-                remove { aqr -= value; }
+                add { m_AddtoIgnoreList_UpdatingEvent += value; }
+                remove { m_AddtoIgnoreList_UpdatingEvent -= value; }
             }
 
             // Event is fired to show the scannig report while file is removed from ignore list
             public event delRemoveFromIgnoreList_Updating oRemoveFromIgnoreList_UpdatingEvent
             {
-                add { aqs += value; }
-                remove { aqs -= value; }
+                add { m_RemoveFromIgnoreList_UpdatingEvent += value; }
+                remove { m_RemoveFromIgnoreList_UpdatingEvent -= value; }
             }
             
             // Event is fired whrn the results of the scanning files in the ignore file list
             public event delShowFileIgnoreList oShowFileIgnoreListEvent
             {
-                add { aqt += value; }
-                remove { aqt -= value; }
+                add { m_ShowFileIgnoreListEvent += value; }
+                remove { m_ShowFileIgnoreListEvent -= value; }
             }
 
             // Event is fired whrn the results of the scanning folder in the ignore folder list
             public event delShowDirectoryIgnoreList oShowDirectoryIgnoreListEvent
             {
-                add { aqu += value; }
-                remove { aqu -= value; }
+                add { m_ShowDirectoryIgnoreListEvent += value; }
+                remove { m_ShowDirectoryIgnoreListEvent -= value; }
             }
 
             // Event is fired to show the found file path infection detected while scanning
             public event delFixFilePathInfectionFound oFixFilePathFoundEventArgs
             {
-                add { aqv += value; }
-                remove { aqv -= value; }
+                add { m_FixFilePathFoundEventArgs += value; }
+                remove { m_FixFilePathFoundEventArgs -= value; }
             }
             #endregion
 
@@ -778,11 +778,11 @@ namespace ScanEngine
                 {
                     // This simply keeps the value for the quarantine options display flag; the
                     // getter and setter do nothing else.
-                    return this.aqw;
+                    return this.m_ShowQuarantineOptions;
                 }
                 set
                 {
-                    this.aqw = value;
+                    this.m_ShowQuarantineOptions = value;
                 }
             }
             #endregion

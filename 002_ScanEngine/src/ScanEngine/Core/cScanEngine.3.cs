@@ -58,14 +58,14 @@ namespace ScanEngine.Core
                         // that trims to the same host is not counted again.
                         String sFoundCookieFile = oUtils.EncryptString(sCookieFile);
                         GetSpywareDetails(oFoundMalwareInfo.NId, ref oFoundItems);
-                        // Counters and the aqm listener fire only when the item was not skipped
+                        // Counters and the m_CookieFoundEventArgs listener fire only when the item was not skipped
                         // and is new to dCookiesFoundItems.
                         if (oFoundItems.ActionPerformed != cEnums.eActionType.Skipped && this.AddFoundItemsInGenericArray<String>(ref dCookiesFoundItems, sFoundCookieFile, oFoundItems))
                         {
                             //Update the counters
                             m_TotalItemsFound++;
                             m_CookiesInfectionCount++;
-                            if (this.aqm != null) aqm(this.m_CookiesInfectionCount, ref oFoundItems, sFoundCookieFile);
+                            if (this.m_CookieFoundEventArgs != null) m_CookieFoundEventArgs(this.m_CookiesInfectionCount, ref oFoundItems, sFoundCookieFile);
                         }
                         oFoundItems = null;
                     }
@@ -184,12 +184,12 @@ namespace ScanEngine.Core
                 if (oScanArea == cEnums.eScanArea.Memory)
                 {
                     m_MemoryInfectionCount++;
-                    if (this.aqp != null) aqp(this.m_MemoryInfectionCount, ref oFoundItems, outCrc64);
+                    if (this.m_MemoryFoundEventArgs != null) m_MemoryFoundEventArgs(this.m_MemoryInfectionCount, ref oFoundItems, outCrc64);
                 }
                 else if (oScanArea == cEnums.eScanArea.FileSystem)
                 {
                     m_FileInfectionCount++;
-                    if (this.aqn != null) aqn(this.m_FileInfectionCount, ref oFoundItems, outCrc64);
+                    if (this.m_FileFoundEventArgs != null) m_FileFoundEventArgs(this.m_FileInfectionCount, ref oFoundItems, outCrc64);
                 }
             }
             return oDuplicatItem;
@@ -384,14 +384,14 @@ namespace ScanEngine.Core
                 // path when there is one.
                 if (m_FileScanCount % 125 == 0)
                 {
-                    if (apw != null)
+                    if (m_ShowScanProgress != null)
                     {
                         if (this.oScanProgressClass == null) this.oScanProgressClass = new cProgressArgs();
                         this.oScanProgressClass.CustomMessage = String.IsNullOrEmpty(PathIfFileIsCompressed) ? sFile.FullName : PathIfFileIsCompressed;
                         this.oScanProgressClass.PrintOnNewLine = false;
                         this.oScanProgressClass.ScanItem = String.IsNullOrEmpty(PathIfFileIsCompressed) ? sFile.FullName : PathIfFileIsCompressed;
                         oScanProgressClass.ScanArea = cEnums.eScanArea.FileSystem;
-                        apw(this.oScanProgressClass);
+                        m_ShowScanProgress(this.oScanProgressClass);
                     }
                 }
                 // A full collection is forced every 500 files.

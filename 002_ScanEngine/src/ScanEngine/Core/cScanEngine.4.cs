@@ -272,9 +272,9 @@ namespace ScanEngine.Core
         /// </summary>
         void oXceedZip_ZipProgress(object sender, cProgressArgs oProgressEventArg)
         {
-            if (this.apw != null)
+            if (this.m_ShowScanProgress != null)
             {
-                apw(oProgressEventArg);
+                m_ShowScanProgress(oProgressEventArg);
             }
         }
 
@@ -283,9 +283,9 @@ namespace ScanEngine.Core
         /// </summary>
         public void oUnrar_oShowProgress(cProgressArgs oProgress)
         {
-            if (this.apw != null)
+            if (this.m_ShowScanProgress != null)
             {
-                apw(oProgress);
+                m_ShowScanProgress(oProgress);
             }
         }
 
@@ -616,9 +616,9 @@ namespace ScanEngine.Core
                                 m_TotalItemsFound++;
                                 m_RegistryInfectionCount++;
 
-                                if (this.aqo != null)
+                                if (this.m_RegistryFoundEventArgs != null)
                                 {
-                                    aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                    m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
                                 }
 
                                 lsCheckRegistryDuplicate.Add(oFoundItems);
@@ -656,9 +656,9 @@ namespace ScanEngine.Core
                             m_TotalItemsFound++;
                             m_RegistryInfectionCount++;
 
-                            if (this.aqo != null)
+                            if (this.m_RegistryFoundEventArgs != null)
                             {
-                                aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
                             }
 
                             lsCheckRegistryDuplicate.Add(oFoundItems);
@@ -692,10 +692,10 @@ namespace ScanEngine.Core
                             m_TotalItemsFound++;
                             m_RegistryInfectionCount++;
 
-                            if (this.aqo != null)
+                            if (this.m_RegistryFoundEventArgs != null)
                             {
 
-                                aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
 
                             }
 
@@ -845,9 +845,9 @@ namespace ScanEngine.Core
                                 TotalItemsFound++;
                                 m_RegistryInfectionCount++;
 
-                                if (this.aqo != null)
+                                if (this.m_RegistryFoundEventArgs != null)
                                 {
-                                    aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                    m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
                                 }
 
                                 lsCheckRegistryDuplicate.Add(oFoundItems);
@@ -886,9 +886,9 @@ namespace ScanEngine.Core
                                 TotalItemsFound++;
                                 m_RegistryInfectionCount++;
 
-                                if (this.aqo != null)
+                                if (this.m_RegistryFoundEventArgs != null)
                                 {
-                                    aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                    m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
                                 }
 
                                 lsCheckRegistryDuplicate.Add(oFoundItems);
@@ -922,10 +922,10 @@ namespace ScanEngine.Core
                                 TotalItemsFound++;
                                 m_RegistryInfectionCount++;
 
-                                if (this.aqo != null)
+                                if (this.m_RegistryFoundEventArgs != null)
                                 {
 
-                                    aqo(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
+                                    m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItems, sEncryptValue);
 
                                 }
 
@@ -1026,9 +1026,9 @@ namespace ScanEngine.Core
                         m_TotalItemsFound++;
                         m_RegistryInfectionCount++;
 
-                        if (this.aqo != null)
+                        if (this.m_RegistryFoundEventArgs != null)
                         {
-                            aqo(m_RegistryInfectionCount, ref oFoundItem, FullKey);
+                            m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItem, FullKey);
                         }
 
                         lsCheckRegistryDuplicate.Add(oFoundItem);
@@ -1094,9 +1094,9 @@ namespace ScanEngine.Core
                                 m_TotalItemsFound++;
                                 m_RegistryInfectionCount++;
 
-                                if (this.aqo != null)
+                                if (this.m_RegistryFoundEventArgs != null)
                                 {
-                                    aqo(m_RegistryInfectionCount, ref oFoundItem, FullKey);
+                                    m_RegistryFoundEventArgs(m_RegistryInfectionCount, ref oFoundItem, FullKey);
                                 }
 
                                 lsCheckRegistryDuplicate.Add(oFoundItem);

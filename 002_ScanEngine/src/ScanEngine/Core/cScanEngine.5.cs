@@ -17,10 +17,10 @@ namespace ScanEngine.Core {
     public partial class cSkippedFilePath {
       public bool IsbSkipped {
         get {
-          return this.aqz;
+          return this.m_IsbSkipped;
         }
         set {
-          this.aqz = value;
+          this.m_IsbSkipped = value;
         }
       }
     }

@@ -117,54 +117,54 @@ namespace ScanEngine.Core
         private bool m_AbortScan, m_PauseScan, m_isDatabaseNew, m_UpdateDefinitions, m_VerifyDigitalSignature;
         private bool m_QuarantineList, m_QuarantineRestore, m_QuarantineDelete;
         private bool m_AddIgnoreFileList, m_AddIgnoreFolderList, m_RemoveIgnoreFileList, m_RemoveIgnoreDirectoryList, m_ShowFileIgnoreList, m_ShowDirectoryIgnoreList;
-        private bool aqw = true;
+        private bool m_ShowQuarantineOptions = true;
 
         #endregion
 
         #region Events
 
-        private delScaningProgress apw;
-        private delScanInitializeResultLoad aps;
-        private delScanResultLoadComplete apt;
-        private delAskForConfirmation aqb;
-        private delShowQuarantineDeleteFinished aqh;
-        private delShowDeleteProgress aqi;
-        private delShowDeleteProgressFinished aqj;
-        private delDeleteAskForConfirmation aqk;
-        private delAskForCompressedDelConfirmation aql;
-        private delCookieInfectionFound aqm;
-        private delFileInfectionFound aqn;
-        private delRegistryInfectionFound aqo;
-        private delMemoryInfectionFound aqp;
-        private delWinSettingInfectionFound aqq;
-        private delAddtoIgnoreList_Updating aqr;
-        private delRemoveFromIgnoreList_Updating aqs;
-        private delShowFileIgnoreList aqt;
-        private delShowDirectoryIgnoreList aqu;
-        private delFixFilePathInfectionFound aqv;
+        private delScaningProgress m_ShowScanProgress;
+        private delScanInitializeResultLoad m_InitializeScanResultEvent;
+        private delScanResultLoadComplete m_ScanResultLoadCompleteEvent;
+        private delAskForConfirmation m_AskForConfirmationEvent;
+        private delShowQuarantineDeleteFinished m_ShowQuarantineDeleteFinishedEvent;
+        private delShowDeleteProgress m_ShowDeleteProgressEvent;
+        private delShowDeleteProgressFinished m_ShowDeleteProgressFinishedEvent;
+        private delDeleteAskForConfirmation m_DeleteAskForConfirmationEvent;
+        private delAskForCompressedDelConfirmation m_AskForCompressedDelConfirmationEvent;
+        private delCookieInfectionFound m_CookieFoundEventArgs;
+        private delFileInfectionFound m_FileFoundEventArgs;
+        private delRegistryInfectionFound m_RegistryFoundEventArgs;
+        private delMemoryInfectionFound m_MemoryFoundEventArgs;
+        private delWinSettingInfectionFound m_WinSettingsFoundEventArgs;
+        private delAddtoIgnoreList_Updating m_AddtoIgnoreList_UpdatingEvent;
+        private delRemoveFromIgnoreList_Updating m_RemoveFromIgnoreList_UpdatingEvent;
+        private delShowFileIgnoreList m_ShowFileIgnoreListEvent;
+        private delShowDirectoryIgnoreList m_ShowDirectoryIgnoreListEvent;
+        private delFixFilePathInfectionFound m_FixFilePathFoundEventArgs;
 
         public event delScaningProgress oShowScanProgress
         {
-            add { apw += value; }
-            remove { apw -= value; }
+            add { m_ShowScanProgress += value; }
+            remove { m_ShowScanProgress -= value; }
         }
 
         public event delScanInitializeResultLoad oInitializeScanResultEvent
         {
-            add { aps += value; }
-            remove { aps -= value; }
+            add { m_InitializeScanResultEvent += value; }
+            remove { m_InitializeScanResultEvent -= value; }
         }
 
         public event delScanResultLoadComplete oScanResultLoadCompleteEvent
         {
-            add { apt += value; }
-            remove { apt -= value; }
+            add { m_ScanResultLoadCompleteEvent += value; }
+            remove { m_ScanResultLoadCompleteEvent -= value; }
         }
 
         public event delAskForConfirmation oAskForConfirmationEvent
         {
-            add { aqb += value; }
-            remove { aqb -= value; }
+            add { m_AskForConfirmationEvent += value; }
+            remove { m_AskForConfirmationEvent -= value; }
         }
 
         public event delScanInitialized oShowScanInitializedEvent;
@@ -186,19 +186,19 @@ namespace ScanEngine.Core
         /// </summary>
         private delShowFileIgnoreList OnIgnoreFileListReceived
         {
-            get { return aqt; }
+            get { return m_ShowFileIgnoreListEvent; }
         }
 
         private delShowDirectoryIgnoreList OnIgnoreDirectoryListReceived
         {
-            get { return aqu; }
+            get { return m_ShowDirectoryIgnoreListEvent; }
         }
 
         #endregion
 
         public partial class cSkippedFilePath
         {
-            private bool aqz;
+            private bool m_IsbSkipped;
 
             /// <summary>
             /// How many path items of the spyware the last scan found.
@@ -226,20 +226,20 @@ namespace ScanEngine.Core
             oQuarantineSpyware.oShowQuarantineRestoreFinishedEvent += sMessage => { if (oShowQuarantineRestoreFinishedEvent != null) oShowQuarantineRestoreFinishedEvent(sMessage); };
             oQuarantineSpyware.oShowQuarantineDeleteInitEvent += sMessage => { if (oShowQuarantineDeleteInitEvent != null) oShowQuarantineDeleteInitEvent(sMessage); };
             oQuarantineSpyware.oShowQuarantineDeleteProgressEvent += oProgress => { if (oShowQuarantineDeleteProgressEvent != null) oShowQuarantineDeleteProgressEvent(oProgress); };
-            oQuarantineSpyware.oShowQuarantineDeleteFinishedEvent += sMessage => { if (aqh != null) aqh(sMessage); };
-            oQuarantineSpyware.oAskForConfirmationEvent += sQuestion => aqb == null || aqb(sQuestion);
-            oQuarantineSpyware.oAskForCompressedDelConfirmationEvent += sQuestion => aql == null || aql(sQuestion);
+            oQuarantineSpyware.oShowQuarantineDeleteFinishedEvent += sMessage => { if (m_ShowQuarantineDeleteFinishedEvent != null) m_ShowQuarantineDeleteFinishedEvent(sMessage); };
+            oQuarantineSpyware.oAskForConfirmationEvent += sQuestion => m_AskForConfirmationEvent == null || m_AskForConfirmationEvent(sQuestion);
+            oQuarantineSpyware.oAskForCompressedDelConfirmationEvent += sQuestion => m_AskForCompressedDelConfirmationEvent == null || m_AskForCompressedDelConfirmationEvent(sQuestion);
 
             oScanWindowsSettings.oWindowsSettingFoundEvent += oDetails =>
             {
                 m_WindowsSettingInfectionCount++;
                 m_TotalItemsFound++;
-                if (aqq != null) aqq(m_WindowsSettingInfectionCount, ref oDetails);
+                if (m_WinSettingsFoundEventArgs != null) m_WinSettingsFoundEventArgs(m_WindowsSettingInfectionCount, ref oDetails);
             };
 
             // Path items are counted by spyware name as they are found.
-            aqn += CountFoundItem;
-            aqp += CountFoundItem;
+            m_FileFoundEventArgs += CountFoundItem;
+            m_MemoryFoundEventArgs += CountFoundItem;
 
             m_QuickScanDirectoryList = new[] { cEnums.CSIDL.CSIDL_WINDOWS, cEnums.CSIDL.CSIDL_SYSTEM, cEnums.CSIDL.CSIDL_PROGRAM_FILES, cEnums.CSIDL.CSIDL_APPDATA, cEnums.CSIDL.CSIDL_LOCAL_APPDATA, cEnums.CSIDL.CSIDL_STARTUP, cEnums.CSIDL.CSIDL_DESKTOPDIRECTORY }
                 .Select(oFolder => cWin32APIs.GetShFolderPath(oFolder))
@@ -299,9 +299,9 @@ namespace ScanEngine.Core
             oScanProgressClass.ScanArea = oScanArea;
             oScanProgressClass.MaxCount = nMaxCount;
 
-            if (apw != null)
+            if (m_ShowScanProgress != null)
             {
-                apw(oScanProgressClass);
+                m_ShowScanProgress(oScanProgressClass);
             }
         }
 
@@ -527,22 +527,22 @@ namespace ScanEngine.Core
 
         private bool oDeleteSpyware_oAskForConfirmationEvent(string sQuestion)
         {
-            return aqk == null || aqk(sQuestion);
+            return m_DeleteAskForConfirmationEvent == null || m_DeleteAskForConfirmationEvent(sQuestion);
         }
 
         private void oDeleteSpyware_oShowDeleteProgressEvent(cProgressArgs oProgress)
         {
-            if (aqi != null)
+            if (m_ShowDeleteProgressEvent != null)
             {
-                aqi(oProgress);
+                m_ShowDeleteProgressEvent(oProgress);
             }
         }
 
         private void oDeleteSpyware_oShowDeleteProgressFinishedEvent(bool bFinished)
         {
-            if (aqj != null)
+            if (m_ShowDeleteProgressFinishedEvent != null)
             {
-                aqj(bFinished);
+                m_ShowDeleteProgressFinishedEvent(bFinished);
             }
         }
 
@@ -609,9 +609,9 @@ namespace ScanEngine.Core
                 oDbf.insertData("Tbl_IgnoreList", new[] { "Path", "Type" }, new byte[] { 1, 2 }, new[] { sPath, ((int)oType).ToString() });
                 lsExisting.Add(sPath);
 
-                if (bShowMessage && aqr != null)
+                if (bShowMessage && m_AddtoIgnoreList_UpdatingEvent != null)
                 {
-                    aqr(sPath);
+                    m_AddtoIgnoreList_UpdatingEvent(sPath);
                 }
             }
 
@@ -633,9 +633,9 @@ namespace ScanEngine.Core
                     oDbf.deleteData("Tbl_IgnoreList", "Path=@Path AND Type=@Type", new[] { "Path", "Type" }, new byte[] { 1, 2 }, new[] { sPath, ((int)oType).ToString() });
                 }
 
-                if (aqs != null)
+                if (m_RemoveFromIgnoreList_UpdatingEvent != null)
                 {
-                    aqs(sPath);
+                    m_RemoveFromIgnoreList_UpdatingEvent(sPath);
                 }
             }
 

@@ -524,11 +524,11 @@ namespace ScanEngine.Core
                     oScanProgressClass = new cProgressArgs();
                 }
 
-                if (apw != null)
+                if (m_ShowScanProgress != null)
                 {
                     oScanProgressClass.PrintOnNewLine = true;
                     oScanProgressClass.CustomMessage = cResourceManager.LoadString("strLoadingScanResultMessage");
-                    apw(oScanProgressClass);
+                    m_ShowScanProgress(oScanProgressClass);
                 }
 
                 // The handler is attached on every call. Calling this more than once raises each
@@ -543,10 +543,10 @@ namespace ScanEngine.Core
                 oLoadDatabase.LoadResultSetArray(ref dFileSignatureFoundItems, cEnums.eDbType.FileSignature);
                 oLoadDatabase.LoadResultSetArray(ref dRegistryFoundItems, cEnums.eDbType.Registry);
 
-                if (aps != null)
+                if (m_InitializeScanResultEvent != null)
                 {
                     string strResultLoadInitializedMessage = string.Format("Processing Scan Results ({0})...", DateTime.Now);
-                    aps(strResultLoadInitializedMessage);
+                    m_InitializeScanResultEvent(strResultLoadInitializedMessage);
                 }
 
                 // Each per-type dictionary is merged in a fixed order. The per-type dictionaries
@@ -582,9 +582,9 @@ namespace ScanEngine.Core
 
                 GC.Collect();
 
-                if (apt != null)
+                if (m_ScanResultLoadCompleteEvent != null)
                 {
-                    apt(string.Format(cResourceManager.LoadString("strEndMessage"), m_TotalItemsFound, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString()));
+                    m_ScanResultLoadCompleteEvent(string.Format(cResourceManager.LoadString("strEndMessage"), m_TotalItemsFound, DateTime.Now.ToLongDateString(), DateTime.Now.ToLongTimeString()));
                 }
             }
             catch (Exception ex)
@@ -703,9 +703,9 @@ namespace ScanEngine.Core
                         bool bFlag = false;
                         // Without a confirmation callback, quarantine proceeds without asking.
                         // nShowConfirm is not consulted on this path.
-                        if (aqb != null)
+                        if (m_AskForConfirmationEvent != null)
                         {
-                            bFlag = aqb(cResourceManager.LoadString("strQuarantineConfirmation"));
+                            bFlag = m_AskForConfirmationEvent(cResourceManager.LoadString("strQuarantineConfirmation"));
                         }
                         else
                         {
@@ -744,11 +744,11 @@ namespace ScanEngine.Core
                         bool bFlag = false;
                         // nShowConfirm only matters when a callback exists. Without one, the user
                         // is always asked on the console.
-                        if (aqb != null)
+                        if (m_AskForConfirmationEvent != null)
                         {
                             if (nShowConfirm)
                             {
-                                bFlag = aqb(cResourceManager.LoadString("strDeleteConfirmation"));
+                                bFlag = m_AskForConfirmationEvent(cResourceManager.LoadString("strDeleteConfirmation"));
                             }
                             else
                             {
