@@ -139,7 +139,7 @@ namespace ASP.UserControls
                         cGlobal.m_bSilentPowerBundle = false;
                         // The startup parameters are cleared so that the restarted process does
                         // not run the previous PowerBundle command again.
-                        cGlobal.CURRENT_PARAM_LIST.Clear();//Fix for  issue for PB not starting
+                        cGlobal.CURRENT_PARAM_LIST.Clear();
                         // The restart flag is written to the registry before Application.Restart,
                         // so the new instance can see that it was restarted on purpose.
                         cGlobal.SetUserAppDataRegistryValue(cGlobal.REGISTRY_APP_INT_RESTART, 1, RegistryValueKind.DWord);

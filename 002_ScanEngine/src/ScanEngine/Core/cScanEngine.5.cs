@@ -190,7 +190,7 @@ namespace ScanEngine.Core {
           // allowed. Any nonzero status, such as a missing key or denied access, returns null
           // rather than throwing.
           if ((int) cScanEngine.RegistryWOW6432.RegOpenKeyEx(inHive, inKeyName, 0U, 1 | (int) in32or64key, out hKey) != 0) {
-            str1 = (string) null;
+            str1 = null;
           } else {
             uint lpType = 0;
             // The capacity is given to the API in bytes, while the StringBuilder holds 1024

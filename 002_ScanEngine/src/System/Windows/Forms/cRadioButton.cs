@@ -283,7 +283,6 @@ namespace System.Windows.Forms
             {
                 if (bOtherButton == false)
                 {
-                    _ = m_DownForeColor;
                     ForeColor = m_DownForeColor;
                     if (m_DownFont != null)
                     {
@@ -415,7 +414,6 @@ namespace System.Windows.Forms
 
                     //Set Current Value
                     m_Checked = true;
-                    _ = m_DownForeColor;
                     ForeColor = m_DownForeColor;
                     if (m_DownFont != null)
                     {
@@ -447,7 +445,6 @@ namespace System.Windows.Forms
                 hover = true;
                 if (down == true)
                 {
-                    _ = m_DownForeColor;
                     ForeColor = m_DownForeColor;
                     if (m_DownFont != null)
                     {
@@ -479,7 +476,6 @@ namespace System.Windows.Forms
             }
             else
             {
-                _ = m_DownForeColor;
                 ForeColor = m_DownForeColor;
                 if (m_DownFont != null)
                 {
@@ -506,7 +502,6 @@ namespace System.Windows.Forms
             }
             else
             {
-                _ = m_DownForeColor;
                 ForeColor = m_DownForeColor;
                 if (m_DownFont != null)
                 {
@@ -648,7 +643,6 @@ namespace System.Windows.Forms
                 }
                 else if (down == true)
                 {
-                    _ = m_DownForeColor;
                     ForeColor = m_DownForeColor;
                     if (m_DownFont != null)
                     {
@@ -678,7 +672,6 @@ namespace System.Windows.Forms
                 }
                 else
                 {
-                    _ = m_NormalForeColor;
                     ForeColor = m_NormalForeColor;
                     if (m_NormalFont != null)
                     {
