@@ -452,7 +452,7 @@ namespace ScanEngine.Updator
             bool isValidFile = false;
             try
             {
-                if (File.Exists(oCurrentUpdateFile.LocalDownloadPath) && this.oUtils.getSha128(oCurrentUpdateFile.LocalDownloadPath).ToLower() == oCurrentUpdateFile.UpdateSha1.ToLower())
+                if (File.Exists(oCurrentUpdateFile.LocalDownloadPath) && this.oUtils.getSha1(oCurrentUpdateFile.LocalDownloadPath).ToLower() == oCurrentUpdateFile.UpdateSha1.ToLower())
                     isValidFile = true;
             }
             catch (Exception ex)

@@ -250,13 +250,13 @@ namespace ScanEngine.Utils
         /// Computes SHA-1: 20 bytes become 40 lowercase hex digits. The capacity of 33 is only a
         /// starting size.
         /// </summary>
-        public string getSha128(string sFilepath)
+        public string getSha1(string sFilepath)
         {
             try
             {
                 FileStream fs = new FileStream(sFilepath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                System.Security.Cryptography.SHA1CryptoServiceProvider sha128CriptoProvider = new System.Security.Cryptography.SHA1CryptoServiceProvider();
-                byte[] hash = sha128CriptoProvider.ComputeHash(fs);
+                System.Security.Cryptography.SHA1CryptoServiceProvider sha1CryptoProvider = new System.Security.Cryptography.SHA1CryptoServiceProvider();
+                byte[] hash = sha1CryptoProvider.ComputeHash(fs);
                 fs.Close();
                 StringBuilder sb = new StringBuilder(33);
                 for (int i = 0; i < hash.Length; i++)
