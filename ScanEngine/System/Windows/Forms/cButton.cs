@@ -27,7 +27,6 @@ namespace System.Windows.Forms
         private bool down;
         private bool isDefault;
         private bool holdingSpace;
-        private bool suppressMouseUp;
         /// <summary>
         /// Set while a non-left mouse button is down; OnClick then raises RightClick in place of
         /// Click. OnMouseUp clears it.
@@ -489,9 +488,7 @@ namespace System.Windows.Forms
                 this.Focus();
                 // Clears bOtherButton and resets the look before down is set. This also means a
                 // right press followed by a left press starts a normal left press.
-                suppressMouseUp = true;
                 OnMouseUp(null);
-                suppressMouseUp = false;
                 down = true;
                 this.ForeColor = m_DownForeColor;
                 if (m_DownFont != null) { this.Font = m_DownFont; }
@@ -535,7 +532,8 @@ namespace System.Windows.Forms
                 if (m_DisabledIcon != null) { m_Icon = m_DisabledIcon; }
                 else { m_Icon = m_NormalIcon; }
             }
-            if (!suppressMouseUp) { base.OnMouseUp(e); }
+            // Only a real release raises MouseUp; the calls that reset the look pass null.
+            if (e != null) { base.OnMouseUp(e); }
         }
         public override bool PreProcessMessage(ref Message msg)
         {

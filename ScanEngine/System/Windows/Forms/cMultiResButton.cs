@@ -38,7 +38,6 @@ namespace System.Windows.Forms
 		private bool down;
 		private bool isDefault;
 		private bool holdingSpace;
-		private bool suppressMouseUp;
 		private bool bOtherButton;
 
 		private int m_DownShiftToRight = 1;
@@ -749,9 +748,7 @@ namespace System.Windows.Forms
 				Focus();
 				// The release path runs first so leftover pressed state is cleared before the
 				// press is applied, without raising MouseUp.
-				suppressMouseUp = true;
 				OnMouseUp(null);
-				suppressMouseUp = false;
 				down = true;
 				if (!m_DownForeColor.IsEmpty)
 					ForeColor = m_DownForeColor;
@@ -820,7 +817,8 @@ namespace System.Windows.Forms
 					m_Icon = m_DisabledIcon;
 				else m_Icon = m_NormalIcon;
 			}
-			if (!suppressMouseUp)
+			// Only a real release raises MouseUp; the calls that reset the look pass null.
+			if (e != null)
 				base.OnMouseUp(e);
 		}
 

@@ -265,7 +265,6 @@ namespace System.Windows.Forms
         private bool down = false;
         private bool isDefault = false;
         private bool holdingSpace = false;
-        private bool suppressMouseUp = false;
 
         private bool bOtherButton = false;
         protected override void OnMouseDown(MouseEventArgs e)
@@ -299,9 +298,7 @@ namespace System.Windows.Forms
                     // Order matters: OnMouseUp sets down to false and may repaint hover visuals,
                     // so the down image and font set above are reapplied by OnMouseMove while down
                     // is true.
-                    suppressMouseUp = true;
                     this.OnMouseUp(null);
-                    suppressMouseUp = false;
                     down = true;
                     this.Refresh();
                 }
@@ -562,7 +559,8 @@ namespace System.Windows.Forms
 
                 }
                 this.Refresh();
-                if (!suppressMouseUp)
+                // Only a real release raises MouseUp; the calls that reset the look pass null.
+                if (e != null)
                     base.OnMouseUp(e);
             }
         }

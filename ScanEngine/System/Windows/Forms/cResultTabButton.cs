@@ -17,7 +17,6 @@ namespace System.Windows.Forms
         private Image m_DisabledImage;
 
         private bool hover, down, isDefault, holdingSpace;
-        private bool suppressMouseUp;
         private string m_GroupName;
         private bool m_Checked;
         private bool m_UpdatingState;
@@ -1078,9 +1077,7 @@ namespace System.Windows.Forms
                     // the flag, without raising MouseUp. Down is then set again so the pressed
                     // state holds until the real release.
                     this.Focus();
-                    suppressMouseUp = true;
                     this.OnMouseUp(null);
-                    suppressMouseUp = false;
                     down = true;
                     this.Refresh();
                 }
@@ -1157,7 +1154,8 @@ namespace System.Windows.Forms
                     }
                 }
                 this.Refresh();
-                if (!suppressMouseUp)
+                // Only a real release raises MouseUp; the calls that reset the look pass null.
+                if (e != null)
                     base.OnMouseUp(e);
             }
         }
