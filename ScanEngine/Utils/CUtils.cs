@@ -1276,34 +1276,18 @@ namespace ScanEngine.Utils
                 }
 
                 // IsFolder returns false for a path that does not exist, so a missing folder is
-                // reported through the File.Exists branch below.
-                if (IsFolder(CustomPathList[n]) == true)
-                {
-                    if (!Directory.Exists(CustomPathList[n]))
-                    {
-                        if (disableRedirection)
-                        {
-                            cWin32APIs.EnableWin64FsRedirection();
-                        }
-                        return false;
-                    }
-                }
-                else
-                {
-                    if (!File.Exists(CustomPathList[n]))
-                    {
-                        if (disableRedirection)
-                        {
-                            cWin32APIs.EnableWin64FsRedirection();
-                        }
-                        return false;
-                    }
-                }
+                // reported through the File.Exists test.
+                bool bExists = IsFolder(CustomPathList[n]) == true ? Directory.Exists(CustomPathList[n]) : File.Exists(CustomPathList[n]);
 
                 sWin64System32 = null;
+                // Redirection is turned back on before a missing entry ends the check.
                 if (disableRedirection)
                 {
                     cWin32APIs.EnableWin64FsRedirection();
+                }
+                if (!bExists)
+                {
+                    return false;
                 }
             }
 
@@ -1327,19 +1311,17 @@ namespace ScanEngine.Utils
                     CustomPathList[n] = CustomPathList[n] + @".*";
                 }
 
-                if (!File.Exists(CustomPathList[n]))
-                {
-                    if (disableRedirection)
-                    {
-                        cWin32APIs.EnableWin64FsRedirection();
-                    }
-                    return false;
-                }
+                bool bExists = File.Exists(CustomPathList[n]);
 
                 sWin64System32 = null;
+                // Redirection is turned back on before a missing entry ends the check.
                 if (disableRedirection)
                 {
                     cWin32APIs.EnableWin64FsRedirection();
+                }
+                if (!bExists)
+                {
+                    return false;
                 }
             }
 
