@@ -58,8 +58,8 @@ namespace ScanEngine.Core
                         // that trims to the same host is not counted again.
                         String sFoundCookieFile = oUtils.EncryptString(sCookieFile);
                         GetSpywareDetails(oFoundMalwareInfo.NId, ref oFoundItems);
-                        // Counters and the m_CookieFoundEventArgs listener fire only when the item was not skipped
-                        // and is new to dCookiesFoundItems.
+                        // Counters and the m_CookieFoundEventArgs listener fire only when the item
+                        // was not skipped and is new to dCookiesFoundItems.
                         if (oFoundItems.ActionPerformed != cEnums.eActionType.Skipped && this.AddFoundItemsInGenericArray<String>(ref dCookiesFoundItems, sFoundCookieFile, oFoundItems))
                         {
                             //Update the counters

@@ -2,7 +2,8 @@
 // The real binding runs libyara inside the process; this one hands the work to Debian's yara
 // package: the compiler checks and compiles the rule sources with `yarac`, and the scanner runs
 // `yara` over the compiled rules and reads the rule names and tags from its output.
-// Only the types and members the product calls are here (cScanEngine.OptionsMemoryCookies.cs and cScanEngine.FilesAndYara.cs).
+// Only the types and members the product calls are here (cScanEngine.OptionsMemoryCookies.cs
+// and cScanEngine.FilesAndYara.cs).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
