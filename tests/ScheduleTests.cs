@@ -129,6 +129,11 @@ namespace Tests
             AddTask(m_Id + "Logon", new LogonTrigger(), "", false);
             AddTask(m_Id + "Weekly", new WeeklyTrigger(), "");
             string sFile = AddStartupFile(m_Id + "Start.exe");
+            // A shortcut whose program is not there yet.
+            string sLink = Path.Combine(m_Startup, m_Id + "Later.lnk");
+            IWshRuntimeLibrary.IWshShortcut oLink = (IWshRuntimeLibrary.IWshShortcut)new IWshRuntimeLibrary.WshShellClass().CreateShortcut(sLink);
+            oLink.TargetPath = Path.Combine(m_Folder, "Later.exe");
+            oLink.Save();
 
             List<STARTUP_PROGRAM> lsList = new cStartupManager().GetStatupInfo();
 
@@ -160,6 +165,8 @@ namespace Tests
             Assert.Equal(sFile, oFile.Command);
             Assert.Equal(m_Startup, oFile.SchedulePath);
             Assert.False(oFile.InvalidPath);
+            Assert.True(Item(lsList, m_Id + "Later.lnk").InvalidPath);
+            Assert.True(File.Exists(sLink));
         }
 
         [Fact]
@@ -168,6 +175,8 @@ namespace Tests
             SetValue(Registry.CurrentUser, RunKey, m_Id + "Cu", m_Program + " /min");
             AddTask(m_Id + "Logon", new LogonTrigger(), "/a");
             string sFile = AddStartupFile(m_Id + "Start.exe");
+            // Files whose names hold the item's name stay where they are.
+            string[] asOthers = { AddStartupFile(m_Id + "Start.exe.old"), AddStartupFile(m_Id + "Start.exe.bak") };
             string[] asItems = { m_Id + "Cu", m_Id + "Logon", m_Id + "Start.exe" };
             cStartupManager oManager = new cStartupManager();
 
@@ -181,6 +190,16 @@ namespace Tests
             Assert.Equal(TaskState.Disabled, new TaskService().GetTask(m_Id + "Logon").State);
             Assert.False(File.Exists(sFile));
             Assert.True(File.Exists(Path.Combine(m_Backup, m_Id + "Start.exe")));
+            Assert.All(asOthers, s => Assert.True(File.Exists(s)));
+
+            // A backup whose Run key is gone cannot be enabled, and stays disabled.
+            using (RegistryKey oBackup = Registry.CurrentUser.OpenSubKey(cSMGlobal.sRegistryPath, true))
+            {
+                string sGuid = oBackup.GetSubKeyNames().Single(s => oBackup.OpenSubKey(s).GetValue(m_Id + "Cu") != null);
+                SetValue(oBackup, sGuid, cSMGlobal.sKeyScheduleLocation, @"HKEY_CURRENT_USER\Software\" + m_Id + @"\Run");
+                Assert.Equal(cSMGlobal.eResult.FAIL, oManager.EnableItem(Item(oManager.GetStatupInfo(), m_Id + "Cu")));
+                SetValue(oBackup, sGuid, cSMGlobal.sKeyScheduleLocation, @"HKEY_CURRENT_USER\" + RunKey);
+            }
 
             foreach (string sItem in asItems)
                 Assert.Equal(cSMGlobal.eResult.SUCCESS, oManager.EnableItem(Item(oManager.GetStatupInfo(), sItem)));
@@ -219,6 +238,10 @@ namespace Tests
             cStartupManager oManager = new cStartupManager();
             oManager.AddInStartupList(m_Id + "Task", m_Program, "/bg", cSMGlobal.eUserType.CurrentUser, cSMGlobal.eStartType.Run);
             oManager.AddInStartupList(m_Id + "Once", m_Program, "", cSMGlobal.eUserType.AllUsers, cSMGlobal.eStartType.RunOnce);
+            // A manager used only to add is disposed without a list.
+            cStartupManager oAdder = new cStartupManager();
+            oAdder.AddInStartupList(m_Id + "Args", m_Program, "/bg", cSMGlobal.eUserType.CurrentUser, cSMGlobal.eStartType.RunOnce);
+            oAdder.Dispose();
 
             List<STARTUP_PROGRAM> lsList = oManager.GetStatupInfo();
             // Run goes to a logon task where the OS major version is above 5, else to the Run key.
@@ -229,6 +252,7 @@ namespace Tests
             Assert.Equal(cSMGlobal.HKEY_LOCAL_MACHINE, oOnce.RegistryHive);
             Assert.EndsWith(@"\runonce", oOnce.SchedulePath, StringComparison.OrdinalIgnoreCase);
             Assert.Equal(m_Program, oOnce.Command);
+            Assert.Equal("\"" + m_Program + "\" /bg", Item(lsList, m_Id + "Args").Command);
 
             // The product's own entry: no Task Scheduler service here, so the HKLM Run value.
             cScanSettings oSettings = new cScanSettings();

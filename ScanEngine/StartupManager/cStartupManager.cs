@@ -386,8 +386,9 @@ namespace ScanEngine.StartupManager
                         else
                         {
                             // 64-bit entries are deleted through the raw 64-bit view. If that
-                            // fails, the values are enumerated to decide whether to continue. key
-                            // stays null, so the normal delete below is skipped for this branch.
+                            // fails, the method goes on only when the value is no longer among the
+                            // key's values. key stays null, so the normal delete below is skipped
+                            // for this branch.
                             if (!RegDeleteValue64bit(SubKeyPath, StartUpProgram.Item))
                             {
                                 key = RegistryOperation._openSubKey(Registry.LocalMachine, SubKeyPath, false, RegistryOperation.RegWow64Options.KEY_WOW64_64KEY);
@@ -406,10 +407,11 @@ namespace ScanEngine.StartupManager
 
                                     if (items != null && nptr != UIntPtr.Zero)
                                     {
+                                        nRes = cSMGlobal.eResult.SUCCESS;
                                         foreach (string item in items)
                                         {
-                                            if (item != StartUpProgram.Item)
-                                                nRes = cSMGlobal.eResult.SUCCESS;
+                                            if (item == StartUpProgram.Item)
+                                                nRes = cSMGlobal.eResult.FAIL;
                                         }
 
                                         nptr = UIntPtr.Zero;
@@ -516,20 +518,6 @@ namespace ScanEngine.StartupManager
                         return nRes;
                     }
 
-                    if (StartUpProgram.RegistryHive == cSMGlobal.HKEY_LOCAL_MACHINE)
-                        key = Registry.LocalMachine.OpenSubKey(cSMGlobal.sRegistryPath, true);
-                    else if (StartUpProgram.RegistryHive == cSMGlobal.HKEY_CURRENT_USER)
-                        key = Registry.CurrentUser.OpenSubKey(cSMGlobal.sRegistryPath, true);
-
-                    if (key != null)
-                    {
-                        // The backup is removed before the value is written back. If the write
-                        // fails, the entry is lost from both places.
-                        key.DeleteSubKeyTree(RegistryPath);
-                        key.Close();
-                        key = null;
-                    }
-
                     // RestoredPath carries the hive prefix, which is stripped here because the
                     // hive comes from RegistryHive.
                     nIndex = StartUpProgram.RestoredPath.IndexOf(@"\");
@@ -540,10 +528,8 @@ namespace ScanEngine.StartupManager
                             key = Registry.LocalMachine.OpenSubKey(SubKeyPathRestore, true);
                         else
                         {
-                            SetRegValue64bit(SubKeyPathRestore, StartUpProgram.Item, StartUpProgram.Command);
-                            // SUCCESS is set without checking the bool returned by
-                            // SetRegValue64bit.
-                            nRes = cSMGlobal.eResult.SUCCESS;
+                            if (SetRegValue64bit(SubKeyPathRestore, StartUpProgram.Item, StartUpProgram.Command))
+                                nRes = cSMGlobal.eResult.SUCCESS;
                         }
                     }
                     else if (StartUpProgram.RegistryHive == cSMGlobal.HKEY_CURRENT_USER)
@@ -559,6 +545,22 @@ namespace ScanEngine.StartupManager
 
                     }
 
+                    // The backup is removed only once the value is back in its Run key, so a
+                    // failed write leaves the entry disabled rather than lost.
+                    if (nRes == cSMGlobal.eResult.SUCCESS)
+                    {
+                        if (StartUpProgram.RegistryHive == cSMGlobal.HKEY_LOCAL_MACHINE)
+                            key = Registry.LocalMachine.OpenSubKey(cSMGlobal.sRegistryPath, true);
+                        else if (StartUpProgram.RegistryHive == cSMGlobal.HKEY_CURRENT_USER)
+                            key = Registry.CurrentUser.OpenSubKey(cSMGlobal.sRegistryPath, true);
+
+                        if (key != null)
+                        {
+                            key.DeleteSubKeyTree(RegistryPath);
+                            key.Close();
+                            key = null;
+                        }
+                    }
 
                 }
             }
@@ -1204,9 +1206,8 @@ namespace ScanEngine.StartupManager
 
         /// <summary>
         /// Moves a backed-up file back into its startup folder. Which backup folder is used depends
-        /// on SchedulePath being a substring of that folder's path. The file is matched by
-        /// substring of its name, so the first file containing strItemName is moved. File.Move
-        /// throws if the destination already exists.
+        /// on SchedulePath being a substring of that folder's path. The file whose name is
+        /// strItemName is moved. File.Move throws if the destination already exists.
         /// </summary>
         private cSMGlobal.eResult EnableStatupInfoFromStartUpFolder(string strItemName, string strScheduleLocation)
         {
@@ -1225,7 +1226,7 @@ namespace ScanEngine.StartupManager
                         nRes = cSMGlobal.eResult.ITEMEXISTS;
                         foreach (string strFile in Directory.GetFiles(strBackupStartUp))
                         {
-                            if (strFile.Contains(strItemName))
+                            if (Path.GetFileName(strFile) == strItemName)
                             {
                                 string sRestoredPath = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Startup), Path.GetFileName(strFile));
                                 File.Move(strFile, sRestoredPath);
@@ -1251,7 +1252,7 @@ namespace ScanEngine.StartupManager
                             nRes = cSMGlobal.eResult.ITEMEXISTS;
                             foreach (string strFile in Directory.GetFiles(strBackupStartUp))
                             {
-                                if (strFile.Contains(strItemName))
+                                if (Path.GetFileName(strFile) == strItemName)
                                 {
                                     StringBuilder path = new StringBuilder(260);
                                     SHGetSpecialFolderPath(IntPtr.Zero, path, 0x0018, false);
@@ -1302,7 +1303,7 @@ namespace ScanEngine.StartupManager
                         nRes = cSMGlobal.eResult.ITEMEXISTS;
                         foreach (string strFile in Directory.GetFiles(strCommonStartupFolderPath))
                         {
-                            if (strFile.Contains(strItemName))
+                            if (Path.GetFileName(strFile) == strItemName)
                             {
                                 string sBackupPath = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), cSMGlobal.sBackupsStartupFilesPath);
                                 if (!Directory.Exists(sBackupPath))
@@ -1352,7 +1353,7 @@ namespace ScanEngine.StartupManager
                             nRes = cSMGlobal.eResult.ITEMEXISTS;
                             foreach (string strFile in Directory.GetFiles(sCurrentUserStartupFolderPath))
                             {
-                                if (strFile.Contains(strItemName))
+                                if (Path.GetFileName(strFile) == strItemName)
                                 {
                                     string sBackupPath = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), cSMGlobal.sBackupsStartupFilesPath);
                                     if (!Directory.Exists(sBackupPath))
@@ -1398,8 +1399,8 @@ namespace ScanEngine.StartupManager
 
         /// <summary>
         /// Resolves a shortcut target with the Windows Script Host and adds it to the list. If
-        /// AddItem returns false, the .lnk file is deleted; for enabled shortcuts that means a
-        /// shortcut whose target is missing is deleted from the startup folder.
+        /// AddItem returns false for a backup shortcut, the .lnk file is deleted, as other backup
+        /// files are; a shortcut in a startup folder is kept, whatever its target.
         /// </summary>
         private string GetShortcutTargetFile(string shortcutFilename, cSMGlobal.eCurrentStatus eStatus, string sRestoredPath)
         {
@@ -1420,7 +1421,7 @@ namespace ScanEngine.StartupManager
 
                 if (!string.IsNullOrEmpty(strRes))
                 {
-                    if (!AddItem(eStatus, filenameOnly, strRes, cSMGlobal.eScheduleLocation.Path, pathOnly, false, 0, sRestoredPath))
+                    if (!AddItem(eStatus, filenameOnly, strRes, cSMGlobal.eScheduleLocation.Path, pathOnly, false, 0, sRestoredPath) && eStatus == cSMGlobal.eCurrentStatus.Disabled)
                         File.Delete(shortcutFilename);
                 }
             }
@@ -1665,9 +1666,9 @@ namespace ScanEngine.StartupManager
                 {
                     short majorLanguage = Marshal.ReadInt16(lpBuffer);
                     short minorLanguage = Marshal.ReadInt16((IntPtr)(lpBuffer.ToInt64() + Marshal.SizeOf(typeof(short))));
-                    // The language and code page are formatted without zero padding, so a value
-                    // with leading zeros produces a shorter block name than the resource uses.
-                    string lang = @"\StringFileInfo\" + majorLanguage.ToString("X") + minorLanguage.ToString("X") + @"\" + sProperty;
+                    // The language and code page are four hex digits each, as in the block names
+                    // the resource uses (040904B0).
+                    string lang = @"\StringFileInfo\" + majorLanguage.ToString("X4") + minorLanguage.ToString("X4") + @"\" + sProperty;
 
                     IntPtr VersionPtr;
                     uint VersionLen;
@@ -1680,8 +1681,10 @@ namespace ScanEngine.StartupManager
                         string[] sArray = { "040904e4", "040904B0", "000004b0" };
                         foreach (string sCode in sArray)
                         {
-                            VerQueryValue(buffer, string.Format(@"\StringFileInfo\{0}\{1}", sProperty, sCode), out VersionPtr, out VersionLen);
+                            VerQueryValue(buffer, string.Format(@"\StringFileInfo\{0}\{1}", sCode, sProperty), out VersionPtr, out VersionLen);
                             sValue = Marshal.PtrToStringAnsi(VersionPtr);
+                            if (!string.IsNullOrEmpty(sValue))
+                                break;
                         }
                     }
                     CloseHandle(VersionPtr);
@@ -1899,6 +1902,9 @@ namespace ScanEngine.StartupManager
                     else if (nStartType == cSMGlobal.eStartType.RunOnce)
                         strRegPath = @"Software\Microsoft\Windows\CurrentVersion\RunOnce";
 
+                    // The value is the command line: the quoted path followed by any parameters.
+                    string sCommand = string.IsNullOrEmpty(sCmdParams) ? sExecutablePath : "\"" + sExecutablePath + "\" " + sCmdParams;
+
 
 
                     if (nUserType == cSMGlobal.eUserType.AllUsers)
@@ -1920,7 +1926,7 @@ namespace ScanEngine.StartupManager
                             }
 
                             if (!bItemExists)
-                                SetRegValue64bit(strRegPath, sName, sExecutablePath);
+                                SetRegValue64bit(strRegPath, sName, sCommand);
                             else
                                 return;
                         }
@@ -1946,7 +1952,7 @@ namespace ScanEngine.StartupManager
                                 // An existing name is never overwritten; the method returns and
                                 // leaves the key open.
                                 if (!bItemExists)
-                                    key.SetValue(sName, sExecutablePath);
+                                    key.SetValue(sName, sCommand);
                                 else
                                     return;
 
@@ -1976,7 +1982,7 @@ namespace ScanEngine.StartupManager
                             }
 
                             if (!bItemExists)
-                                key.SetValue(sName, sExecutablePath);
+                                key.SetValue(sName, sCommand);
                             else
                                 return;
 
@@ -2021,12 +2027,13 @@ namespace ScanEngine.StartupManager
         #endregion
 
         /// <summary>
-        /// lstStarUpProgram is set only by GetStatupInfo, so Dispose before that call meets a null
-        /// list.
+        /// lstStarUpProgram is set only by GetStatupInfo, so before that call there is no list to
+        /// clear.
         /// </summary>
         public void Dispose()
         {
-            lstStarUpProgram.Clear();
+            if (lstStarUpProgram != null)
+                lstStarUpProgram.Clear();
             lstStarUpProgram = null;
         }
 
