@@ -24,6 +24,11 @@ namespace Tests
             Assert.Equal(120, oLast.ObjectScanned);
             Assert.Equal("00:01:05", oLast.TimeElapsed);
             Assert.Equal(sLog, oLast.LogPath);
+            Assert.Equal(1, oLast.LastScanState);
+
+            // A scan whose found items were all fixed.
+            oSettings.SaveLastScanLogDetails(sLog, 3, 3, true, 2, 120, "00:01:05");
+            Assert.Equal(3, oSettings.ShowLastScanLogDetails().LastScanState);
         }
 
         [Fact]

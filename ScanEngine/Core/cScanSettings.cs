@@ -639,7 +639,7 @@ namespace ScanEngine.Core
                             else
                             {
                                 //All Detected Threats are Cleaned
-                                oLastScanLogDetails.LastScanState = 01;
+                                oLastScanLogDetails.LastScanState = 3;
                             }
                         }
                         else
@@ -1432,12 +1432,15 @@ namespace ScanEngine.Core
 
                 if (Registry.LocalMachine.OpenSubKey(BaseRegKey) != null)
                 {
+                    // The product's own subkey is the one whose lowercased name starts with
+                    // cGlobal.PBGUID, as in GetRCPDetails.
+                    BaseRegKey += Registry.LocalMachine.OpenSubKey(BaseRegKey).GetSubKeyNames().Where((x) => x.ToLower().StartsWith(cGlobal.PBGUID)).FirstOrDefault();
                     if (Registry.LocalMachine.OpenSubKey(BaseRegKey) != null)
                     {
                         RegistrationPath = Convert.ToString(Registry.LocalMachine.OpenSubKey(BaseRegKey).GetValue("InstallLocation", string.Empty));
                         // The registered location is checked first, and the fixed Program Files
                         // path is tried only when that check fails.
-                        if (File.Exists(Path.Combine(RegistrationPath, "Protection1.exe")))
+                        if (File.Exists(Path.Combine(RegistrationPath, "RCProtection.exe")))
                         {
                             bInstalled = true;
                         }
@@ -1481,8 +1484,8 @@ namespace ScanEngine.Core
                 if (PCSCommand != null)
                 {
                     // The shell replaces %1 with the clicked file's path. The quotes keep a path
-                    // containing spaces as a single argument.
-                    PCSCommand.SetValue("", Application.ExecutablePath + " \"%1\"");
+                    // containing spaces, the program's and the file's, as a single argument.
+                    PCSCommand.SetValue("", "\"" + Application.ExecutablePath + "\" \"%1\"");
                     PCSCommand.Close();
                 }
             }
@@ -2194,7 +2197,7 @@ namespace ScanEngine.Core
             sPath = sPath.ToLower();
             try
             {
-                oDbf.insertData("Tbl_ShieldDetails",
+                bRetStatus = oDbf.insertData("Tbl_ShieldDetails",
                         new[] 
                             { 
                                 "ShieldType",
@@ -2207,7 +2210,7 @@ namespace ScanEngine.Core
                                 IsAllowed.ToString(), 
                                 sPath
                         }
-                    );
+                    ) > 0;
 
                 // The row is always inserted into the table, but an equal path and shield type
                 // pair is added to the in-memory list only once.
@@ -2240,6 +2243,7 @@ namespace ScanEngine.Core
                 // removed together.
                 oDbf.deleteData("DELETE FROM Tbl_ShieldDetails WHERE FilePath='" + EscapeSql(sPath) + "' AND ShieldType=" + (int)oShieldType);
                 ShieldEventList = ShieldEventList.Where(x => !(x.Path == sPath && x.ShieldType == oShieldType)).ToList();
+                bRetStatus = true;
             }
             catch (Exception ex)
             {
@@ -2255,6 +2259,7 @@ namespace ScanEngine.Core
             {
                 oDbf.deleteData("DELETE FROM Tbl_ShieldDetails WHERE ID=" + nId + " AND ShieldType=" + (int)oShieldType);
                 ShieldEventList = ShieldEventList.Where(x => !(x.EventID == nId && x.ShieldType == oShieldType)).ToList();
+                bRetStatus = true;
             }
             catch (Exception ex)
             {
