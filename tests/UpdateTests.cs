@@ -166,6 +166,21 @@ namespace Tests
             Assert.True(new cSerializer().DeserializeData(ref hsCached, cEnums.eDbType.FileSignature, false));
             Assert.Contains(hsCached, o => o.NId == 61 && o.Value_1 == uSignature);
             Assert.Equal(sFile, Scan(oEngine).Single().Value_1);
+
+            // A complete database without its Registry table gives no cache for it: that update fails.
+            using (SQLiteConnection oConnection = new SQLiteConnection("Data Source=" + DefinitionsFile))
+            {
+                oConnection.Open();
+                new SQLiteCommand("DROP TABLE Registry", oConnection).ExecuteNonQuery();
+            }
+            SetVersion(7);
+            Publish("full7.rar");
+            SetVersion(6);
+            oUpdator = Updator();
+            oUpdator.oShowUpdateFinishedEvent += (sMessage, bNewLine, bDone) => bSuccess = bDone;
+            Assert.Equal(cEnums.eUpdateStatus.NewUpdateAvailable, oUpdator.CheckForUpdate());
+            oUpdator.StartDownloadUpdates();
+            Assert.False(bSuccess);
         }
 
         /// <summary>

@@ -594,13 +594,18 @@ namespace ScanEngine.Updator
                         if (oSqlTempDa.getCount(cStrings.Get(unchecked(-1932389170 + 495811087) ^ -1437963439), "id > 0", cStrings.Get(~-465848045 ^ 466723654)) > 0)
                         {
                             InsertSpywareList("id >= 0", cStrings.Get(unchecked(-(980053799)) ^ -981436697), cStrings.Get(~-2084618086 ^ 2085969693), saveDir, extractFilename);
-                            
-                            InsertSpywareSignature("id >=0 ", cEnums.eDbType.Cookies, saveDir, extractFilename, ref this.Hs_Cookies_AdditionList);
-                            InsertSpywareSignature("id >=0 ", cEnums.eDbType.FilePaths, saveDir, extractFilename, ref this.Hs_FilePath_AdditionList);
-                            InsertSpywareSignature("id >=0 ", cEnums.eDbType.Md5, saveDir, extractFilename, ref this.Hs_Md5_AdditionList);
-                            InsertSpywareSignature("id >= 0", cEnums.eDbType.Registry, saveDir, extractFilename, ref this.Hs_Registry_AdditionList);
-                            InsertSpywareSignature("id >= 0", cEnums.eDbType.FileSignature, saveDir, extractFilename, ref this.Hs_FileSign_AdditionList);
-                            InsertSpywareSignature("id >= 0", cEnums.eDbType.Folders, saveDir, extractFilename, ref this.Hs_Folder_AdditionList);
+
+                            // With a delete list, the signatures are inserted once, after its
+                            // removals, in the DeleteList region below.
+                            if (oSqlTempDa.getCount(cStrings.Get(1364819831 << 4 ^ 360846076), "id > 0", cStrings.Get(unchecked(-816185914 - -1045275227) ^ 229788327)) == 0)
+                            {
+                                InsertSpywareSignature("id >=0 ", cEnums.eDbType.Cookies, saveDir, extractFilename, ref this.Hs_Cookies_AdditionList);
+                                InsertSpywareSignature("id >=0 ", cEnums.eDbType.FilePaths, saveDir, extractFilename, ref this.Hs_FilePath_AdditionList);
+                                InsertSpywareSignature("id >=0 ", cEnums.eDbType.Md5, saveDir, extractFilename, ref this.Hs_Md5_AdditionList);
+                                InsertSpywareSignature("id >= 0", cEnums.eDbType.Registry, saveDir, extractFilename, ref this.Hs_Registry_AdditionList);
+                                InsertSpywareSignature("id >= 0", cEnums.eDbType.FileSignature, saveDir, extractFilename, ref this.Hs_FileSign_AdditionList);
+                                InsertSpywareSignature("id >= 0", cEnums.eDbType.Folders, saveDir, extractFilename, ref this.Hs_Folder_AdditionList);
+                            }
                             CompleteDbUpdated = true;
                         }
 
@@ -891,6 +896,8 @@ namespace ScanEngine.Updator
 
         internal bool UpdateBinFiles()
         {
+            // False when any cache could not be made, so the update is not reported as done.
+            bool bResult = true;
             try
             {
                 
@@ -909,14 +916,14 @@ namespace ScanEngine.Updator
                 {
                     if (oShowUpdateInstallEvent != null)
                         oShowUpdateInstallEvent(string.Format(cResourceManager.LoadString(cStrings.Get(~-465848045 ^ 466727924))), false);
-                    oSerializer.SerializeDataFromDB<string>(cEnums.eDbType.Cookies);
-                    oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.FilePaths);
-                    oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.FileSignature);
-                    oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.Folders);
-                    oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.Md5);
+                    bResult &= oSerializer.SerializeDataFromDB<string>(cEnums.eDbType.Cookies);
+                    bResult &= oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.FilePaths);
+                    bResult &= oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.FileSignature);
+                    bResult &= oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.Folders);
+                    bResult &= oSerializer.SerializeDataFromDB<ulong>(cEnums.eDbType.Md5);
                     if (oShowUpdateInstallEvent != null)
                         oShowUpdateInstallEvent(string.Format(cResourceManager.LoadString(cStrings.Get(1165752086 ^ 1164837390))), false);
-                    oSerializer.SerializeDataFromDB<string>(cEnums.eDbType.Registry);
+                    bResult &= oSerializer.SerializeDataFromDB<string>(cEnums.eDbType.Registry);
                 }
                 else
                 {
@@ -929,22 +936,22 @@ namespace ScanEngine.Updator
                         string fileName = (fi.Name.IndexOf(".") != -1) ? fi.Name.Remove(fi.Name.IndexOf(".")).ToLower() : fi.Name;
 
                         if (fileName.Equals(cEnums.eDbType.Md5.ToString().ToLower()))
-                            this.ReCreateBinFile<ulong>(cEnums.eDbType.Md5, ref Hs_Md5_DeletionList, ref Hs_Md5_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<ulong>(cEnums.eDbType.Md5, ref Hs_Md5_DeletionList, ref Hs_Md5_AdditionList, true);
 
                         else if (fileName.Equals(cEnums.eDbType.Registry.ToString().ToLower()))
-                            this.ReCreateBinFile<string>(cEnums.eDbType.Registry, ref Hs_Registry_DeletionList, ref Hs_Registry_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<string>(cEnums.eDbType.Registry, ref Hs_Registry_DeletionList, ref Hs_Registry_AdditionList, true);
 
                         else if (fileName.Equals(cEnums.eDbType.FilePaths.ToString().ToLower()))
-                            this.ReCreateBinFile<ulong>(cEnums.eDbType.FilePaths, ref Hs_FilePaths_DeletionList, ref Hs_FilePath_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<ulong>(cEnums.eDbType.FilePaths, ref Hs_FilePaths_DeletionList, ref Hs_FilePath_AdditionList, true);
 
                         else if (fileName.Equals(cEnums.eDbType.Folders.ToString().ToLower()))
-                            this.ReCreateBinFile<ulong>(cEnums.eDbType.Folders, ref Hs_Folder_DeletionList, ref Hs_Folder_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<ulong>(cEnums.eDbType.Folders, ref Hs_Folder_DeletionList, ref Hs_Folder_AdditionList, true);
 
                         else if (fileName.Equals(cEnums.eDbType.FileSignature.ToString().ToLower()))
-                            this.ReCreateBinFile<ulong>(cEnums.eDbType.FileSignature, ref Hs_FileSign_DeletionList, ref Hs_FileSign_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<ulong>(cEnums.eDbType.FileSignature, ref Hs_FileSign_DeletionList, ref Hs_FileSign_AdditionList, true);
 
                         else if (fileName.Equals(cEnums.eDbType.Cookies.ToString().ToLower()))
-                            this.ReCreateBinFile<string>(cEnums.eDbType.Cookies, ref Hs_Cookies_DeletionList, ref Hs_Cookies_AdditionList, true);
+                            bResult &= this.ReCreateBinFile<string>(cEnums.eDbType.Cookies, ref Hs_Cookies_DeletionList, ref Hs_Cookies_AdditionList, true);
                     }
                 }
 
@@ -972,7 +979,7 @@ namespace ScanEngine.Updator
                 this.oUtils.WriteToFile(cStrings.Get(unchecked(-(-2045070895)) ^ 2045815919) + ex.Message);
                 return false;
             }
-            return true;
+            return bResult;
         }
 
         internal void InsertSpywareList(string sQuery, string tableName, string MainDatabaseName, string UpdateDbPath, string updateDataBaseName)
