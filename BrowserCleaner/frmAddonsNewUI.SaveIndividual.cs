@@ -490,7 +490,7 @@ namespace BrowserCleaner
                                 {
                                     foreach (cAddonDetailOpera oopera1 in oBrowsers.OperaAddonList[sKey])
                                     {
-                                        oopinstance.EnableDisableOperaPlugins(oopera1.Path, oopera1.Name, oopera1.Version, false, oopera1.PluginWithExtension, oopera1.PathWithForwardSlash, oopera1.Key);
+                                        oopinstance.EnableDisableOperaPlugins(oopera1.Path, oopera1.Name, oopera1.Version, false, oopera1.PluginWithExtension, oopera1.PathWithForwardSlash, oopera1.KeyOfExtension);
                                     }
                                 }
                                 oopinstance.Dispose();
