@@ -589,6 +589,8 @@ namespace ScanEngine.Updator
                         cSQliteFunction oSqlTempDa = new cSQliteFunction();
                         oSqlTempDa.CreateConnection(saveDir, extractFilename, false, false);
 
+                        bool bDeleteList = oSqlTempDa.getCount(cStrings.Get(1364819831 << 4 ^ 360846076), "id > 0", cStrings.Get(unchecked(-816185914 - -1045275227) ^ 229788327)) > 0;
+
                         #region SpywareList
 
                         if (oSqlTempDa.getCount(cStrings.Get(unchecked(-1932389170 + 495811087) ^ -1437963439), "id > 0", cStrings.Get(~-465848045 ^ 466723654)) > 0)
@@ -597,7 +599,7 @@ namespace ScanEngine.Updator
 
                             // With a delete list, the signatures are inserted once, after its
                             // removals, in the DeleteList region below.
-                            if (oSqlTempDa.getCount(cStrings.Get(1364819831 << 4 ^ 360846076), "id > 0", cStrings.Get(unchecked(-816185914 - -1045275227) ^ 229788327)) == 0)
+                            if (!bDeleteList)
                             {
                                 InsertSpywareSignature("id >=0 ", cEnums.eDbType.Cookies, saveDir, extractFilename, ref this.Hs_Cookies_AdditionList);
                                 InsertSpywareSignature("id >=0 ", cEnums.eDbType.FilePaths, saveDir, extractFilename, ref this.Hs_FilePath_AdditionList);
@@ -613,7 +615,7 @@ namespace ScanEngine.Updator
 
                         #region DeleteList
 
-                        if (oSqlTempDa.getCount(cStrings.Get(1364819831 << 4 ^ 360846076), "id > 0", cStrings.Get(unchecked(-816185914 - -1045275227) ^ 229788327)) > 0)
+                        if (bDeleteList)
                         {
 
                             RemoveSpywareDetails("id >=0", cEnums.eDbType.Cookies, "id", saveDir, extractFilename, ref Hs_Cookies_DeletionList);
